@@ -1,0 +1,29 @@
+using System;
+using CerealDevelopment.LifetimeManagement;
+using UnityEngine;
+
+namespace GameWorld.Characters
+{
+    /// <summary>
+    /// Flight arc and time scale with distance, with the arc height kept between minBallisticUp and
+    /// maxBallisticUp.
+    /// </summary>
+    public class Ballistic : LifetimeMonoBehaviour, IUnityObject
+    {
+        public Vector3 targetPosition;
+        public Character targetCharacter;
+        public Character sourceCharacter;
+        public Vector3 startPosition;
+        public float ballisticUpPerMeter;
+        public float minBallisticUp;
+        public float durationPerMeter;
+        public float animationDuration;
+        public float maxBallisticUp;
+
+        /// <summary>
+        /// Raised with this Ballistic so a handler can tell which projectile landed.
+        /// </summary>
+        public event Action<Ballistic> OnHit;
+    }
+
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections;
+using CerealDevelopment.UnitFramework;
+using Characters.Model;
+using Facebook.Unity;
+using GameServices.Market;
+using GameServices.Synchronization;
+using GameWorld.Items;
+using UnityEngine;
+
+namespace GameWorld.Characters
+{
+    public class ItemResourceAbility : Ability<Character>
+    {
+        public event Action<ItemResourceAbility> Collected;
+
+        public ItemContainer item;
+        public GameObject model;
+        public bool IsCollected { get; private set; }
+        
+        public bool MarkedAsTarget { get; private set; }
+        public AnimationCurve targetedAnimation;
+        public Color selectedColor;
+        private Coroutine markTargetedCoroutine;
+
+        protected override void Dispose()
+        {
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// Hands back the item without changing IsCollected or raising Collected.
+        /// </summary>
+        public ItemContainer Collect(Character collector)
+        {
+            return this.item;
+        }
+
+        internal void MarkTargeted()
+        {
+            // Stopping the previous pulse first keeps only one coroutine writing to these
+            // renderers; calling this again restarts the animation from time zero.
+            if(this.markTargetedCoroutine!=null)
+            {
+                GameManager.instanse.manager.StopCoroutine(markTargetedCoroutine);
+            }
+            // The coroutine runs on the game manager's behaviour, so it keeps running even if this
+            // ability's own object is disabled.
+            this.markTargetedCoroutine = GameManager.instanse.manager.StartCoroutine(MarkTargetedCoroutine());
+        }
+
+        private IEnumerator MarkTargetedCoroutine()
+        {
+            Renderer[] renderers = this.model.GetComponentsInChildren<Renderer>();
+            MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
+            int isUnder = Shader.PropertyToID("_IsUnder");
+            int dethColor = Shader.PropertyToID("_DethColor");
+
+            float currentTime = 0;
+            // The loop never ends by itself; the pulse stops only when this coroutine is stopped
+            // from outside.
+            while (true)
+            {
+                currentTime += Time.deltaTime;
+                // Wraps elapsed time into one pass of the curve and normalises it to 0..1, e.g.
+                // with a 2 second curve, 3.5 s gives 1.5 / 2 = 0.75.
+                float value = Mathf.Repeat(currentTime, targetedAnimation.length) / targetedAnimation.length;
+                float animationValue = targetedAnimation.Evaluate(value);
+                for (int i = 0; i < renderers.Length; i++)
+                {
+                    // Reading the existing block first keeps any other per-renderer properties
+                    // already set on it.
+                    renderers[i].GetPropertyBlock(propertyBlock);
+                    // Halves the curve value, so a curve peaking at 1 drives this property to at
+                    // most 0.5.
+                    propertyBlock.SetFloat(isUnder, animationValue * 0.5f);
+                    propertyBlock.SetColor(dethColor,Color.Lerp(Color.white,selectedColor,animationValue));
+                    renderers[i].SetPropertyBlock(propertyBlock);
+                }
+                yield return null;
+            }
+        }
+    }
+
+}

@@ -1,0 +1,25 @@
+using CerealDevelopment.UnitFramework;
+using GameServices.Market;
+using UnityEngine;
+using UnityEngine.Animations;
+
+namespace GameWorld.Characters
+{
+    public class MoveAbility : Ability<Character>, IPassiveAbility
+    {
+        public float maxSpeed;
+        public float speedModificator;
+        public Transform targetTransform;
+        public Vector3 targetPosition;
+
+        /// <summary>
+        /// Resolved on each access from the entity's main object rather than cached.
+        /// </summary>
+        public Transform Transform => this.entity.MainGameObject.transform;
+
+        public float slowdownDistance;
+        public CharacterAnimationType runAnimation;
+        private AnimatorAbility animatorAbility;
+    }
+
+}

@@ -1,0 +1,131 @@
+using CerealDevelopment.LifetimeManagement;
+using CerealDevelopment.UnitFramework;
+using Pathfinding;
+using System.Collections;
+using UnityEngine;
+namespace GameWorld.Characters
+{
+	public class MoveOnWaterAbility : Ability<Character>, IPassiveAbility, IAbility<Character>, IAbilityBase, ILifetime
+	{
+		public enum MoveState
+		{
+			Grounded,
+			JumpToWater,
+			InWater,
+			JumpToGround
+		}
+
+		public bool allowGround;
+
+		public int waterTagIndex;
+
+		public int nearshoreTagIndex;
+
+		public float waterY;
+
+		public float groundY;
+
+		private PathMoveAbility move;
+
+		private Coroutine actCoroutine;
+
+		private AIPath aiPath;
+
+		private Islands.IslandPart nearest;
+
+		public MoveState State
+		{
+			get;
+			private set;
+		}
+
+		public bool IsInWater
+		{
+			get;
+			private set;
+		}
+
+		public event System.Action<MoveOnWaterAbility> Grounded;
+
+		protected override void Construct()
+		{
+			move = ability.GetComponent<PathMoveAbility>();
+			aiPath = ability.GetComponent<AIPath>();
+		}
+
+		protected override void OnActivated()
+		{
+			actCoroutine = GameMaster.Instance.StartCoroutine(ActCoroutine());
+		}
+
+		protected override void OnDeactivated()
+		{
+			if (actCoroutine != null)
+			{
+				GameMaster.Instance.StopCoroutine(actCoroutine);
+			}
+		}
+
+		/// <summary>
+		/// Runs once per activation. Only JumpToWater and JumpToGround do anything; any other State
+		/// ends the coroutine at once, so State must be set before activating.
+		/// </summary>
+		private IEnumerator ActCoroutine()
+		{
+			Animator animator = ability.GetComponentInChildren<Animator>();
+			PathMoveAbility verticalJumpAbility = move;
+			IsInWater = false;
+			if (State == MoveState.JumpToWater)
+			{
+				// The obstacle is off during the vertical move and back on only after the target
+				// height is reached.
+				verticalJumpAbility.deactivatedObstacle.enabled = false;
+				animator.Play("Jump");
+				float waterSpeed = 8f;
+				// Mathf.Approximately ends the loop once MoveTowards lands on waterY; MoveTowards
+				// never overshoots, so it cannot skip past the target. At 8 units per second a
+				// 2-unit drop takes about 0.25 s.
+				while (!Mathf.Approximately(ability.transform.position.y, waterY))
+				{
+					ability.transform.position = Vector3.MoveTowards(ability.transform.position, new Vector3(ability.transform.position.x, waterY, ability.transform.position.z), waterSpeed * Time.deltaTime);
+					yield return Pool.waitForEndOfFrame;
+				}
+				verticalJumpAbility.deactivatedObstacle.enabled = true;
+				State = MoveState.InWater;
+				ability.ActivateRestricted<MovementImpact>();
+				ability.GetComponentInChildren<ParticleAbility>().PlayParticles("SplashEffect", playOnce: true);
+				// Hands control to SetOnIslandAbility in the water; aiPath stopping distance
+				// becomes zero.
+				DeactivateRestricted<MoveOnWaterAbility>();
+				ActivateRestricted<SetOnIslandAbility>();
+				aiPath.endReachedDistance = 0f;
+				IsInWater = true;
+				if (actCoroutine != null)
+				{
+					GameMaster.Instance.StopCoroutine(actCoroutine);
+				}
+			}
+			else
+			{
+				if (State != MoveState.JumpToGround)
+				{
+					yield break;
+				}
+				verticalJumpAbility.deactivatedObstacle.enabled = false;
+				animator.Play("Jump");
+				float groundSpeed = 8f;
+				while (!Mathf.Approximately(ability.transform.position.y, groundY))
+				{
+					ability.transform.position = Vector3.MoveTowards(ability.transform.position, new Vector3(ability.transform.position.x, groundY, ability.transform.position.z), groundSpeed * Time.deltaTime);
+					yield return Pool.waitForEndOfFrame;
+				}
+				verticalJumpAbility.deactivatedObstacle.enabled = true;
+				State = MoveState.Grounded;
+				// nearest must be set before a JumpToGround run, or this line throws.
+				nearest.idle?.Invoke();
+				// Raised only after a completed landing, after the idle callback.
+				this.Grounded?.Invoke(this);
+			}
+		}
+	}
+}

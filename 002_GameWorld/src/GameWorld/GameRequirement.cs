@@ -1,0 +1,22 @@
+using System;
+using CerealDevelopment.LifetimeManagement;
+
+namespace GameWorld
+{
+/// <summary>
+/// Condition that unlocks content. It raises Changed whenever approval may differ.
+/// </summary>
+public abstract class GameRequirement : LifetimeMonoBehaviour
+{
+	public event global::System.Action<global::GameWorld.GameRequirement> Changed;
+
+	protected void InvokeChanged()
+	{
+	}
+
+	/// <summary>
+	/// True once the condition holds.
+	/// </summary>
+	public abstract bool IsApproved();
+}
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using CerealDevelopment.UnitFramework;
+using UnityEngine;
+using UnityEngine.Rendering;
+
+namespace GameWorld.Islands
+{
+    /// <summary>
+    /// Stage is approved when every requirement holds and complete when every build is done; each
+    /// flip raises Changed.
+    /// </summary>
+    public class LevelStage : Unit<LevelStage>
+    {
+        public event Action<LevelStage> Changed;
+
+        public bool IsApproved { get; private set; }
+        public bool IsComplete { get; private set; }
+
+        private List<StageAbility> builds;
+        [NonSerialized] public Island island;
+        private UnityList<GameRequirement> requirements;
+        private bool[] approvedRequirements;
+        private int approvedCount;
+        private bool[] completeBuilds;
+        private int completeBuildsCount;
+
+        private void OnValidate()
+        {
+            island = transform.GetComponentInParent<Islands>()
+                .GetComponentInParent<Island>();
+        }
+
+        protected override void Construct()
+        {
+            // With no requirements set, one list is built from this object.
+            requirements ??= new UnityList<GameRequirement>() { gameObject };
+            // Flag arrays are sized once here, so they keep that length even if requirements or
+            // builds change count later.
+            approvedRequirements ??= new bool[requirements.Count];
+            completeBuilds ??= new bool[builds.Count];
+
+            foreach (var build in builds)
+                build.Changed += OnChanged;
+        }
+
+        protected override void Initialize()
+        {
+            // A requirement that is already met counts right away, without waiting for its Changed
+            // event.
+            requirements.Added += (added) =>
+            {
+                added.Condition.Changed += OnChanged;
+                if (added.Condition.IsApproved)
+                    OnChanged(added);
+            };
+
+            // Calls OnChanged on a requirement just removed; IndexOf then gives -1 and the call
+            // returns without touching the count.
+            requirements.Removed += (removed) =>
+            {
+                removed.Condition.Changed -= OnChanged;
+                if (removed.Condition.IsApproved)
+                    OnChanged(removed);
+            };
+
+            requirements.Cleared += (removed) =>
+            {
+                foreach (var r in removed)
+                {
+                    r.Condition.Changed -= OnChanged;
+                    if (r.Condition.IsApproved)
+                        OnChanged(r);
+                }
+            };
+        }
+
+        protected override void Dispose()
+        {
+            requirements.Added -= (added) =>
+            {
+                added.Condition.Changed -= OnChanged;
+                if (added.Condition.IsApproved)
+                    OnChanged(added);
+            };
+
+            requirements.Removed -= (removed) =>
+            {
+                removed.Condition.Changed -= OnChanged;
+                if (removed.Condition.IsApproved)
+                    OnChanged(removed);
+            };
+
+            requirements.Cleared -= (removed) =>
+            {
+                foreach (var r in removed)
+                {
+                    r.Condition.Changed -= OnChanged;
+                    if (r.Condition.IsApproved)
+                        OnChanged(r);
+                }
+            };
+        }
+
+        /// <summary>
+        /// Keeps approvedCount in step with the flags: an unchanged state returns before the count
+        /// moves, so it counts each requirement once.
+        /// </summary>
+        private void OnChanged(GameRequirement obj)
+        {
+            var index = requirements.IndexOf(obj);
+
+            if (index == -1)
+                return;
+
+            if (approvedRequirements[index] == obj.Condition.IsApproved)
+                return;
+
+            approvedRequirements[index] = obj.Condition.IsApproved;
+
+            if (obj.Condition.IsApproved)
+                approvedCount++;
+            else
+                approvedCount--;
+
+            CheckStatus();
+        }
+
+        private void OnChanged(StageAbility obj)
+        {
+            var index = builds.IndexOf(obj);
+
+            if (index == -1)
+                return;
+
+            if (completeBuilds[index] == obj.IsComplete)
+                return;
+
+            completeBuilds[index] = obj.IsComplete;
+
+            if (obj.IsComplete)
+                completeBuildsCount++;
+            else
+                completeBuildsCount--;
+
+            CheckStatus();
+        }
+
+        /// <summary>
+        /// Approval and completion are checked apart, so one call can raise Changed twice. With no
+        /// builds, 0 == 0 marks the stage complete on the first check.
+        /// </summary>
+        private void CheckStatus()
+        {
+            if (approvedCount == requirements.Count && !IsApproved)
+            {
+                IsApproved = true;
+                Changed?.Invoke(this);
+            }
+            else if (approvedCount != requirements.Count && IsApproved)
+            {
+                IsApproved = false;
+                Changed?.Invoke(this);
+            }
+
+            if (completeBuildsCount == builds.Count && !IsComplete)
+            {
+                IsComplete = true;
+                Changed?.Invoke(this);
+            }
+            else if (completeBuildsCount != builds.Count && IsComplete)
+            {
+                IsComplete = false;
+                Changed?.Invoke(this);
+            }
+        }
+    }
+}

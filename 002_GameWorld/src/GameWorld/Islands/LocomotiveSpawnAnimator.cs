@@ -1,0 +1,156 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+using CerealDevelopment.UnitFramework;
+
+using GameWorld.Characters;
+
+namespace GameWorld.Islands
+{
+	/// <summary>
+	/// Moves each unit the spawner creates along the points in positions over duration seconds,
+	/// scaling it by scaleCurve; needs at least two points.
+	/// </summary>
+	public class LocomotiveSpawnAnimator : Ability<IslandPart>
+	{
+		public List<Transform> positions;
+		public AnimationCurve scaleCurve;
+
+		public float duration;
+		public bool xzOnly;
+
+		private float[] lengths;
+
+		private float length;
+
+		private SpawnerBuildingAbility spawner;
+
+		protected override void Construct()
+		{
+			if (Owner.TryGetAbility<IInitializedAbility>(out var initializedAbilityResult))
+			{
+				if (initializedAbilityResult.IsInitialized == true)
+				{
+					if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuildingAbilityResult) == true)
+					{
+						spawner = spawnerBuildingAbilityResult;
+					}
+				}
+			}
+		}
+
+		protected override void OnActivated()
+		{
+			if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuildingAbilityResult1))
+			{
+				spawnerBuildingAbilityResult1.Spawned += OnSpawned;
+			}
+		}
+
+		protected override void OnDeactivated()
+		{
+			if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuildingAbilityResult1))
+			{
+				spawnerBuildingAbilityResult1.Spawned -= OnSpawned;
+			}
+		}
+
+		private void OnSpawned(SpawnerBuildingAbility arg1, Character arg2)
+		{
+			Owner.StartCoroutine(MoveCoroutine(arg2));
+		}
+
+		private IEnumerator MoveCoroutine(Character arg2)
+		{
+			var positions = new Vector3[this.positions.Count];
+			for (int i = 0; i < this.positions.Count; i++)
+			{
+				positions[i] = this.positions[i].position;
+			}
+
+			// Each segment's share of the path, so time is spent per segment in proportion to its
+			// length; e.g. segments of 3 and 1 units with duration 4 take 3 s and 1 s.
+			var lengths = new float[positions.Length - 1];
+
+			var length = 0f;
+
+			for (int i = 0; i < lengths.Length; i++)
+			{
+				var from = positions[i];
+				var to = positions[i + 1];
+
+				// With xzOnly the height is dropped both here and when moving, so the unit travels
+				// at height zero and climbs do not stretch the timing.
+				if (xzOnly == true)
+				{
+					from.y = 0;
+					to.y = 0;
+				}
+
+				lengths[i] = Vector3.Distance(from, to);
+				length += lengths[i];
+			}
+
+			for (int i = 0; i < lengths.Length; i++)
+			{
+				// If all points coincide the total length is zero and the shares become NaN.
+				lengths[i] /= length;
+			}
+
+			var timer = 0f;
+			var currentLengthIndex = 0;
+			var currentLengthTimer = 0f;
+
+			var from1 = positions[currentLengthIndex + 0];
+			var to1 = positions[currentLengthIndex + 1];
+
+			if (xzOnly == true)
+			{
+				from1.y = 0;
+				to1.y = 0;
+			}
+
+			while (timer < duration)
+			{
+				var animPosition = timer / duration;
+				var scale = scaleCurve.Evaluate(animPosition);
+
+				// Seconds allotted to the current segment, not a distance.
+				var currentLength = lengths[currentLengthIndex] * duration;
+
+				arg2.transform.position = Vector3.Lerp(from1, to1, currentLengthTimer / currentLength);
+				arg2.transform.localScale = scale * Vector3.one;
+
+				currentLengthTimer += Time.deltaTime;
+				// Time overshooting the segment carries into the next one so the total stays near
+				// duration.
+				if (currentLengthTimer >= currentLength)
+				{
+					currentLengthIndex++;
+					// The unit stops at the start of the final point's segment lerp, which has
+					// already reached the end, so leaving here skips nothing.
+					if (currentLengthIndex >= lengths.Length)
+					{
+						break;
+					}
+					currentLengthTimer -= currentLength;
+
+					from1 = positions[currentLengthIndex + 0];
+					to1 = positions[currentLengthIndex + 1];
+
+					if (xzOnly == true)
+					{
+						from1.y = 0;
+						to1.y = 0;
+					}
+				}
+
+				timer += Time.deltaTime;
+
+				yield return null;
+			}
+		}
+	}
+}

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+using CerealDevelopment.UnitFramework;
+using CerealDevelopment.WorldMachine;
+
+using GameWorld.Characters;
+
+namespace GameWorld.Islands
+{
+	/// <summary>
+	/// Keeps one spawned unit per building level, optionally regenerating killed ones after
+	/// timeToRegenerate seconds each.
+	/// </summary>
+	public class SpawnerBuildingAbility : BuildingAbility, IPassiveAbility
+	{
+		public event Action<SpawnerBuildingAbility, Character> Spawned;
+
+		public Character characterPrefab;
+
+		public bool spawnNewUnitsPerLevel;
+		public bool upgradeUnits;
+
+		public List<Transform> spawnSources;
+
+		[SerializeField]
+		private List<Character> spawned;
+
+		public bool canRegenerate;
+		public float timeToRegenerate;
+
+		private int charactersToRegenerate;
+		private float regenerateTimer;
+
+		protected override void Initialize()
+		{
+			spawned = new List<Character>();
+		}
+
+		protected override void OnActivated()
+		{
+			if (Owner.TryGetAbility<IInitializedAbility>(out var ability) == true)
+			{
+				// Units are created only once the island part reports itself initialized, so
+				// Spawned listeners see a placed unit.
+				ability.Initialized += (initialized) =>
+				{
+					OnChanged(null);
+
+					if (this.characterPrefab)
+					{
+						// Spawn new units, if less than this.GetLevel()
+						for (int i = spawned.Count; i < this.GetLevel(); i++)
+						{
+							Spawn();
+						}
+
+						// Save not spawned units
+						charactersToRegenerate = this.GetLevel() - spawned.Count;
+					}
+
+					if (Initialized == false)
+					{
+						Changed += OnChanged;
+					}
+				};
+			}
+		}
+
+		protected override void OnDeactivated()
+		{
+			foreach (var spawn in spawned)
+			{
+				Destroy(spawn.gameObject);
+			}
+
+			spawned.Clear();
+
+			Changed -= OnChanged;
+		}
+
+		private void Tick()
+		{
+			if (this.characterPrefab)
+			{
+				var ability = Owner.GetOrCreateAbility<IInitializedAbility>();
+				if (ability.IsInitialized == true)
+				{
+					if (canRegenerate == true && charactersToRegenerate > 0)
+					{
+						// Like the income timer, the regenerate timer first goes negative, then
+						// each spawn adds one interval, so units reappear one per interval.
+						if (this.regenerateTimer < 0f)
+						{
+							Spawn();
+
+							charactersToRegenerate--;
+							this.regenerateTimer += timeToRegenerate;
+						}
+
+						this.regenerateTimer -= Time.deltaTime;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Destroys every current unit and spawns a fresh set matching the level.
+		/// </summary>
+		public void Respawn()
+		{
+			foreach (var spawn in spawned)
+			{
+				Destroy(spawn.gameObject);
+			}
+
+			spawned.Clear();
+
+			// Spawn new units, if less than this.GetLevel()
+			for (int i = spawned.Count; i < this.GetLevel(); i++)
+			{
+				Spawn();
+			}
+
+			// Save not spawned units
+			charactersToRegenerate = this.GetLevel() - spawned.Count;
+		}
+
+		private void OnChanged(BuildingAbility obj)
+		{
+			if (spawnNewUnitsPerLevel == true)
+			{
+				// Spawn new units, if less than this.GetLevel()
+				while (spawned.Count < this.GetLevel())
+				{
+					Spawn();
+				}
+			}
+
+			if (upgradeUnits == true)
+			{
+				foreach (var spawn in spawned)
+				{
+					if (spawn.TryGetAbility<UpgradableUnitAbility>(out var ability) == true)
+					{
+						ability.SetLevel(this.GetLevel());
+					}
+				}
+			}
+		}
+
+		private void Spawn()
+		{
+			// Without configured sources, ten points are sampled around the owner and one is
+			// picked at random.
+			var spawnSources = this.spawnSources.Count == 0 ? Owner.transform.SamplePoints(10) : this.spawnSources;
+
+			var spawn = characterPrefab.CreateClone<Character>();
+			{
+				// Health comes from the "Hp" value stored for the current level, if that level has
+				// one.
+				if (this.levels.TryGetValue(this.GetLevel(), out var value) == true)
+				{
+					var values2 = value.GetAbilityValues("HealthAbility");
+					if (values2 != null)
+					{
+						if (values2.TryGetValue("Hp", out var targetHp) == true)
+						{
+							if (spawn.TryGetAbility<HealthAbility>(out var ability1) == true)
+							{
+								ability1.SetHp(targetHp);
+							}
+						}
+					}
+				}
+
+				spawn.transform.position = spawnSources.GetRandomEntry().position;
+				spawn.SetParent(Owner, Vector3.one, true);
+
+				spawned.Add(spawn);
+
+				if (spawn.TryGetAbility<HealthAbility>(out var ability) == true)
+				{
+					// Any damage kills the unit outright.
+					ability.Damaged += (_, damage) => ability.Kill(gameState, damage);
+					ability.Killed += OnKilled;
+				}
+
+				var ability2 = Owner.GetOrCreateAbility<IInitializedAbility>();
+				if (ability2.IsInitialized == true)
+				{
+					var arguments = (this, spawn);
+					Spawned?.Invoke(arguments.Item1, arguments.Item2);
+				}
+			}
+		}
+
+		private void OnKilled(HealthAbility arg1, Damage arg2)
+		{
+			// A killed unit is removed from the list so a level change spawns a replacement for
+			// it.
+			spawned.Remove(arg1.Owner);
+
+			var ability = Owner.GetOrCreateAbility<IInitializedAbility>();
+			if (ability.IsInitialized == true)
+			{
+				if (canRegenerate == true)
+				{
+					charactersToRegenerate++;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using GameWorld.Characters;
+using CerealDevelopment.UnitFramework;
+
+namespace GameWorld.Items
+{
+	/// <summary>
+	/// Item that a character can own and use; the owner and inventory stay private to the item.
+	/// </summary>
+	public class ItemObject : Unit<ItemObject>
+	{
+		public List<UnityEngine.Object> Lockers;
+		private GameWorld.Characters.Character _owner;
+		private GameWorld.Characters.InventoryAbility _inventory;
+		public UnityEngine.Sprite icon;
+		public event System.Action OnUsed;
+	}
+}

@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using CerealDevelopment.LifetimeManagement;
+using CerealDevelopment.TimeManagement;
+using GameWorld.Characters;
+using Unity.Burst;
+using Unity.Collections;
+using Unity.Jobs;
+using UnityEngine;
+
+namespace GameWorld.NPCs
+{
+    public class CrowdParticlesSystem : LifetimeMonoBehaviour, IUpdatable, ILifetimePerceiver<MeleeAttackAbility>
+    {
+        public ParticleSystem particlePrefab;
+        public CharacterSystem characterSystem;
+
+        public ParticleSystem[] particles;
+
+        public int cellOverpack;
+        public int cellSize;
+
+        public int gridStartX;
+        public int gridStartZ;
+        public int gridEndX;
+        public int gridEndZ;
+
+        private int gridWidth;
+        private int gridHeight;
+
+        private UnityInterfacedList<MeleeAttackAbility> meleeAttacks;
+        private NativeList<int> attackIndexes;
+        private NativeList<bool> attackStates;
+        private Queue<MeleeAttackAbility> addQueue;
+        private Queue<MeleeAttackAbility> removeQueue;
+        private NativeArray<float> emissionRate;
+
+        [BurstCompile]
+        struct DensityConcentrationJob : IJob
+        {
+            [ReadOnly]
+            public NativeArray<bool> attackStates;
+            [ReadOnly]
+            public NativeArray<int> attackIndexes;
+            [ReadOnly]
+            public NativeArray<Vector3> characterPositions;
+            [ReadOnly]
+            public NativeArray<bool> existingCharacters;
+
+            public NativeArray<int> concentrationPositions;
+            public NativeArray<float> emissionRate;
+            public NativeQueue<int> changedCells;
+
+            public int cellOverpack;
+            public float cellSize;
+            public int gridStartX;
+            public int gridStartZ;
+            public int gridWidth;
+            public int gridHeight;
+
+            public void Execute()
+            {
+                ref var attackPositions = ref concentrationPositions;
+                var next = 0;
+                var end = attackIndexes.Length;
+                for (var j = next; j < end; j++)
+                {
+                    var attackIndex = attackIndexes[j];
+                    if(!attackStates[j])
+                    {
+                        attackPositions[attackIndex] = -1;
+                    }
+                    else if(existingCharacters[attackIndex])
+                    {
+                        var position = characterPositions[attackIndex];
+
+                        // Cell coordinates are in cell units, while gridStartX and gridStartZ are
+                        // also in cells; for example x 25 with cellSize 10 and gridStartX 1 gives
+                        // xIndex 1.
+                        var xIndex = (int)(position.x / cellSize) - gridStartX;
+                        var yIndex = (int)(position.z / cellSize) - gridStartZ;
+
+                        // Row-major with width gridWidth, unlike the particles array, which is
+                        // laid out column by column with height gridHeight.
+                        var index = xIndex + yIndex * gridWidth;
+
+                        // Positions outside the grid are logged and skipped, and that attack's
+                        // previous cell is left unchanged.
+                        if (index >= attackPositions.Length || index < 0)
+                        {
+                            Debug.LogError(
+                                $"Position: {position}, xIndex: {xIndex}, yIndex: {yIndex}, gridX: {gridStartX}, gridY: {gridStartZ}, gridWidth: {gridWidth}, gridHeight: {gridHeight}, index: {index}, length:{attackPositions.Length}");
+                            continue;
+                        }
+                        // Each attack adds 1/cellOverpack to its cell's rate when it enters a
+                        // cell; the old cell is queued in changedCells rather than lowered here.
+                        if(attackPositions[attackIndex] == -1)
+                        {
+                            attackPositions[attackIndex] = index;
+                            emissionRate[index] += 1/(float)cellOverpack;
+                        }
+                        else if(attackPositions[attackIndex] != index)
+                        {
+                            emissionRate[index] += 1/(float)cellOverpack;
+                            changedCells.Enqueue(attackPositions[attackIndex]);
+                            attackPositions[attackIndex] = index;
+                        }
+                    }
+                }
+            }
+        }
+
+        protected override void Initialize()
+        {
+            // Rounds the extent up to whole cells; for example start 0, end 25 and cellSize 10
+            // gives (25 + 9) / 10 = 3.4, so 4 cells.
+            gridWidth = (int) Mathf.Ceil((gridEndX - gridStartX + cellSize - 1) / (float)cellSize);
+            gridHeight = (int) Mathf.Ceil((gridEndZ - gridStartZ + cellSize - 1) / (float)cellSize);
+            meleeAttacks = new UnityInterfacedList<MeleeAttackAbility>();
+            attackIndexes = new NativeList<int>(32, Allocator.Persistent);
+            attackStates = new NativeList<bool>(32, Allocator.Persistent);
+            emissionRate = new NativeArray<float>(gridWidth * gridHeight, Allocator.Persistent);
+            particles = new ParticleSystem[gridWidth * gridHeight];
+            // Grid bounds are cell counts, so they are multiplied by cellSize to give world
+            // positions.
+            var position = new Vector3(gridStartX * cellSize, 0, gridStartZ * cellSize);
+            for (int i = 0; i < gridWidth; i++)
+            {
+                for (int j = 0; j < gridHeight; j++)
+                {
+                    // Index i * gridHeight + j, so the x column is the outer index here.
+                    particles[i * gridHeight + j] = Instantiate(particlePrefab, position, Quaternion.identity, transform);
+                    position.z += cellSize;
+                }
+                position.z = gridStartZ * cellSize;
+                position.x += cellSize;
+            }
+            addQueue = new Queue<MeleeAttackAbility>();
+            removeQueue = new Queue<MeleeAttackAbility>();
+
+            MeleeAttackAbility.added += OnInitialized;
+            MeleeAttackAbility.disposed += OnDisposed;
+        }
+
+        private DensityConcentrationJob job;
+        private JobHandle jobHandle;
+
+        protected override void Dispose()
+        {
+            // Any running job must finish before the native containers it uses are disposed.
+            jobHandle.Complete();
+            MeleeAttackAbility.added -= OnInitialized;
+            MeleeAttackAbility.disposed -= OnDisposed;
+            if (meleeAttacks.IsCreated) meleeAttacks.Dispose();
+            if (attackIndexes.IsCreated) attackIndexes.Dispose();
+            if (attackStates.IsCreated) attackStates.Dispose();
+            if (emissionRate.IsCreated) emissionRate.Dispose();
+        }
+        void OnEnable()
+        {
+            GameTime.UpdateOperations.Add(this);
+        }
+
+        void OnDisable()
+        {
+            jobHandle.Complete();
+            GameTime.UpdateOperations.Remove(this);
+        }
+
+        public void OnUpdate()
+        {
+            if(particles == null || particlePrefab == null)
+            {
+                return;
+            }
+            for (int i = 0; i < gridWidth; i++)
+            {
+                for (int j = 0; j < gridHeight; j++)
+                {
+                    // Keeps every cell's particle system at the prefab's scale each frame, so
+                    // changes to the prefab scale carry over.
+                    particles[i * gridHeight + j].transform.localScale = particlePrefab.transform.localScale;
+                }
+            }
+        }
+
+        public void OnInitialized(MeleeAttackAbility initialized)
+        {
+            // Additions and removals are only queued here, because the job may currently be
+            // reading the attack lists.
+            addQueue.Enqueue(initialized);
+        }
+
+        public int GetUpdateOrder()
+        {
+            return -100;
+        }
+        public void OnDisposed(MeleeAttackAbility disposed)
+        {
+            removeQueue.Enqueue(disposed);
+        }
+
+        public int GetLifetimeOrder()
+        {
+            return 300;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using CerealDevelopment.LifetimeManagement;
+using CerealDevelopment.UnitFramework;
+using CerealDevelopment.VolumetricEntities.Tasks;
+using GameWorld.Characters;
+using GameWorld.Characters.Tasks;
+using Team;
+using UI;
+using UnityEngine.UI;
+using Utils.Extensions;
+
+namespace Gameplay.CoreLoop
+{
+/// <summary>
+/// Watches item resources as they are created and disposed, and pairs each one with a click
+/// handler.
+/// </summary>
+public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>
+{
+	void ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>.OnInitialized(global::GameWorld.Characters.ItemResourceAbility initialized)
+	{
+	}
+
+	private void OnClicked(PointerClickReceiver obj)
+	{
+	}
+
+	void ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>.OnDisposed(global::GameWorld.Characters.ItemResourceAbility disposed)
+	{
+	}
+
+	/// <summary>
+	/// Marker used for click handlers on resources.
+	/// </summary>
+	public CollectResourceClickHandler toBuildMarker;
+	/// <summary>
+	/// One handler per resource. A key must be removed when its resource is disposed, or a stale
+	/// entry stays behind.
+	/// </summary>
+	public Dictionary<global::GameWorld.Characters.ItemResourceAbility, CollectResourceClickHandler> pairs;
+}
+}

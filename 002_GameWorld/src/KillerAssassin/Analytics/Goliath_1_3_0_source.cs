@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using CerealDevelopment.LifetimeManagement;
+using CerealDevelopment.TimeManagement;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace KillerAssassin.Analytics
+{
+	public class FacebookWrapper : MonoBehaviour
+	{
+	}
+}
+
+namespace I2.Loc
+{
+	public static class I2LocalizationExtensions
+	{
+	}
+}
+
+namespace Packages.UIController
+{
+	/// <summary>
+	/// Animator state whose timeScale is exposed through ITimeScaleModifier; the property only
+	/// reads the serialized field, so edits in the inspector take effect without other changes.
+	/// </summary>
+	public class TimeScaleNode : StateMachineBehaviour, ITimeScaleModifier
+	{
+		public float timeScale;
+
+		public float TimeScale
+		{
+			get
+			{
+				return timeScale;
+			}
+		}
+	}
+
+	[CreateAssetMenu]
+	public class UICanvasType : ScriptableObject
+	{
+	}
+
+	/// <summary>
+	/// Animator state tied to a panel by panelName, a string that must match exactly.
+	/// </summary>
+	public class UINode : StateMachineBehaviour
+	{
+		public string panelName;
+
+		public List<string> dontResetTriggersList;
+	}
+
+	/// <summary>
+	/// State starts as Undefined, so it differs from both IsOpen and IsClosed until the panel is
+	/// first opened or closed.
+	/// </summary>
+	public class UIPanel : LifetimeMonoBehaviour, IInitializableUI
+	{
+		public enum State
+		{
+			Undefined = 0,
+			IsOpen = 1,
+			IsClosed = 2
+		}
+
+		public enum AnimationType
+		{
+			None = 0,
+			Left = 1,
+			Right = 2,
+			Top = 3,
+			Down = 4,
+			Middle = 5
+		}
+
+		public List<IRevealAnimator> revealAnimators;
+
+		public List<IHideAnimator> hideAnimators;
+
+		private List<IRevealAnimator> awaitRevealAnimators;
+
+		private List<IHideAnimator> awaitHideAnimators;
+
+		public State state;
+
+		public bool registerInStack;
+
+		public bool isAdditive;
+
+		public bool hidePrevious;
+
+		public List<UIPanel> hidePanels;
+
+		public bool canvasEnable;
+
+		private RectTransform rect;
+
+		public bool lockSibling;
+
+		public bool useAlpha;
+
+		public float animationTime;
+
+		public AnimationType onOpen;
+
+		public AnimationType onClose;
+
+		public UIPanel parent;
+
+		public RectTransform canvasRect;
+
+		public bool rebuildLayoutOnEnable;
+
+		private Sequence animationSequence;
+
+		private Coroutine animationCoroutine;
+
+		public event Action<UIPanel> Revealed;
+
+		public event Action<UIPanel> Closed;
+	}
+
+	/// <summary>
+	/// The RequireComponent attribute makes Unity add a Button alongside this component, so the
+	/// button field has a component to refer to.
+	/// </summary>
+	[RequireComponent(typeof(Button))]
+	public class UIPanelButton : MonoBehaviour
+	{
+		[HideInInspector]
+		public string openPanelName;
+
+		[HideInInspector]
+		public Button button;
+
+		[HideInInspector]
+		public UIStateController uiStateController;
+
+		private bool isActive;
+
+		public bool lockAutoActivate;
+
+		public AudioClip onClickSFX;
+	}
+}

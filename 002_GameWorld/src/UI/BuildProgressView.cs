@@ -1,0 +1,55 @@
+using CerealDevelopment.LifetimeManagement;
+using CerealDevelopment.TimeManagement;
+using GameWorld.Characters;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI
+{
+    public class BuildProgressView : LifetimeMonoBehaviour, IUpdatable, IUnityComponent
+    {
+        public Image fillImage;
+        public BuildAbility buildAbility;
+
+        Camera camera;
+
+        protected override void Initialize() 
+        {
+            camera = Camera.main;
+        }
+
+        void OnEnable()
+        {
+        }
+
+        void OnDisable()
+        {
+        }
+
+        void IUpdatable.Update()
+        {
+            // With the ability gone, the bar has nothing to follow and removes itself.
+            if (buildAbility == null) 
+            {
+                Destroy(gameObject);
+                return; 
+            }
+            // The anchor is 8 world units above the builder, then raised a further 130 screen
+            // pixels.
+            transform.position = camera.WorldToScreenPoint(buildAbility.transform.position
+                + Vector3.up * 8) + Vector3.up * 130;
+            fillImage.fillAmount = buildAbility.progress;
+
+            // At full progress the bar is only hidden, not destroyed.
+            if (buildAbility.progress >= 1)
+            { 
+                gameObject.SetActive(false);
+            }
+        }
+
+        int IUnityComponent.GetInstanceID()
+        {
+            return GetInstanceID();
+        }
+    }
+}
