@@ -47,7 +47,7 @@ namespace Packages.Tools {
             // Edit-mode Awake skips registration and texture creation, so outside play mode no
             // texture is built here.
             if(Application.isPlaying) {
-                ApplicationCore.core.timeCtrl.AddNewcomer(this); 
+                Context.Updator.AddUpdatable(this);
                 SetupRenderTexture();
             }
         }
@@ -78,7 +78,7 @@ namespace Packages.Tools {
                 vrUsage = VRTextureUsage.None,
                 antiAliasing = antialiasing
             };
-            // Stores the unscaled size so CustomUpdate compares against the screen and not the
+            // Stores the unscaled size so OnUpdate compares against the screen and not the
             // texture.
             screenSize.x = ApplicationCore.current.screenSize.width;
             screenSize.y = ApplicationCore.current.screenSize.height;
@@ -108,13 +108,13 @@ namespace Packages.Tools {
             SetupRenderTexture();
         }
 
-        void IUpdatable.CustomUpdate() {
+        void IUpdatable.OnUpdate() {
             if(screenSize.x != ApplicationCore.current.screenSize.width || screenSize.y != ApplicationCore.current.screenSize.height) {
                 SetupRenderTexture();
             }
         }
 
-        int IUpdatable.CallOrder() {
+        int IUpdatable.GetUpdateOrder() {
             // The largest call order, so resize checks run after other updatables in a frame.
             return int.MaxValue;
         }

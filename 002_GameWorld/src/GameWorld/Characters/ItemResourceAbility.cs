@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using CerealDevelopment.UnitFramework;
 using Characters.Model;
-using Facebook.Unity;
 using GameServices.Market;
 using GameServices.Synchronization;
 using GameWorld.Items;

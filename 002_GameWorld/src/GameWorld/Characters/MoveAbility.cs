@@ -1,7 +1,6 @@
 using CerealDevelopment.UnitFramework;
 using GameServices.Market;
 using UnityEngine;
-using UnityEngine.Animations;
 
 namespace GameWorld.Characters
 {
