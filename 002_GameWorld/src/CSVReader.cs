@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
-using GameWorld.Weapons;
 using GameWorld.Characters;
 using System;
 

@@ -109,7 +109,7 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
 
                 if (Instance == null) yield break;
                 
-                Disposable += () => www.Dispose();
+                Lifetime.Decommissioned += () => www.Dispose();
                 
                 if (string.IsNullOrEmpty(www.error)) {
                     connectionRetries = 0;

@@ -1,9 +1,6 @@
 using System.Runtime.CompilerServices;
 using CerealDevelopment.LifetimeManagement;
-using CerealDevelopment.VolumetricEntities.Characters;
-using GameWorld.SaveSystem;
 using UnityEngine;
-using Utils.SaveSystem;
 
 namespace GameWorld
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.TimeManagement;
-using GameWorld.Cats;
 using UnityEngine;
 
 namespace GameWorld

@@ -2,8 +2,6 @@ using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.TimeManagement;
 using CerealDevelopment.UnitFramework;
 using GameWorld.Characters;
-using GameWorld.Gameplay;
-using GameWorld.Gameplay.Input;
 using GameWorld.Islands;
 using GameWorld.Items;
 using UnityEngine;

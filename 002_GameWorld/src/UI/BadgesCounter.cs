@@ -1,6 +1,5 @@
 using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.TimeManagement;
-using Gameplay.Financy;
 using Gameplay.Meta;
 using UnityEngine;
 using UnityEngine.UI;

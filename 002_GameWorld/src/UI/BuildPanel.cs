@@ -4,7 +4,6 @@ using GameWorld.Characters;
 using GameWorld.Characters.Tasks;
 using GameWorld.Islands;
 using GameWorld.Items;
-using Units;
 using UnityEngine;
 
 namespace UI

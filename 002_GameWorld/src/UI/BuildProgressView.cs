@@ -26,7 +26,7 @@ namespace UI
         {
         }
 
-        void IUpdatable.Update()
+        void IUpdatable.OnUpdate()
         {
             // With the ability gone, the bar has nothing to follow and removes itself.
             if (buildAbility == null) 

@@ -17,7 +17,7 @@ namespace UI
             drag = eventData.delta;
         }
 
-        void ILateUpdatable.LateUpdate()
+        void ILateUpdatable.OnLateUpdate()
         {
             drag = Vector2.zero;
         }

@@ -65,8 +65,8 @@ namespace GameWorld.Characters
 			jobHandle.Complete();
 		}
 
-		int IUpdatable.Order => 0;
-		void IUpdatable.Update()
+		int IUpdatable.GetUpdateOrder() => 0;
+		void IUpdatable.OnUpdate()
 		{
 			jobHandle.Complete();
 

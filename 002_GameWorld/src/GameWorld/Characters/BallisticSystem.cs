@@ -46,7 +46,7 @@ namespace GameWorld.Characters
 			ballisticDamage.Clear();
 		}
 
-		void ILifetimePerceiver<Ballistic>.HandleInitialized(Ballistic initialized)
+		void ILifetimePerceiver<Ballistic>.OnInitialized(Ballistic initialized)
 		{
 			ballisticList.Add(initialized);
 			transformAccess.Add(initialized.transform);
@@ -57,7 +57,7 @@ namespace GameWorld.Characters
 		/// Swap-removal mirrors the native buffers, keeping the managed list, transforms and data
 		/// aligned slot for slot.
 		/// </summary>
-		void ILifetimePerceiver<Ballistic>.HandleDisposed(Ballistic disposed)
+		void ILifetimePerceiver<Ballistic>.OnDisposed(Ballistic disposed)
 		{
 			for(int i = 0; i < ballisticList.Count; i++)
 			{
@@ -73,12 +73,12 @@ namespace GameWorld.Characters
 			}
 		}
 
-		void ILifetimePerceiver<CharacterSystem>.HandleInitialized(CharacterSystem initialized)
+		void ILifetimePerceiver<CharacterSystem>.OnInitialized(CharacterSystem initialized)
 		{
 			characterSystem = initialized;
 		}
 
-		void ILifetimePerceiver<CharacterSystem>.HandleDisposed(CharacterSystem disposed)
+		void ILifetimePerceiver<CharacterSystem>.OnDisposed(CharacterSystem disposed)
 		{
 			if(characterSystem == disposed)
 			{
@@ -86,8 +86,8 @@ namespace GameWorld.Characters
 			}
 		}
 
-		int IUpdatable.Order => 0;
-		void IUpdatable.Update()
+		int IUpdatable.GetUpdateOrder() => 0;
+		void IUpdatable.OnUpdate()
 		{
 			float deltaTime = Time.deltaTime;
 			// Iterating backwards lets swap-removal move only already-visited entries into the

@@ -92,13 +92,13 @@ namespace GameWorld.Characters
 			disposeOnCurrentFrame.Clear();
 		}
 
-		void ILifetimePerceiver<ICollectionDependency>.HandleInitialized(ICollectionDependency initialized)
+		void ILifetimePerceiver<ICollectionDependency>.OnInitialized(ICollectionDependency initialized)
 		{
 			dependencies.Add(initialized);
 			initialized.AddLifetimeDependency(this);
 		}
 
-		void ILifetimePerceiver<ICollectionDependency>.HandleDisposed(ICollectionDependency disposed)
+		void ILifetimePerceiver<ICollectionDependency>.OnDisposed(ICollectionDependency disposed)
 		{
 			// Jobs of a departing dependency are completed before it stops being tracked.
 			disposed.CompleteJobs();
@@ -126,7 +126,7 @@ namespace GameWorld.Characters
 			character.AddLifetimeDependency(this);
 		}
 
-		void ILifetimePerceiver<Character>.HandleInitialized(Character initialized)
+		void ILifetimePerceiver<Character>.OnInitialized(Character initialized)
 		{
 			needsUpdate = true;
 			int characterIndex;
@@ -154,7 +154,7 @@ namespace GameWorld.Characters
 			previousRotations.Add(default);
 		}
 
-		void ILifetimePerceiver<Character>.HandleDisposed(Character disposed)
+		void ILifetimePerceiver<Character>.OnDisposed(Character disposed)
 		{
 			needsUpdate = true;
 			// The slot keeps its transform and list entry; only the flag marks it unused, so every
@@ -165,7 +165,7 @@ namespace GameWorld.Characters
 			disposed.Index = -1;
 		}
 
-		void ILateUpdatable.LateUpdate()
+		void ILateUpdatable.OnLateUpdate()
 		{
 			// Snapshots live for one extra frame so jobs scheduled by other systems during the
 			// frame can still read them; disposal happens on the second LateUpdate after creation.
@@ -181,9 +181,9 @@ namespace GameWorld.Characters
 		/// <summary>
 		/// Runs before the damage systems at order 0 so they read this frame's snapshots.
 		/// </summary>
-		int IUpdatable.Order => -2;
+		int IUpdatable.GetUpdateOrder() => -2;
 
-		void IUpdatable.Update()
+		void IUpdatable.OnUpdate()
 		{
 			float deltaTime = Time.deltaTime;
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using CerealDevelopment.UnitFramework;
-using Characters.Model;
-using GameServices.Market;
-using GameServices.Synchronization;
 using GameWorld.Items;
 using UnityEngine;
+using CerealDevelopment.TimeManagement;
 
 namespace GameWorld.Characters
 {
@@ -41,11 +39,11 @@ namespace GameWorld.Characters
             // renderers; calling this again restarts the animation from time zero.
             if(this.markTargetedCoroutine!=null)
             {
-                GameManager.instanse.manager.StopCoroutine(markTargetedCoroutine);
+                Context.Updator.StopCoroutine(markTargetedCoroutine);
             }
             // The coroutine runs on the game manager's behaviour, so it keeps running even if this
             // ability's own object is disabled.
-            this.markTargetedCoroutine = GameManager.instanse.manager.StartCoroutine(MarkTargetedCoroutine());
+            this.markTargetedCoroutine = Context.Updator.StartCoroutine(MarkTargetedCoroutine());
         }
 
         private IEnumerator MarkTargetedCoroutine()

@@ -1,6 +1,5 @@
 using System;
 using CerealDevelopment.UnitFramework;
-using GameServices.Synchronization;
 using UnityEngine;
 
 namespace GameWorld.Characters

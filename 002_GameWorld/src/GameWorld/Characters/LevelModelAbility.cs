@@ -1,5 +1,4 @@
 using CerealDevelopment.UnitFramework;
-using GameServices.Synchronization;
 using UnityEngine;
 
 namespace GameWorld.Characters

@@ -1,5 +1,4 @@
 using CerealDevelopment.UnitFramework;
-using GameServices.Market;
 using UnityEngine;
 
 namespace GameWorld.Characters

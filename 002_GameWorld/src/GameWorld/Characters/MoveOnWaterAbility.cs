@@ -3,6 +3,7 @@ using CerealDevelopment.UnitFramework;
 using Pathfinding;
 using System.Collections;
 using UnityEngine;
+using CerealDevelopment.TimeManagement;
 namespace GameWorld.Characters
 {
 	public class MoveOnWaterAbility : Ability<Character>, IPassiveAbility, IAbility<Character>, IAbilityBase, ILifetime
@@ -55,14 +56,14 @@ namespace GameWorld.Characters
 
 		protected override void OnActivated()
 		{
-			actCoroutine = GameMaster.Instance.StartCoroutine(ActCoroutine());
+			actCoroutine = Context.Updator.StartCoroutine(ActCoroutine());
 		}
 
 		protected override void OnDeactivated()
 		{
 			if (actCoroutine != null)
 			{
-				GameMaster.Instance.StopCoroutine(actCoroutine);
+				Context.Updator.StopCoroutine(actCoroutine);
 			}
 		}
 
@@ -88,7 +89,7 @@ namespace GameWorld.Characters
 				while (!Mathf.Approximately(ability.transform.position.y, waterY))
 				{
 					ability.transform.position = Vector3.MoveTowards(ability.transform.position, new Vector3(ability.transform.position.x, waterY, ability.transform.position.z), waterSpeed * Time.deltaTime);
-					yield return Pool.waitForEndOfFrame;
+					yield return new WaitForEndOfFrame();
 				}
 				verticalJumpAbility.deactivatedObstacle.enabled = true;
 				State = MoveState.InWater;
@@ -102,7 +103,7 @@ namespace GameWorld.Characters
 				IsInWater = true;
 				if (actCoroutine != null)
 				{
-					GameMaster.Instance.StopCoroutine(actCoroutine);
+					Context.Updator.StopCoroutine(actCoroutine);
 				}
 			}
 			else
@@ -117,7 +118,7 @@ namespace GameWorld.Characters
 				while (!Mathf.Approximately(ability.transform.position.y, groundY))
 				{
 					ability.transform.position = Vector3.MoveTowards(ability.transform.position, new Vector3(ability.transform.position.x, groundY, ability.transform.position.z), groundSpeed * Time.deltaTime);
-					yield return Pool.waitForEndOfFrame;
+					yield return new WaitForEndOfFrame();
 				}
 				verticalJumpAbility.deactivatedObstacle.enabled = true;
 				State = MoveState.Grounded;

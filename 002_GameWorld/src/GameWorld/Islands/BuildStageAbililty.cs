@@ -1,7 +1,4 @@
-using GameWorld.Buildings;
 using GameWorld.Characters;
-using Minigames.Ace;
-using Minigames.RhythmHit;
 using UnityEngine;
 using Gameplay.CoreLoop;
 

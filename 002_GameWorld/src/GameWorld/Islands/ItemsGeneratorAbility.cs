@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.UnitFramework;
-using ExternMonos.TimeManagment;
 using GameWorld.Characters;
 using UnityEngine;
 
 namespace GameWorld.Islands
 {
-    public partial class ItemsGeneratorAbility : Ability<Island>, IPassiveAbility, ILifetimeObserver<ItemResourceAbility>
+    public partial class ItemsGeneratorAbility : Ability<Island>, IPassiveAbility, ILifetimePerceiver<ItemResourceAbility>
     {
         [SerializeField] private ItemResourceAbility resourcePrefab;
         [SerializeField] private Vector2 randomGenerationRadius;
@@ -32,7 +31,7 @@ namespace GameWorld.Islands
         {
             // Also spawns once when the island's lifetime is decommissioned.
             Owner.Lifetime.Decommissioned += Generate;
-            moveTargetsCoroutine = Owner.Host.StartCoroutine(MoveTargetsCoroutine());
+            moveTargetsCoroutine = Owner.StartCoroutine(MoveTargetsCoroutine());
             // The first spawn waits a random delay between x and y seconds, e.g. 2 to 5.
             generationTimer = UnityEngine.Random.Range(randomGenerationDelay.x, randomGenerationDelay.y);
             camera = Camera.main;
@@ -41,7 +40,7 @@ namespace GameWorld.Islands
         protected override void OnDeactivated()
         {
             Owner.Lifetime.Decommissioned -= Generate;
-            Owner.Host.StopCoroutine(moveTargetsCoroutine);
+            Owner.StopCoroutine(moveTargetsCoroutine);
         }
 
         private Coroutine moveTargetsCoroutine;
@@ -60,7 +59,7 @@ namespace GameWorld.Islands
                     generationTimer = UnityEngine.Random.Range(randomGenerationDelay.x, randomGenerationDelay.y);
                 }
 
-                generationTimer -= TimeHandler.DeltaTime;
+                generationTimer -= Time.deltaTime;
             }
         }
 
@@ -88,8 +87,8 @@ namespace GameWorld.Islands
         /// </summary>
         private void OnCollected(ItemResourceAbility collected) => targetPositions.Remove(collected.Owner.transform.position);
 
-        void ILifetimeObserver<ItemResourceAbility>.OnInitialized(ItemResourceAbility initialized) => initialized.Collected += OnCollected;
+        void ILifetimePerceiver<ItemResourceAbility>.OnInitialized(ItemResourceAbility initialized) => initialized.Collected += OnCollected;
 
-        void ILifetimeObserver<ItemResourceAbility>.OnDisposed(ItemResourceAbility disposed) => disposed.Collected -= OnCollected;
+        void ILifetimePerceiver<ItemResourceAbility>.OnDisposed(ItemResourceAbility disposed) => disposed.Collected -= OnCollected;
     }
 }

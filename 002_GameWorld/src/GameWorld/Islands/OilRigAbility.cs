@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using CerealDevelopment.WorldMachine;
 using CerealDevelopment.UnitFramework;
 
 using GameWorld.Characters;
@@ -47,7 +46,7 @@ namespace GameWorld.Islands
 			CreateIncomeFlow(this);
 		}
 
-		private void Tick()
+		void IPassiveAbility.PassiveUpdate()
 		{
 			// The timer runs below zero before paying out, and every idle flow adds a full
 			// cooldown, so two idle flows both pay and push the next payout two cooldowns away.

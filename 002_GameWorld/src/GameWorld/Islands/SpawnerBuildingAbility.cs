@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using CerealDevelopment.UnitFramework;
-using CerealDevelopment.WorldMachine;
 
 using GameWorld.Characters;
 
@@ -81,7 +80,7 @@ namespace GameWorld.Islands
 			Changed -= OnChanged;
 		}
 
-		private void Tick()
+		void IPassiveAbility.PassiveUpdate()
 		{
 			if (this.characterPrefab)
 			{

@@ -18,7 +18,7 @@ namespace GameWorld.Islands
 			timer = duration;
 		}
 
-		private void Tick()
+		void IPassiveAbility.PassiveUpdate()
 		{
 			if (IsComplete == false)
 			{

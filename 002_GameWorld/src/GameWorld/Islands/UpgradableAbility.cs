@@ -4,7 +4,6 @@ using CerealDevelopment.UnitFramework;
 using UnityEngine;
 
 using GameWorld.Characters;
-using GameWorld.Inventories;
 
 namespace GameWorld.Islands
 {

@@ -98,7 +98,7 @@ namespace GameWorld.NPCs
 
         private void OnEnable()
         {
-            GameTime.UpdateOperations.Add(this);
+            Context.Updator.AddUpdatable(this);
             // Returns without scheduling when there are no NPCs or no characters yet; OnUpdate
             // retries every frame.
             ScheduleJob();
@@ -107,7 +107,7 @@ namespace GameWorld.NPCs
         private void OnDisable()
         {
             CompleteJob();
-            GameTime.UpdateOperations.Remove(this);
+            Context.Updator.RemoveUpdatable(this);
         }
 
         /// <summary>

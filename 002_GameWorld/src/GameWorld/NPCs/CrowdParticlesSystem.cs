@@ -157,13 +157,13 @@ namespace GameWorld.NPCs
         }
         void OnEnable()
         {
-            GameTime.UpdateOperations.Add(this);
+            Context.Updator.AddUpdatable(this);
         }
 
         void OnDisable()
         {
             jobHandle.Complete();
-            GameTime.UpdateOperations.Remove(this);
+            Context.Updator.RemoveUpdatable(this);
         }
 
         public void OnUpdate()

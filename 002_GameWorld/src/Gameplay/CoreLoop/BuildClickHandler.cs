@@ -3,7 +3,6 @@ namespace Gameplay.CoreLoop {
     using GameWorld.Characters;
     using GameWorld.Characters.Tasks;
     using GameWorld.Islands;
-    using GameWorld.Module;
     using UI;
     using UnityEngine;
 

@@ -6,7 +6,6 @@ using Cinemachine;
 using GameWorld.Islands;
 using UI;
 using UnityEngine;
-using Utils.Extensions;
 
 namespace Gameplay.CoreLoop
 {
@@ -44,7 +43,7 @@ public class CameraLook : Ability<GameCycle>, IPassiveAbility, ILateUpdatable, I
 	{
 	}
 
-	void IPassiveAbility.UpdatePassive()
+	void IPassiveAbility.PassiveUpdate()
 	{
 	}
 

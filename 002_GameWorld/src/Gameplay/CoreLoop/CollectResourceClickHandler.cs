@@ -2,12 +2,10 @@ using System;
 using System.Runtime.CompilerServices;
 using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.UnitFramework;
-using CerealDevelopment.VolumetricEntities.Tasks;
 using GameWorld.Characters;
 using GameWorld.Characters.Tasks;
 using UI;
 using UnityEngine;
-using Utils.Extensions;
 
 namespace Gameplay.CoreLoop
 {

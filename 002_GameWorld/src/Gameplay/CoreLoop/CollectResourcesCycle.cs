@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.UnitFramework;
-using CerealDevelopment.VolumetricEntities.Tasks;
 using GameWorld.Characters;
 using GameWorld.Characters.Tasks;
-using Team;
 using UI;
 using UnityEngine.UI;
-using Utils.Extensions;
 
 namespace Gameplay.CoreLoop
 {

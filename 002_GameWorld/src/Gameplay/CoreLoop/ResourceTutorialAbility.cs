@@ -5,9 +5,7 @@ using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.UnitFramework;
 using Cinemachine;
 using UI;
-using UI.View;
 using UnityEngine;
-using Utils.Extensions;
 
 namespace Gameplay.CoreLoop
 {
@@ -51,7 +49,7 @@ public class ResourceTutorialAbility : Ability<GameCycle>, IPassiveAbility
 	{
 	}
 
-	void IPassiveAbility.UpdatePassive()
+	void IPassiveAbility.PassiveUpdate()
 	{
 	}
 
