@@ -33,10 +33,10 @@ public static class DrawArrow {
         // points back toward the start, splayed by that angle.
         Vector3 right = Quaternion.LookRotation(direction) * Quaternion.Euler(180 + arrowHeadAngle, 0, 0) * Vector3.forward;
         Vector3 left = Quaternion.LookRotation(direction) * Quaternion.Euler(180 - arrowHeadAngle, 0, 0) * Vector3.forward;
-        // The up and down legs tilt about the z axis instead of x, giving a four-legged head
+        // The up and down legs tilt about the y axis instead of x, giving a four-legged head
         // around the tip.
-        Vector3 up = Quaternion.LookRotation(direction) * Quaternion.Euler(180, 0, -arrowHeadAngle) * Vector3.forward;
-        Vector3 down = Quaternion.LookRotation(direction) * Quaternion.Euler(180, 0, arrowHeadAngle) * Vector3.forward;
+        Vector3 up = Quaternion.LookRotation(direction) * Quaternion.Euler(180, -arrowHeadAngle, 0) * Vector3.forward;
+        Vector3 down = Quaternion.LookRotation(direction) * Quaternion.Euler(180, arrowHeadAngle, 0) * Vector3.forward;
         // The shaft length equals the magnitude of direction, so a unit vector draws a one-unit
         // arrow.
         Gizmos.DrawRay(pos, direction);
@@ -73,8 +73,8 @@ public static class DrawArrow {
         // through shared state.
         Vector3 right = Quaternion.LookRotation(direction) * Quaternion.Euler(180 + arrowHeadAngle, 0, 0) * Vector3.forward;
         Vector3 left = Quaternion.LookRotation(direction) * Quaternion.Euler(180 - arrowHeadAngle, 0, 0) * Vector3.forward;
-        Vector3 up = Quaternion.LookRotation(direction) * Quaternion.Euler(180, 0, -arrowHeadAngle) * Vector3.forward;
-        Vector3 down = Quaternion.LookRotation(direction) * Quaternion.Euler(180, 0, arrowHeadAngle) * Vector3.forward;
+        Vector3 up = Quaternion.LookRotation(direction) * Quaternion.Euler(180, -arrowHeadAngle, 0) * Vector3.forward;
+        Vector3 down = Quaternion.LookRotation(direction) * Quaternion.Euler(180, arrowHeadAngle, 0) * Vector3.forward;
 
         // Debug rays show in the Scene view and do not need OnDrawGizmos, so this can be called
         // from any update.
