@@ -91,6 +91,30 @@ namespace UnityEngine
                         field.SetValue(target, CopyValue(field.GetValue(source), map, field.GetValue(target)));
         }
 
+        /// <summary>
+        /// As the engine's serializer does for a new object: every serialized field left null gets
+        /// an empty value (string, array, list, serializable class); object references stay null.
+        /// </summary>
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            for (var type = target.GetType(); depth < 8 && type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject) && type != typeof(object); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerialized(field) && field.GetValue(target) == null)
+                    {
+                        var fieldType = field.FieldType;
+                        object value = fieldType == typeof(string) ? ""
+                            : fieldType.IsArray ? Array.CreateInstance(fieldType.GetElementType(), 0)
+                            : fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(fieldType)
+                            : !typeof(Object).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && fieldType.IsDefined(typeof(SerializableAttribute), false) ? Create(fieldType)
+                            : null;
+                        if (value == null)
+                            continue;
+                        field.SetValue(target, value);
+                        if (!(value is string) && !(value is IList))
+                            FillDefaults(value, depth + 1);
+                    }
+        }
+
         private static bool IsSerialized(FieldInfo field) =>
             (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly
             && !typeof(Delegate).IsAssignableFrom(field.FieldType);

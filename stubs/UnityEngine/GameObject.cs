@@ -53,6 +53,7 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type))
                 return transformComponent.Replace(type);
             var component = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillDefaults(component);
             Attach(component);
             if (activeInHierarchy)
                 EngineLoop.Awaken(component);

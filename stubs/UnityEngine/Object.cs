@@ -81,6 +81,7 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject
         {
             var instance = (T)Activator.CreateInstance(typeof(T), true);
+            Cloner.FillDefaults(instance);
             instance.name = typeof(T).Name;
             Messages.Send(instance, "Awake");
             Messages.Send(instance, "OnEnable");
