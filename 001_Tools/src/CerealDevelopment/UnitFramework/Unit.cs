@@ -67,6 +67,25 @@ namespace CerealDevelopment.UnitFramework
                 ability.IsActive = false;
         }
 
+        /// <summary>
+        /// The unit's object going on or off changes whether its abilities are active.
+        /// </summary>
+        protected override void Enable()
+        {
+            RefreshAbilities();
+        }
+
+        protected override void Disable()
+        {
+            RefreshAbilities();
+        }
+
+        private void RefreshAbilities()
+        {
+            foreach (var ability in abilities.Cast<Ability<T>>().ToArray())
+                ability.Refresh();
+        }
+
         internal override void Starting()
         {
             if (!BeginInitialize())
@@ -75,8 +94,7 @@ namespace CerealDevelopment.UnitFramework
             Perception.Announce(this);
             foreach (var ability in ready)
                 Perception.Announce(ability);
-            foreach (var ability in abilities.Cast<Ability<T>>().ToArray())
-                ability.Refresh();
+            RefreshAbilities();
             Initialized?.Invoke(this);
         }
     }
