@@ -24,6 +24,30 @@ namespace GameWorld.Characters
         /// Raised with this Ballistic so a handler can tell which projectile landed.
         /// </summary>
         public event Action<Ballistic> OnHit;
+
+        /// <summary>
+        /// Landed: the projectile stands on its target position.
+        /// </summary>
+        public bool IsDone => transform.position == targetPosition;
+
+        /// <summary>
+        /// The flight lasts animationDuration plus durationPerMeter for each meter from start to
+        /// target; the arc rises ballisticUpPerMeter per meter, kept between the min and max.
+        /// </summary>
+        public BallisticSystem.BallisticData Data
+        {
+            get
+            {
+                float distance = Vector3.Distance(startPosition, targetPosition);
+                return new BallisticSystem.BallisticData
+                {
+                    targetPosition = targetPosition,
+                    startPosition = startPosition,
+                    animationDuration = animationDuration + distance * durationPerMeter,
+                    maxBallisticUp = Mathf.Clamp(distance * ballisticUpPerMeter, minBallisticUp, maxBallisticUp)
+                };
+            }
+        }
     }
 
 }

@@ -137,7 +137,7 @@ namespace GameWorld.Characters
 				characterIndex = emptyIndexes[^1];
 				emptyIndexes.RemoveAtSwapBack(emptyIndexes.Length - 1);
 				existingCharacters[characterIndex] = true;
-				characterTransforms[characterIndex] = initialized.Transform;
+				characterTransforms[characterIndex] = initialized.transform;
 				characters[characterIndex] = initialized;
 				initialized.Index = characterIndex;
 				return;
@@ -145,7 +145,7 @@ namespace GameWorld.Characters
 			// New slots extend every parallel buffer together so all keep the same length.
 			characterIndex = existingCharacters.Length;
 			initialized.Index = characterIndex;
-			characterTransforms.Add(initialized.Transform);
+			characterTransforms.Add(initialized.transform);
 			characters.Add(initialized);
 			existingCharacters.Add(true);
 			previousPositions.Add(default);

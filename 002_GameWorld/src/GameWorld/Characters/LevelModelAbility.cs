@@ -9,7 +9,7 @@ namespace GameWorld.Characters
         private LevelAbility levelAbility;
         protected override void OnActivated()
         {
-            this.levelAbility = entity.GetAbility<LevelAbility>();
+            this.levelAbility = Owner.GetAbility<LevelAbility>();
 
             // Applies the current level right away so the right model shows before any change
             // event arrives.

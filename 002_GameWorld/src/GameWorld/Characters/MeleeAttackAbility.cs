@@ -24,6 +24,12 @@ namespace GameWorld.Characters
         [SerializeField]
         private List<CharactersGroup> agressableCharacters;
 
+        /// <summary>
+        /// Raised with the ability when it is activated, and when it is disposed.
+        /// </summary>
+        public static event System.Action<MeleeAttackAbility> added;
+        public static event System.Action<MeleeAttackAbility> disposed;
+
         public float Damage { get => damage; set => damage = value; }
         public float AttackRate { get => attackRate; set => attackRate = value; }
 
@@ -47,26 +53,35 @@ namespace GameWorld.Characters
         /// </summary>
         Vector3 INavigationTargeter.CalculateNavigationTarget()
         {
-            return this.target.Transform.position;
+            return this.target.transform.position;
         }
 
         protected override void Construct()
         {
-            // Cached once at construction, so components added to the entity later are not picked
+            // Cached once at construction, so components added to the owner later are not picked
             // up.
-            this.navMeshAgent = this.entity.GetAbility<NavMeshAgent>();
-            this.animatorAbility = this.entity.GetAbility<AnimatorAbility>();
+            this.navMeshAgent = this.Owner.GetAbility<NavMeshAgent>();
+            this.animatorAbility = this.Owner.GetAbility<AnimatorAbility>();
             this.HasNavigationTarget = false;
         }
 
         protected override void Dispose()
         {
             base.Dispose();
+            disposed?.Invoke(this);
+            IAgressiveAbility.RaiseDisposed(this);
+        }
+
+        protected override void OnActivated()
+        {
+            added?.Invoke(this);
+            IAgressiveAbility.RaiseAdded(this);
         }
 
         protected override void OnDeactivated()
         {
             this.state = AbilityState.None;
+            IAgressiveAbility.RaiseRemoved(this);
         }
 
         /// <summary>

@@ -11,9 +11,9 @@ namespace GameWorld.Characters
         public Vector3 targetPosition;
 
         /// <summary>
-        /// Resolved on each access from the entity's main object rather than cached.
+        /// Resolved on each access from the owner's object rather than cached.
         /// </summary>
-        public Transform Transform => this.entity.MainGameObject.transform;
+        public Transform Transform => this.Owner.transform;
 
         public float slowdownDistance;
         public CharacterAnimationType runAnimation;

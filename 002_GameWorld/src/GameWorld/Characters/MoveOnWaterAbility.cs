@@ -50,8 +50,8 @@ namespace GameWorld.Characters
 
 		protected override void Construct()
 		{
-			move = ability.GetComponent<PathMoveAbility>();
-			aiPath = ability.GetComponent<AIPath>();
+			move = Owner.GetComponent<PathMoveAbility>();
+			aiPath = Owner.GetComponent<AIPath>();
 		}
 
 		protected override void OnActivated()
@@ -73,7 +73,7 @@ namespace GameWorld.Characters
 		/// </summary>
 		private IEnumerator ActCoroutine()
 		{
-			Animator animator = ability.GetComponentInChildren<Animator>();
+			Animator animator = Owner.GetComponentInChildren<Animator>();
 			PathMoveAbility verticalJumpAbility = move;
 			IsInWater = false;
 			if (State == MoveState.JumpToWater)
@@ -86,15 +86,15 @@ namespace GameWorld.Characters
 				// Mathf.Approximately ends the loop once MoveTowards lands on waterY; MoveTowards
 				// never overshoots, so it cannot skip past the target. At 8 units per second a
 				// 2-unit drop takes about 0.25 s.
-				while (!Mathf.Approximately(ability.transform.position.y, waterY))
+				while (!Mathf.Approximately(Owner.transform.position.y, waterY))
 				{
-					ability.transform.position = Vector3.MoveTowards(ability.transform.position, new Vector3(ability.transform.position.x, waterY, ability.transform.position.z), waterSpeed * Time.deltaTime);
+					Owner.transform.position = Vector3.MoveTowards(Owner.transform.position, new Vector3(Owner.transform.position.x, waterY, Owner.transform.position.z), waterSpeed * Time.deltaTime);
 					yield return new WaitForEndOfFrame();
 				}
 				verticalJumpAbility.deactivatedObstacle.enabled = true;
 				State = MoveState.InWater;
-				ability.ActivateRestricted<MovementImpact>();
-				ability.GetComponentInChildren<ParticleAbility>().PlayParticles("SplashEffect", playOnce: true);
+				Owner.ActivateRestricted<MovementImpact>();
+				Owner.GetComponentInChildren<ParticleAbility>().PlayParticles("SplashEffect", playOnce: true);
 				// Hands control to SetOnIslandAbility in the water; aiPath stopping distance
 				// becomes zero.
 				DeactivateRestricted<MoveOnWaterAbility>();
@@ -115,9 +115,9 @@ namespace GameWorld.Characters
 				verticalJumpAbility.deactivatedObstacle.enabled = false;
 				animator.Play("Jump");
 				float groundSpeed = 8f;
-				while (!Mathf.Approximately(ability.transform.position.y, groundY))
+				while (!Mathf.Approximately(Owner.transform.position.y, groundY))
 				{
-					ability.transform.position = Vector3.MoveTowards(ability.transform.position, new Vector3(ability.transform.position.x, groundY, ability.transform.position.z), groundSpeed * Time.deltaTime);
+					Owner.transform.position = Vector3.MoveTowards(Owner.transform.position, new Vector3(Owner.transform.position.x, groundY, Owner.transform.position.z), groundSpeed * Time.deltaTime);
 					yield return new WaitForEndOfFrame();
 				}
 				verticalJumpAbility.deactivatedObstacle.enabled = true;

@@ -56,7 +56,7 @@ namespace GameWorld.Characters
 		protected override void Initialize()
 		{
 			base.Initialize();
-			animator = ability.GetComponent<AnimatorAbility>() ?? ability.GetComponentInChildren<AnimatorAbility>(includeInactive: true);
+			animator = Owner.GetComponent<AnimatorAbility>() ?? Owner.GetComponentInChildren<AnimatorAbility>(includeInactive: true);
 		}
 
 		protected override void OnActivated()

@@ -81,7 +81,7 @@ namespace GameWorld.Characters
 			}
 		}
 
-		private List<CharactersGroup> AgressableCharacters => agressableCharacters;
+		List<CharactersGroup> IAgressiveAbility.agressableCharacters => agressableCharacters;
 
 		public bool HasNavigationTarget
 		{
@@ -89,7 +89,7 @@ namespace GameWorld.Characters
 			private set;
 		}
 
-		private Character NavigationTarget
+		public Character NavigationTarget
 		{
 			get
 			{
@@ -105,6 +105,14 @@ namespace GameWorld.Characters
 		}
 
 		private bool NavigationHasValidTarget => NavigationTarget != null;
+
+		/// <summary>
+		/// Assumes a target is set; with no target this dereferences null.
+		/// </summary>
+		Vector3 INavigationTargeter.CalculateNavigationTarget()
+		{
+			return target.transform.position;
+		}
 
 		protected override void Construct()
 		{
@@ -123,12 +131,20 @@ namespace GameWorld.Characters
 		{
 			target = null;
 			base.Dispose();
+			IAgressiveAbility.RaiseDisposed(this);
+		}
+
+		protected override void OnActivated()
+		{
+			base.OnActivated();
+			IAgressiveAbility.RaiseAdded(this);
 		}
 
 		protected override void OnDeactivated()
 		{
 			state = AbilityState.None;
 			base.OnDeactivated();
+			IAgressiveAbility.RaiseRemoved(this);
 		}
 	}
 }

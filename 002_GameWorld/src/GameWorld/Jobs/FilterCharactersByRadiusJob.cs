@@ -23,8 +23,8 @@ namespace GameWorld.Jobs
 
         public FilterCharactersByRadiusJob(CharactersGroup group, Vector3 position, float radius) : this()
         {
-            // Groups are matched by Unity instance ID, so groups[i] must hold the same IDs.
-            this.group = group.GetInstanceID();
+            // Groups are matched by CharactersGroup.Index, so groups[i] must hold group indexes.
+            this.group = group.Index;
             this.position = position;
             this.radius = radius;
         }

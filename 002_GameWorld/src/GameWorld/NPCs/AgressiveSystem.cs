@@ -22,21 +22,21 @@ namespace GameWorld.NPCs
 
             // Drops this NPC from the reverse map of its previous target so that target's disposal
             // does not clear it again.
-            if (agressive.target != null && aggressivePairs.TryGetValue(agressive.target.index, out var previousAgressors))
+            if (agressive.NavigationTarget != null && aggressivePairs.TryGetValue(agressive.NavigationTarget.Index, out var previousAgressors))
             {
                 previousAgressors.Remove(agressive);
             }
 
             if (target != null)
             {
-                if (!aggressivePairs.ContainsKey(target.index))
+                if (!aggressivePairs.ContainsKey(target.Index))
                 {
-                    aggressivePairs[target.index] = new List<IAgressiveAbility>();
+                    aggressivePairs[target.Index] = new List<IAgressiveAbility>();
                 }
-                aggressivePairs[target.index].Add(agressive);
+                aggressivePairs[target.Index].Add(agressive);
             }
 
-            agressive.target = target;
+            agressive.NavigationTarget = target;
 
             // Only NPCs registered with a nonzero group mask have an entry in npcDatas; other NPCs
             // keep their target without further searching.
@@ -217,26 +217,26 @@ namespace GameWorld.NPCs
         private struct CharactersGroupID : IEquatable<CharactersGroupID>, IEquatable<int>, IEquatable<CharactersGroup>
 
         {
-            public int instanceID;
+            public int index;
 
             public CharactersGroupID(CharactersGroup charactersGroup)
             {
-                instanceID = charactersGroup.GetInstanceID();
+                index = charactersGroup.Index;
             }
 
             public bool Equals(int other)
             {
-                return instanceID == other;
+                return index == other;
             }
 
             public bool Equals(CharactersGroupID other)
             {
-                return instanceID == other.instanceID;
+                return index == other.index;
             }
 
             public bool Equals(CharactersGroup other)
             {
-                return instanceID == other.GetInstanceID();
+                return index == other.Index;
             }
         }
 
@@ -259,7 +259,7 @@ namespace GameWorld.NPCs
 
         public void OnInitialized(HealthAbility initialized)
         {
-            var targetCharacter = initialized.Character;
+            var targetCharacter = initialized.Owner;
             // Registration is idempotent; a character already present is not added twice.
             if (agressableCharacters.Contains(targetCharacter))
                 return;
@@ -270,12 +270,9 @@ namespace GameWorld.NPCs
             var groupsMask = 0;
             for (var i = 0; i < charactersGroups.Length; i++)
             {
-                foreach (var group in targetCharacter.groups)
+                if (charactersGroups[i].Equals(targetCharacter.Group))
                 {
-                    if (charactersGroups[i].Equals(group))
-                    {
-                        groupsMask |= 1 << i;
-                    }
+                    groupsMask |= 1 << i;
                 }
             }
 
@@ -286,7 +283,7 @@ namespace GameWorld.NPCs
                 agressableCharacters.Add(targetCharacter);
                 characterDatas.Add(new CharacterData
                 {
-                    characterIndex = targetCharacter.index,
+                    characterIndex = targetCharacter.Index,
                     groupsMask = groupsMask
                 });
             }
@@ -312,7 +309,7 @@ namespace GameWorld.NPCs
         {
             CompleteJob();
 
-            var character = disposed.Character;
+            var character = disposed.Owner;
             var characterIndex = agressableCharacters.IndexOf(character);
             if (characterIndex >= 0)
             {
@@ -324,7 +321,7 @@ namespace GameWorld.NPCs
                 characterDatas.RemoveAtSwapBack(characterIndex);
             }
 
-            if (aggressivePairs.TryGetValue(character.index, out var agressors))
+            if (aggressivePairs.TryGetValue(character.Index, out var agressors))
             {
                 // Iterated backwards because SetAgressorTarget removes the NPC from this same
                 // list.
@@ -332,7 +329,7 @@ namespace GameWorld.NPCs
                 {
                     SetAgressorTarget(agressors[i], null);
                 }
-                aggressivePairs.Remove(character.index);
+                aggressivePairs.Remove(character.Index);
             }
         }
 
@@ -347,7 +344,7 @@ namespace GameWorld.NPCs
             var groupsMask = 0;
             for (var i = 0; i < charactersGroups.Length; i++)
             {
-                foreach (var group in initialized.Character.groups)
+                foreach (var group in initialized.agressableCharacters)
                 {
                     if (charactersGroups[i].Equals(group))
                     {
@@ -363,8 +360,8 @@ namespace GameWorld.NPCs
                 npcs.Add(initialized);
                 npcDatas.Add(new NPCData
                 {
-                    needsTarget = initialized.target == null,
-                    characterIndex = initialized.Character.index,
+                    needsTarget = initialized.NavigationTarget == null,
+                    characterIndex = initialized.Owner.Index,
                     groupsMask = groupsMask
                 });
             }

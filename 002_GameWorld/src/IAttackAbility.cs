@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks an ability that deals attacks.
+/// </summary>
+public interface IAttackAbility
+{
+}

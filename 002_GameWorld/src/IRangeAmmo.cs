@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a projectile fired by a ranged attack.
+/// </summary>
+public interface IRangeAmmo
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a type whose instances are engine objects.
+/// </summary>
+public interface IUnityObject
+{
+}
