@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class TransformExtensions
@@ -15,5 +16,16 @@ public static class TransformExtensions
 		transform.eulerAngles = Vector3.zero;
 		// Scale can only be set locally, so with a scaled parent the world scale is not 1.
 		transform.localScale = Vector3.one;		 		
+	}
+
+	/// <summary>
+	/// Up to count transforms picked at random from this transform and those below it.
+	/// </summary>
+	public static List<Transform> SamplePoints(this Transform transform, int count)
+	{
+		var points = new List<Transform>(transform.GetComponentsInChildren<Transform>());
+		while (points.Count > count)
+			points.RemoveAt(Random.Range(0, points.Count));
+		return points;
 	}
 }

@@ -18,5 +18,44 @@ namespace GameWorld.Islands
 		/// </summary>
 		public bool modifyWalkability;
 		public bool walkableIfActive;
+		/// <summary>
+		/// Values of each level, by level.
+		/// </summary>
+		public Dictionary<int, LevelValues> levels = new Dictionary<int, LevelValues>();
+		/// <summary>
+		/// Named as the source when a unit of this building is killed.
+		/// </summary>
+		public UnityEngine.Object gameState;
+
+		/// <summary>
+		/// True once the building shows its last model.
+		/// </summary>
+		public bool Initialized => models.Count > 0 && level >= models.Count - 1;
+
+		public int GetLevel() => level;
+
+		/// <summary>
+		/// Shows the level's model alone and reports the change.
+		/// </summary>
+		internal void SetLevel(int level)
+		{
+			this.level = level;
+			for (var i = 0; i < models.Count; i++)
+				models[i].SetActive(i == level);
+			Changed?.Invoke(this);
+		}
+
+		/// <summary>
+		/// What a level gives the units it makes: for each ability name, its values by name.
+		/// </summary>
+		public class LevelValues
+		{
+			public Dictionary<string, Dictionary<string, float>> abilities = new Dictionary<string, Dictionary<string, float>>();
+
+			/// <summary>
+			/// The ability's values, or null when the level sets none for it.
+			/// </summary>
+			public Dictionary<string, float> GetAbilityValues(string ability) => abilities.TryGetValue(ability, out var values) ? values : null;
+		}
 	}
 }

@@ -25,5 +25,9 @@ namespace GameWorld.Islands
 		[SerializeField]
 		private AnimationCurve topXRotationCurve;
 		private float progress;
+		/// <summary>
+		/// Point the reward starts from; without one it starts at the panel.
+		/// </summary>
+		public Transform sourcePoint;
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CerealDevelopment.UnitFramework;
 using GameWorld.Characters;
+using GameWorld.Items;
 using Pathfinding;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
@@ -29,6 +30,17 @@ namespace GameWorld.Islands
         }
 
         public event Action<IslandPart> GroupChanged;
+
+        /// <summary>
+        /// Called when a unit lands on this part.
+        /// </summary>
+        public Action idle;
+
+        /// <summary>
+        /// The item building this part takes, and how many of it.
+        /// </summary>
+        public ItemObject inputItem;
+        public int inputItemCount;
 
         [SerializeField] private List<GraphUpdateScene> bridges;
         [SerializeField] private CharactersGroup group;

@@ -19,6 +19,7 @@ namespace GameWorld.Islands
 
         private List<StageAbility> builds;
         [NonSerialized] public Island island;
+        public Islands ParentHost => GetComponentInParent<Islands>();
         private UnityList<GameRequirement> requirements;
         private bool[] approvedRequirements;
         private int approvedCount;
@@ -50,8 +51,8 @@ namespace GameWorld.Islands
             // event.
             requirements.Added += (added) =>
             {
-                added.Condition.Changed += OnChanged;
-                if (added.Condition.IsApproved)
+                added.Changed += OnChanged;
+                if (added.IsApproved())
                     OnChanged(added);
             };
 
@@ -59,8 +60,8 @@ namespace GameWorld.Islands
             // returns without touching the count.
             requirements.Removed += (removed) =>
             {
-                removed.Condition.Changed -= OnChanged;
-                if (removed.Condition.IsApproved)
+                removed.Changed -= OnChanged;
+                if (removed.IsApproved())
                     OnChanged(removed);
             };
 
@@ -68,8 +69,8 @@ namespace GameWorld.Islands
             {
                 foreach (var r in removed)
                 {
-                    r.Condition.Changed -= OnChanged;
-                    if (r.Condition.IsApproved)
+                    r.Changed -= OnChanged;
+                    if (r.IsApproved())
                         OnChanged(r);
                 }
             };
@@ -79,15 +80,15 @@ namespace GameWorld.Islands
         {
             requirements.Added -= (added) =>
             {
-                added.Condition.Changed -= OnChanged;
-                if (added.Condition.IsApproved)
+                added.Changed -= OnChanged;
+                if (added.IsApproved())
                     OnChanged(added);
             };
 
             requirements.Removed -= (removed) =>
             {
-                removed.Condition.Changed -= OnChanged;
-                if (removed.Condition.IsApproved)
+                removed.Changed -= OnChanged;
+                if (removed.IsApproved())
                     OnChanged(removed);
             };
 
@@ -95,8 +96,8 @@ namespace GameWorld.Islands
             {
                 foreach (var r in removed)
                 {
-                    r.Condition.Changed -= OnChanged;
-                    if (r.Condition.IsApproved)
+                    r.Changed -= OnChanged;
+                    if (r.IsApproved())
                         OnChanged(r);
                 }
             };
@@ -113,12 +114,12 @@ namespace GameWorld.Islands
             if (index == -1)
                 return;
 
-            if (approvedRequirements[index] == obj.Condition.IsApproved)
+            if (approvedRequirements[index] == obj.IsApproved())
                 return;
 
-            approvedRequirements[index] = obj.Condition.IsApproved;
+            approvedRequirements[index] = obj.IsApproved();
 
-            if (obj.Condition.IsApproved)
+            if (obj.IsApproved())
                 approvedCount++;
             else
                 approvedCount--;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using UnityEngine;
 
@@ -15,7 +16,7 @@ namespace GameWorld.Islands
 	/// </summary>
 	public class OilRigAbility : BuildingAbility, ICollectAbility, IPassiveAbility
 	{
-		public event Action<ICollectAbility, ItemContainer> ItemCollected;
+		public event Action<ICollectAbility, ItemContainer> Collected;
 
 		public float incomeCooldown;
 
@@ -41,9 +42,31 @@ namespace GameWorld.Islands
 
 		private float timer;
 
+		private readonly List<IncomeFlow> incomeFlows = new List<IncomeFlow>();
+
 		protected override void OnActivated()
 		{
 			CreateIncomeFlow(this);
+		}
+
+		/// <summary>
+		/// Opens one more flow of income from the source's place.
+		/// </summary>
+		private void CreateIncomeFlow(Component source)
+		{
+			incomeFlows.Add(new IncomeFlow { source = source.transform });
+		}
+
+		/// <summary>
+		/// Hands count of item out along the flow as one collection; the flow is active meanwhile.
+		/// </summary>
+		private void SpawnIncomeFX(IncomeFlow flow, ItemObject item, int count)
+		{
+			flow.isActive = true;
+			var income = new ItemContainer { sourcePoint = flow.source };
+			income.Collect(item, count);
+			Collected?.Invoke(this, income);
+			flow.isActive = false;
 		}
 
 		void IPassiveAbility.PassiveUpdate()

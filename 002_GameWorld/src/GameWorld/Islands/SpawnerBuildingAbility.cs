@@ -175,7 +175,7 @@ namespace GameWorld.Islands
 					}
 				}
 
-				spawn.transform.position = spawnSources.GetRandomEntry().position;
+				spawn.transform.position = spawnSources.GetRandom().position;
 				spawn.SetParent(Owner, Vector3.one, true);
 
 				spawned.Add(spawn);

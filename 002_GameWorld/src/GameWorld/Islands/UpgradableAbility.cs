@@ -34,7 +34,7 @@ namespace GameWorld.Islands
 			if (clickReceiver)
 			{
 				// Listener lives only while active, so clicks on an inactive part do nothing.
-				clickReceiver.onClick.AddListener(OnClick);
+				clickReceiver.Clicked += OnClick;
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace GameWorld.Islands
 		{
 			if (clickReceiver)
 			{
-				clickReceiver.onClick.RemoveListener(OnClick);
+				clickReceiver.Clicked -= OnClick;
 			}
 		}
 

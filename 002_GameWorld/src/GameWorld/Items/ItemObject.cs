@@ -16,5 +16,12 @@ namespace GameWorld.Items
 		private GameWorld.Characters.InventoryAbility _inventory;
 		public UnityEngine.Sprite icon;
 		public event System.Action OnUsed;
+		public string title;
+		public string description;
+
+		/// <summary>
+		/// The first T on this item's object or below it.
+		/// </summary>
+		public T Find<T>() => GetComponentInChildren<T>();
 	}
 }
