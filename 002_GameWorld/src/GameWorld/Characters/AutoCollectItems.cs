@@ -33,6 +33,6 @@ namespace GameWorld.Characters
         public Tasks.CollectItemTask currentTask;
 
         [NonSerialized]
-        public TaskListAbility taskList;
+        public TasksListAbility taskList;
     }
 }

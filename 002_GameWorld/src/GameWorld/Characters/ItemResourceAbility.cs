@@ -41,8 +41,8 @@ namespace GameWorld.Characters
             {
                 Context.Updator.StopCoroutine(markTargetedCoroutine);
             }
-            // The coroutine runs on the game manager's behaviour, so it keeps running even if this
-            // ability's own object is disabled.
+            // The coroutine runs on the shared updator, so it keeps running even if this ability's
+            // own object is disabled.
             this.markTargetedCoroutine = Context.Updator.StartCoroutine(MarkTargetedCoroutine());
         }
 

@@ -30,6 +30,7 @@ namespace Gameplay.CoreLoop {
         private Coroutine tutorialCoroutine;
 
         protected override void Initialize() {
+            tutorial.focusIsland = this.target.Island;
             // The tutorial starts as soon as the ability initializes, before the resource list is
             // set up.
             this.tutorialCoroutine = this.StartCoroutine(this.TutorialCoroutine());
@@ -55,7 +56,7 @@ namespace Gameplay.CoreLoop {
                 panelAnimation.Move(panelAnimation.ShowPosition, panelAnimation.ShowRotation);
 
                 // The timer starts at 0 and only grows, so this loop keeps running until the
-                // coroutine is stopped in Dispose.
+                // coroutine is stopped in OnUpdate or Dispose.
                 while(timer >= 0) {
                     panelGroup.DOFade(timer, panelGroup.alpha);
                     yield return new WaitForFixedUpdate();
@@ -79,6 +80,15 @@ namespace Gameplay.CoreLoop {
                 if(item.State == IslandInventoryAbility.FullStatus.InInventory) {
                     item.GetDropOff().Outflow();
                 }
+            }
+        }
+
+        void IUpdatable.OnUpdate() {
+            // Once the target part is built, the tutorial stops and releases scene input.
+            if(this.tutorialCoroutine != null && this.target.IsConstructed) {
+                this.StopCoroutine(this.tutorialCoroutine);
+                this.tutorialCoroutine = null;
+                Pointer.SceneBlock = false;
             }
         }
 

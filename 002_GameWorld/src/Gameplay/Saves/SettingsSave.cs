@@ -17,6 +17,12 @@ namespace Gameplay.Saves {
             return SettingsDataPath;
         }
 
+        /// <summary>
+        /// Linear volume of each sound: full when on, silent when off.
+        /// </summary>
+        public float musicVol => base.data.music ? 1f : 0f;
+        public float sfxVol => base.data.sfx ? 1f : 0f;
+
         [Serializable]
         public class SettingsData {
             /// <summary>

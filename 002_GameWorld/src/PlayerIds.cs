@@ -1,0 +1,7 @@
+/// <summary>
+/// Ids the player's objects are tagged with.
+/// </summary>
+public static class PlayerIds
+{
+    public const string inventoryTag = "Inventory";
+}
