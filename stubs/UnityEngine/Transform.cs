@@ -22,6 +22,15 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
+        /// <summary>Moves it to the index among its parent's children, clamped to their range.</summary>
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null)
+                return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Math.Clamp(index, 0, parentTransform.children.Count), this);
+        }
+
         public Vector3 position
         {
             get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);

@@ -156,6 +156,8 @@ namespace UnityEngine
 
         public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
 
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+
         /// <summary>Exact, field by field (consistent with GetHashCode).</summary>
         public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
 

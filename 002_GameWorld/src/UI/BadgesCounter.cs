@@ -31,7 +31,7 @@ namespace UI
 
         void UpdateView()
         {
-            text.text = badges.value.ToString();
+            text.text = badges.BadgesCount.ToString();
         }
     }
 }

@@ -4,6 +4,7 @@ using GameWorld.Characters;
 using GameWorld.Characters.Tasks;
 using GameWorld.Islands;
 using GameWorld.Items;
+using Packages.UIController;
 using UnityEngine;
 
 namespace UI
@@ -41,16 +42,16 @@ namespace UI
 
         public void AddView(BuildPartAbility building) 
         {
-            var view = Instantiate(buildViewPrefab, targetUnit.contents);
+            var view = Instantiate(buildViewPrefab, Owner.contents);
             views.Add(view);
             view.transform.localPosition = Vector3.zero;
-            view.label.text = building.islandPart.inputItem.title;
+            view.titleText.text = building.islandPart.inputItem.title;
             var filterItems = new ItemContainer();
             // The filter holds exactly the part's required input. For example, an input count of 3
             // gives a filter of 3 of that item.
             filterItems.Collect(building.islandPart.inputItem, building.islandPart.inputItemCount);
             view.tokenSlot.filter = filterItems;
-            view.targetAbility = building;
+            view.buildPart = building;
             view.Clicked += OnClick;
         }
 
@@ -60,19 +61,19 @@ namespace UI
             // whole team.
             if (task != null)
             {
-                task.buildPart = obj.targetAbility;
+                task.buildPart = obj.buildPart;
                 // A part on a different island than the character's shelter clears its task. The
                 // early return also leaves the panel open.
-                if(task.character.shelterIsland != obj.targetAbility.sourceIsland)
+                if(task.Owner.shelterIsland != obj.buildPart.sourceIsland)
                 {
-                    task.character.currentTask = null;
+                    task.Owner.currentTask = null;
                     return;
                 }
                 foreach (var token in obj.token.items)
                 {
-                    task.character.inventory.Move(token, obj.tokenSlot.items);
+                    task.Owner.inventory.Move(token, obj.tokenSlot.items);
                 }
-                task.character.currentTask = task;
+                task.Owner.currentTask = task;
             }
             else
             {
@@ -82,7 +83,7 @@ namespace UI
                 {
                     if (character.values.buildSpeed.value <=  0) { continue; }
                     var task = Instantiate(buildTaskPrefab, character.transform);
-                    task.buildPart = obj.targetAbility;
+                    task.buildPart = obj.buildPart;
                     // The character's inventory moves each shown token toward the slot's items
                     // before the task is assigned.
                     foreach (var token in obj.token.items)
@@ -97,7 +98,7 @@ namespace UI
 
         public void Close() 
         {
-            targetUnit.Close();
+            Owner.Close();
         }
     }
 }

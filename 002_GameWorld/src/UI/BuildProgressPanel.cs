@@ -32,17 +32,20 @@ namespace UI
         /// </summary>
         void OnBuildStarted(BuildAbility obj)
         {
-            if (obj.character.shelterIsland != Gameplay.tutorial.focusIsland) { return; }
+            if (obj.Owner.shelterIsland != Gameplay.tutorial.focusIsland) { return; }
             var bar = Instantiate(barPrefab, transform);
             bar.buildAbility = obj;
+            bars.Add(bar);
         }
 
         void OnBuildEnded(BuildAbility obj)
         {
             // This uses the same filter as the start handler, so builds elsewhere never reach a
-            // bar that was not created. The bar is reached through the ability's progressView.
-            if (obj.character.shelterIsland != Gameplay.tutorial.focusIsland) { return; }
-            Destroy(obj.progressView.gameObject);
+            // bar that was not created. The bar is found in bars by its ability.
+            if (obj.Owner.shelterIsland != Gameplay.tutorial.focusIsland) { return; }
+            var bar = bars.Find(view => view.buildAbility == obj);
+            bars.Remove(bar);
+            Destroy(bar.gameObject);
         }
     }
 }

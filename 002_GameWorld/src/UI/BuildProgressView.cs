@@ -38,10 +38,10 @@ namespace UI
             // pixels.
             transform.position = camera.WorldToScreenPoint(buildAbility.transform.position
                 + Vector3.up * 8) + Vector3.up * 130;
-            fillImage.fillAmount = buildAbility.progress;
+            fillImage.fillAmount = buildAbility.BuildProgress;
 
             // At full progress the bar is only hidden, not destroyed.
-            if (buildAbility.progress >= 1)
+            if (buildAbility.BuildProgress >= 1)
             { 
                 gameObject.SetActive(false);
             }

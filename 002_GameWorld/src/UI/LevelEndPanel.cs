@@ -40,7 +40,7 @@ namespace UI
             if (animationCoroutine != null)
                 Context.Updator.StopCoroutine(animationCoroutine);
 
-            animationCoroutine = Context.Updator.StartCoroutine(ShowCoroutine());
+            animationCoroutine = Context.Updator.StartCoroutine(ShowCoroutine(badgesReward));
         }
     }
 }

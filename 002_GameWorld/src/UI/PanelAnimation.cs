@@ -1,5 +1,6 @@
 using CerealDevelopment.TimeManagement;
 using CerealDevelopment.UnitFramework;
+using Packages.UIController;
 using UnityEngine;
 
 namespace UI
@@ -32,9 +33,9 @@ namespace UI
             if (state == PanelState.Disabled)
             {
                 initialPosition = rectTransform.anchoredPosition;
-                Reveal();
-
+                initialRotation = rectTransform.localRotation;
             }
+            Reveal();
         }
 
         protected override void OnDeactivated()
@@ -46,13 +47,18 @@ namespace UI
 
         protected override void OnDisable()
         {
-            // Disabling resets the state so the next activation records the position again and
-            // reveals anew.
+            // Disabling puts the panel back at its rest point and resets the state, so the next
+            // activation records the position again and reveals anew.
+            if (state != PanelState.Disabled)
+                rectTransform.anchoredPosition = initialPosition;
             state = PanelState.Disabled;
         }
 
         public void Reveal()
         {
+            // Only a disabled panel starts out at its onOpen side; a hiding one turns back.
+            if (state == PanelState.Disabled)
+                rectTransform.anchoredPosition = Away(Owner.onOpen);
             state = PanelState.Revealing;
         }
 

@@ -49,7 +49,7 @@ namespace Packages.UIController
                     UIPanel uiPanel = uiPanels[i];
                     // Subscribing before Close means a panel that reports closing straight away is
                     // still removed from the pending list.
-                    uiPanel.onClosed += OnClosed;
+                    uiPanel.Closed += OnClosed;
                     uiPanel.Close();
                 }
 
@@ -70,7 +70,7 @@ namespace Packages.UIController
             private void OnClosed(UIPanel obj)
             {
                 // Unsubscribing keeps handlers from piling up over repeated deactivations.
-                obj.onClosed -= OnClosed;
+                obj.Closed -= OnClosed;
                 pendingPanels.Remove(obj);
             }
         }
