@@ -75,6 +75,7 @@ namespace UnityEngine
             Time.Reset();
             Screen.width = 1920;
             Screen.height = 1080;
+            Application.platform = RuntimePlatform.LinuxPlayer;
             sessionStarted = false;
         }
 

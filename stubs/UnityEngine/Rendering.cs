@@ -1,6 +1,7 @@
 // Stand-in for the engine's rendering types (Shader, Material, MaterialPropertyBlock, Mesh, the
-// renderers, Camera, Light, Projector) and UnityEngine.Rendering's CommandBuffer: they keep the
-// values set on them and compute what the game reads (bounds, screen points); nothing is drawn.
+// renderers, Camera, Light, Projector, Graphics.Blit) and UnityEngine.Rendering's CommandBuffer:
+// they keep the values set on them and compute what the game reads (bounds, screen points, copied
+// pixels); nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -334,6 +335,17 @@ namespace UnityEngine
         }
 
         public CommandBuffer[] GetCommandBuffers(LightEvent evt) => commandBuffers.TryGetValue(evt, out var list) ? list.ToArray() : Array.Empty<CommandBuffer>();
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Copies source into dest, stretched to dest's size by the nearest pixel.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            for (int y = 0; y < dest.height; y++)
+                for (int x = 0; x < dest.width; x++)
+                    dest.pixels[y * dest.width + x] = source.pixels[y * source.height / dest.height * source.width + x * source.width / dest.width];
+        }
     }
 
     public class Projector : Behaviour

@@ -162,6 +162,17 @@ namespace UnityEngine
                 Debug.LogError($"Trying to read pixel out of bounds (ReadPixels {source} into {width}x{height} at {destX}, {destY}).");
         }
 
+        /// <summary>Fills the pixels from raw data in the texture's layout, bottom row first; the stand-in reads RGBAHalf (four halves a pixel) only.</summary>
+        public void LoadRawTextureData(byte[] data)
+        {
+            if (format != TextureFormat.RGBAHalf)
+                throw new NotSupportedException("The stand-in loads raw RGBAHalf data only.");
+            if (data.Length < pixels.Length * 8)
+                throw new ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = new Color((float)BitConverter.ToHalf(data, i * 8), (float)BitConverter.ToHalf(data, i * 8 + 2), (float)BitConverter.ToHalf(data, i * 8 + 4), (float)BitConverter.ToHalf(data, i * 8 + 6));
+        }
+
         /// <summary>Uploads to the graphics card in the engine; here the pixels are already where they are read from.</summary>
         public void Apply()
         {
@@ -242,13 +253,18 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        private readonly string content;
+        private readonly byte[] content;
 
-        public TextAsset(string text) => content = text ?? "";
+        public TextAsset(string text) => content = System.Text.Encoding.UTF8.GetBytes(text ?? "");
 
-        public string text => content;
+        public TextAsset(ReadOnlySpan<byte> bytes) => content = bytes.ToArray();
 
-        public override string ToString() => content;
+        public string text => System.Text.Encoding.UTF8.GetString(content);
+
+        /// <summary>A copy of the file's raw data.</summary>
+        public byte[] bytes => (byte[])content.Clone();
+
+        public override string ToString() => text;
     }
 
     /// <summary>PNG writing: signature, IHDR, one IDAT compressed with zlib, IEND; each chunk with its CRC-32.</summary>
