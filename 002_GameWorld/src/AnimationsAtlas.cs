@@ -34,7 +34,15 @@ public class AnimationsAtlas:ScriptableObject
 
     public void Load()
     {
-        
+        atlas = new Texture2D(atlasSize, atlasSize, TextureFormat.RGBAHalf, false);
+        atlas.LoadRawTextureData(atlasBin.bytes);
+        atlas.Apply(false);
+
+        if (UseRenderTexture)
+        {
+            renderTextureAtlas = new RenderTexture(atlasSize, atlasSize, 0, RenderTextureFormat.ARGBHalf, RenderTextureReadWrite.Linear);
+            Graphics.Blit(atlas, renderTextureAtlas);
+        }
     }
     
     /// <summary>

@@ -9,6 +9,9 @@ public class ShadowManager : MonoBehaviour {
 
     void Awake() {
         camera.enabled = false;
+        renderTexture = new RenderTexture(1024, 1024, 16);
+        camera.targetTexture = renderTexture;
+        projectorMaterial.mainTexture = renderTexture;
     }
 
     public RenderTexture GetRenderTexture() {

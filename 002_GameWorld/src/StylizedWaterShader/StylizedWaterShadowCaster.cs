@@ -22,12 +22,14 @@ namespace StylizedWaterShader
             cmd.name = "StylizedWater ShadowMap";
             cmd.SetGlobalTexture("_StylizedWaterShadowMap", new RenderTargetIdentifier(BuiltinRenderTextureType.CurrentActive));
             cmd.SetGlobalMatrix("_StylizedWaterCameraToWorld", dirLight.transform.localToWorldMatrix);
+            dirLight.AddCommandBuffer(LightEvent.AfterShadowMap, cmd);
         }
         private void OnDisable()
         {
             // OnDisable can follow an early-returning OnEnable, which leaves cmd null.
             if (cmd != null)
             {
+                dirLight.RemoveCommandBuffer(LightEvent.AfterShadowMap, cmd);
                 cmd.Release();
                 cmd = null;
             }
