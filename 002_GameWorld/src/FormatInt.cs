@@ -6,11 +6,11 @@ public static class FormatInt {
 
         var result = $"{value}";
 
-        if (value.ToString().Length >= 3 && value.ToString().Length <= 5)
-            result = $"{value.ToString().Substring(0, value.ToString().Length - 2)}{kiloFormat[1]}";
+        if (value.ToString().Length >= 4 && value.ToString().Length <= 6)
+            result = $"{value.ToString().Substring(0, value.ToString().Length - 3)}{kiloFormat[1]}";
         else for (var z = 1; z < kiloFormat.Length; z++) {
-                if (value.ToString().Length > 6 * z - 1 && value.ToString().Length < 7 * z) {
-                    result = $"{value.ToString().Substring(0, (value.ToString().Length - 2) - ((value.ToString().Length) - (6 * z)))}{kiloFormat[z + 1]}";
+                if (value.ToString().Length > 3 * z + 3 && value.ToString().Length < 3 * z + 7) {
+                    result = $"{value.ToString().Substring(0, value.ToString().Length - 3 * z - 3)}{kiloFormat[z + 1]}";
                 }
             }
 

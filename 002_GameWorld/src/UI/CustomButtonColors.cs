@@ -23,12 +23,12 @@ namespace UI
         /// The image colours mirror this component's enabled state: active colours while enabled,
         /// unactive colours once disabled.
         /// </summary>
-        void OnEnable()
+        protected override void Enable()
         {
             SetActive();
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
             SetUnactive();
         }
