@@ -1,0 +1,56 @@
+using System.Linq;
+using System.Reflection;
+using UnityEditor;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Tools
+{
+    public class EditorToolsTests : SceneTest
+    {
+        [Fact]
+        public void ImporterFormatSetsTypeAndReadability()
+        {
+            var texture = new Texture2D(2, 2);
+            AssetDatabase.CreateAsset(texture, "Assets/Icon.asset");
+            var importer = (TextureImporter)AssetImporter.GetAtPath("Assets/Icon.asset");
+            importer.textureType = TextureImporterType.NormalMap;
+            TextureExtensions.SetTextureImporterFormat(texture, true);
+            Assert.Equal((TextureImporterType.Default, true), (importer.textureType, importer.isReadable));
+            Assert.DoesNotContain(EngineLoop.Log, l => l.type == LogType.Warning);
+        }
+
+        [Fact]
+        public void BakingAtlasFillsA64By64BlockPerClipNormalisedIntoTheBounds()
+        {
+            // 64 vertices from (-1, -1, -0.5) to (1, 1, 0.5), baked for 64 frames per clip.
+            var vertices = Enumerable.Range(0, 64).Select(v => new Vector3(v % 8 / 3.5f - 1, v / 8 / 3.5f - 1, v % 2 - 0.5f)).ToArray();
+            var mesh = new Mesh { vertices = vertices, normals = vertices.Select(_ => Vector3.up).ToArray() };
+            var skin = Add<SkinnedMeshRenderer>(null, "Hero");
+            skin.sharedMesh = mesh;
+            skin.materials = new[] { new Material(Shader.Find("Unlit/VATAniamtion")) };
+            skin.gameObject.AddComponent<BoxCollider>();
+            var baker = skin.gameObject.AddComponent<AnimationClipTextureBaker>();
+            baker.assetsPath = "Assets";
+            baker.clips = new[] { new AnimationClip { length = 1, frameRate = 64 }, new AnimationClip { length = 2, frameRate = 32 } };
+            baker.bakedMesh = new Mesh { vertices = vertices };
+
+            var menu = typeof(AnimationClipTextureBaker).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+                .Single(m => m.IsDefined(typeof(ContextMenu)));
+            menu.Invoke(baker, null);
+
+            var position = (Texture2D)AssetDatabase.LoadAllAssetsAtPath("Assets/Res/Hero/Position.asset").Single();
+            var normal = (Texture2D)AssetDatabase.LoadAllAssetsAtPath("Assets/Res/Hero/Normal.asset").Single();
+            Assert.Equal((64, 128), (position.width, position.height));
+            Assert.Equal(new Vector3(2, 2, 1), skin.GetComponent<BoxCollider>().size);
+            foreach (var (clip, frame, v) in new[] { (0, 0, 0), (0, 63, 9), (1, 17, 63) })
+            {
+                var pixel = position.GetPixel(v, 64 * clip + frame);
+                var expected = new Vector3((vertices[v].x + 1) / 2, (vertices[v].y + 1) / 2, vertices[v].z + 0.5f);
+                Assert.True(Vector3.Distance(expected, new Vector3(pixel.r, pixel.g, pixel.b)) < 0.002f);
+                Assert.Equal(new Color(0.5f, 1, 0.5f, 0), normal.GetPixel(v, 64 * clip + frame));
+            }
+            Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0), skin.materials[0].GetVectorArray("AnimationData_1")[63]);
+        }
+    }
+}
