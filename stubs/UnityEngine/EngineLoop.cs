@@ -90,6 +90,8 @@ namespace UnityEngine
 
         public static void SetPlatform(RuntimePlatform platform) => Application.platform = platform;
 
+        public static void SetDataPath(string path) => Application.dataPath = path;
+
         /// <summary>Makes an object that stands for a prefab asset: it gets no messages and is not in the scene.</summary>
         public static GameObject Prefab(string name)
         {
