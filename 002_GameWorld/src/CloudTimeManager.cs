@@ -103,6 +103,7 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
             
             foreach (var cloudTimeFormat in cloudTimeFormats) {
                 retries++;
+                connectionRetries++;
                 
                 var www = new WWW(cloudTimeFormat.url);
                 yield return www;
