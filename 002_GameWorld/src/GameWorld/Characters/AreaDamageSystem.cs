@@ -55,12 +55,12 @@ namespace GameWorld.Characters
 			});
 		}
 
-		private void OnEnable()
+		protected override void Enable()
 		{
 			AddLifetimeDependency(CharacterSystem.Instance);
 		}
 
-		private void OnDisable()
+		protected override void Disable()
 		{
 			jobHandle.Complete();
 		}

@@ -106,7 +106,7 @@ namespace GameWorld.Characters
 			disposed.RemoveLifetimeDependency(this);
 		}
 
-		private void OnEnable()
+		protected override void Enable()
 		{
 			if(_instance != null)
 			{
@@ -116,7 +116,7 @@ namespace GameWorld.Characters
 			_instance = this;
 		}
 
-		private void OnDisable()
+		protected override void Disable()
 		{
 			_instance = null;
 		}

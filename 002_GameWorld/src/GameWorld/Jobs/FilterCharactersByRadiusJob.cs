@@ -27,6 +27,9 @@ namespace GameWorld.Jobs
             this.group = group.Index;
             this.position = position;
             this.radius = radius;
+            positions = CharacterSystem.Instance.Positions;
+            existing = CharacterSystem.Instance.ExistingCharacters;
+            groups = CharacterSystem.Instance.Groups;
         }
         
         public void Execute()
