@@ -25,6 +25,8 @@ namespace GameWorld.Characters
         /// </summary>
         public event Action<Ballistic> OnHit;
 
+        internal void Hit() => OnHit?.Invoke(this);
+
         /// <summary>
         /// Landed: the projectile stands on its target position.
         /// </summary>

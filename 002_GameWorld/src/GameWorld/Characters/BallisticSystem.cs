@@ -36,12 +36,12 @@ namespace GameWorld.Characters
 			ballisticDamage.Dispose();
 		}
 
-		private void OnEnable()
+		protected override void Enable()
 		{
 			AddLifetimeDependency(CharacterSystem.Instance);
 		}
 
-		private void OnDisable()
+		protected override void Disable()
 		{
 			ballisticDamage.Clear();
 		}
@@ -123,6 +123,7 @@ namespace GameWorld.Characters
 
 			while(ballisticDamage.TryDequeue(out int ballisticIndex))
 			{
+				ballisticList[ballisticIndex].Hit();
 				// Landings are still drained when no unit registry exists, so the queue does not
 				// grow across frames.
 				if(characterSystem == null)
