@@ -36,7 +36,7 @@ namespace GameWorld.Characters
         List<CharactersGroup> IAgressiveAbility.agressableCharacters => this.agressableCharacters;
 
         public bool HasNavigationTarget { get; private set; }
-        Character IAgressiveAbility.NavigationTarget { get => this.target; set => this.target = value; }
+        Character IAgressiveAbility.NavigationTarget { get => this.target; set { this.target = value; this.HasNavigationTarget = value != null; } }
         bool IAgressiveAbility.HasNavigationTarget => this.HasNavigationTarget;
 
         private Character target;

@@ -96,7 +96,7 @@ namespace GameWorld.NPCs
             IAgressiveAbility.disposed += OnDisposed;
         }
 
-        private void OnEnable()
+        protected override void Enable()
         {
             Context.Updator.AddUpdatable(this);
             // Returns without scheduling when there are no NPCs or no characters yet; OnUpdate
@@ -104,7 +104,7 @@ namespace GameWorld.NPCs
             ScheduleJob();
         }
 
-        private void OnDisable()
+        protected override void Disable()
         {
             CompleteJob();
             Context.Updator.RemoveUpdatable(this);

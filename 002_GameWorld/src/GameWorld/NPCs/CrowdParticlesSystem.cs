@@ -33,6 +33,8 @@ namespace GameWorld.NPCs
         private Queue<MeleeAttackAbility> addQueue;
         private Queue<MeleeAttackAbility> removeQueue;
         private NativeArray<float> emissionRate;
+        private NativeList<int> concentrationPositions;
+        private NativeQueue<int> changedCells;
 
         [BurstCompile]
         struct DensityConcentrationJob : IJob
@@ -119,6 +121,8 @@ namespace GameWorld.NPCs
             attackIndexes = new NativeList<int>(32, Allocator.Persistent);
             attackStates = new NativeList<bool>(32, Allocator.Persistent);
             emissionRate = new NativeArray<float>(gridWidth * gridHeight, Allocator.Persistent);
+            concentrationPositions = new NativeList<int>(32, Allocator.Persistent);
+            changedCells = new NativeQueue<int>(Allocator.Persistent);
             particles = new ParticleSystem[gridWidth * gridHeight];
             // Grid bounds are cell counts, so they are multiplied by cellSize to give world
             // positions.
@@ -154,13 +158,15 @@ namespace GameWorld.NPCs
             if (attackIndexes.IsCreated) attackIndexes.Dispose();
             if (attackStates.IsCreated) attackStates.Dispose();
             if (emissionRate.IsCreated) emissionRate.Dispose();
+            if (concentrationPositions.IsCreated) concentrationPositions.Dispose();
+            if (changedCells.IsCreated) changedCells.Dispose();
         }
-        void OnEnable()
+        protected override void Enable()
         {
             Context.Updator.AddUpdatable(this);
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
             jobHandle.Complete();
             Context.Updator.RemoveUpdatable(this);
@@ -172,6 +178,12 @@ namespace GameWorld.NPCs
             {
                 return;
             }
+            jobHandle.Complete();
+            // An attack that left a cell lowers it by the share it added there.
+            while (changedCells.TryDequeue(out var cell))
+            {
+                emissionRate[cell] -= 1 / (float)cellOverpack;
+            }
             for (int i = 0; i < gridWidth; i++)
             {
                 for (int j = 0; j < gridHeight; j++)
@@ -179,8 +191,63 @@ namespace GameWorld.NPCs
                     // Keeps every cell's particle system at the prefab's scale each frame, so
                     // changes to the prefab scale carry over.
                     particles[i * gridHeight + j].transform.localScale = particlePrefab.transform.localScale;
+                    var emission = particles[i * gridHeight + j].emission;
+                    emission.rateOverTime = emissionRate[i + j * gridWidth];
                 }
             }
+            // Perception and the static events both queue each attack, so it is taken in once.
+            while (addQueue.Count > 0)
+            {
+                var added = addQueue.Dequeue();
+                if (meleeAttacks.UnderlyingList.Contains(added))
+                    continue;
+                meleeAttacks.Add(added);
+                attackIndexes.Add(-1);
+                attackStates.Add(false);
+            }
+            while (removeQueue.Count > 0)
+            {
+                var index = meleeAttacks.UnderlyingList.IndexOf(removeQueue.Dequeue());
+                if (index < 0)
+                    continue;
+                meleeAttacks[index] = meleeAttacks[meleeAttacks.Count - 1];
+                meleeAttacks.RemoveAt(meleeAttacks.Count - 1);
+                attackIndexes.RemoveAtSwapBack(index);
+                attackStates.RemoveAtSwapBack(index);
+            }
+            for (var i = 0; i < meleeAttacks.Count; i++)
+            {
+                attackIndexes[i] = meleeAttacks[i].Owner.Index;
+                attackStates[i] = meleeAttacks[i].state != MeleeAttackAbility.AbilityState.None;
+            }
+            // Before CharacterSystem's first update there is no snapshot to read.
+            var positions = characterSystem.Positions;
+            if (!positions.IsCreated)
+            {
+                return;
+            }
+            // Cells are kept per character slot, -1 while the slot's attack is in none.
+            while (concentrationPositions.Length < positions.Length)
+            {
+                concentrationPositions.Add(-1);
+            }
+            job = new DensityConcentrationJob
+            {
+                attackStates = attackStates.AsArray(),
+                attackIndexes = attackIndexes.AsArray(),
+                characterPositions = positions,
+                existingCharacters = characterSystem.ExistingCharacters,
+                concentrationPositions = concentrationPositions.AsArray(),
+                emissionRate = emissionRate,
+                changedCells = changedCells,
+                cellOverpack = cellOverpack,
+                cellSize = cellSize,
+                gridStartX = gridStartX,
+                gridStartZ = gridStartZ,
+                gridWidth = gridWidth,
+                gridHeight = gridHeight
+            };
+            jobHandle = job.Schedule();
         }
 
         public void OnInitialized(MeleeAttackAbility initialized)
