@@ -7,7 +7,7 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; internal set; }
 
-        internal static float time;
+        public static float time { get; internal set; }
         internal static float realtimeSinceStartup;
         internal static int frameCount;
 

@@ -11,7 +11,7 @@ namespace GameWorld.Characters
     /// Character ability that picks which CharacterAnimation is shown when several setters request
     /// one, weighing each request by its priority.
     /// </summary>
-    public class AnimatorAbility : Ability<Character>
+    public class AnimatorAbility : Ability<Character>, IPassiveAbility
     {
         /// <summary>
         /// Selects the playback path: sliced frames on the mesh material, or the engine's
@@ -26,27 +26,57 @@ namespace GameWorld.Characters
 
         public AnimatorAbility.AnimationData CurrentAnimation
         {
-            get { return default(AnimatorAbility.AnimationData); }
+            get { return this.currentAnimation; }
         }
 
+        /// <summary>
+        /// Finds the playback components and the shader property IDs.
+        /// </summary>
         public void ForceInitialize()
         {
+            this.meshRenderer = this.Owner.GetComponentInChildren<MeshRenderer>(true);
+            this.animationComponent = this.Owner.GetComponentInChildren<Animation>(true);
+            this.animator = this.Owner.GetComponentInChildren<Animator>(true);
+            this.blendPropertyID = Shader.PropertyToID("_Blend");
+            this.animationFramesPropertyID = Shader.PropertyToID("_AnimationFrames");
+            this.animationOffsetPropertyID = Shader.PropertyToID("_AnimationOffset");
+            this.animationLengthPropertyID = Shader.PropertyToID("_AnimationLength");
+            this.vertexOffsetPropertyID = Shader.PropertyToID("_VertexOffset");
         }
 
         protected override void Construct()
         {
+            this.animationDatas = new List<AnimatorAbility.AnimationData>();
         }
 
         protected override void Initialize()
         {
+            this.ForceInitialize();
         }
 
         protected override void Dispose()
         {
+            this.animationDatas.Clear();
+            this.currentAnimation = null;
         }
 
+        /// <summary>
+        /// Plays what was requested while the ability was inactive.
+        /// </summary>
         protected override void OnActivated()
         {
+            this.SetAnimation(this.currentAnimation, false);
+        }
+
+        /// <summary>
+        /// Requests with a duration run out; forceSetAnimation plays the current one again.
+        /// </summary>
+        void IPassiveAbility.PassiveUpdate()
+        {
+            if (this.animationDatas.RemoveAll(data => data.duration >= 0f && (data.duration -= Time.deltaTime) <= 0f) > 0 || this.forceSetAnimation)
+            {
+                this.UpdateCurrentAnimation();
+            }
         }
 
         /// <summary>
@@ -55,6 +85,22 @@ namespace GameWorld.Characters
         /// </summary>
         public void SetAnimation(UnityEngine.Object setter, CharacterAnimationType animationType, float priority, float duration = -1f)
         {
+            CharacterAnimation animation = this.animations.Find(item => item.type == animationType);
+            if (animation == null)
+            {
+                return;
+            }
+            this.animationDatas.RemoveAll(data => data.setterID == setter.GetInstanceID() && data.animationID == animation.GetInstanceID());
+            this.animationDatas.Add(new AnimatorAbility.AnimationData
+            {
+                setter = setter,
+                setterID = setter.GetInstanceID(),
+                animation = animation,
+                animationID = animation.GetInstanceID(),
+                priority = priority,
+                duration = duration
+            });
+            this.UpdateCurrentAnimation();
         }
 
         /// <summary>
@@ -62,18 +108,73 @@ namespace GameWorld.Characters
         /// </summary>
         public void RemoveAnimation(UnityEngine.Object setter, CharacterAnimationType animationType)
         {
+            this.animationDatas.RemoveAll(data => data.setterID == setter.GetInstanceID() && data.animation.type == animationType);
+            this.UpdateCurrentAnimation();
+        }
+
+        /// <summary>
+        /// The highest priority wins; of equal ones, the latest request.
+        /// </summary>
+        private void UpdateCurrentAnimation()
+        {
+            AnimatorAbility.AnimationData highest = null;
+            foreach (AnimatorAbility.AnimationData data in this.animationDatas)
+            {
+                if (highest == null || data.priority >= highest.priority)
+                {
+                    highest = data;
+                }
+            }
+            if (highest != this.currentAnimation || this.forceSetAnimation)
+            {
+                this.SetAnimation(highest);
+            }
         }
 
         private void SetAnimation(AnimatorAbility.AnimationData animation, bool checkIsActive = true)
         {
+            this.currentAnimation = animation;
+            if (animation == null || checkIsActive && !this.IsActive)
+            {
+                return;
+            }
+            this.forceSetAnimation = false;
+            if (this.animatorType == AnimatorType.TextureSlice)
+            {
+                this.SetTextureSlice(animation);
+            }
+            else
+            {
+                this.SetUnityAnimation(animation);
+            }
         }
 
         private void SetUnityAnimation(AnimatorAbility.AnimationData animation)
         {
+            if (this.animationComponent != null)
+            {
+                this.animationComponent.Play(animation.animation.clip.name);
+            }
+            if (this.animator != null)
+            {
+                this.animator.Play(animation.animation.clip.name);
+            }
         }
 
+        /// <summary>
+        /// The shader plays the slice's atlas frames over its duration; blend is 1 for a looping slice.
+        /// </summary>
         private void SetTextureSlice(AnimatorAbility.AnimationData animation)
         {
+            CharacterAnimation.AnimationTextureSlice slice = animation.animation.slice;
+            MaterialPropertyBlock block = new MaterialPropertyBlock();
+            this.meshRenderer.GetPropertyBlock(block);
+            block.SetFloat(this.blendPropertyID, slice.loop ? 1f : 0f);
+            block.SetFloat(this.animationFramesPropertyID, slice.atlasEndFrame - slice.atlasStartFrame);
+            block.SetFloat(this.animationOffsetPropertyID, slice.atlasStartFrame);
+            block.SetFloat(this.animationLengthPropertyID, slice.duration);
+            block.SetFloat(this.vertexOffsetPropertyID, slice.atlasVertexOffset);
+            this.meshRenderer.SetPropertyBlock(block);
         }
         
         /// <summary>
@@ -130,8 +231,7 @@ namespace GameWorld.Characters
         private int vertexOffsetPropertyID;
 
         /// <summary>
-        /// Hidden from the inspector. The field name suggests it forces an animation to be applied
-        /// again.
+        /// Hidden from the inspector. Set, it makes the current animation be applied again.
         /// </summary>
         [HideInInspector]
         public bool forceSetAnimation;

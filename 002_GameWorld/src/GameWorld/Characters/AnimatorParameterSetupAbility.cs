@@ -24,6 +24,19 @@ namespace GameWorld.Characters
 
         protected override void OnActivated()
         {
+            Animator animator = Owner.GetComponentInChildren<Animator>(true);
+            switch (type)
+            {
+                case ParameterType.Bool:
+                    animator.SetBool(parameterName, boolValue);
+                    break;
+                case ParameterType.Int:
+                    animator.SetInteger(parameterName, intValue);
+                    break;
+                case ParameterType.Float:
+                    animator.SetFloat(parameterName, floatValue);
+                    break;
+            }
         }
 
         public string parameterName;

@@ -21,9 +21,13 @@ namespace GameWorld.Characters
 
         public int Level
         {
-            get { return 0; }
+            get { return this.level; }
 
-            set { }
+            set
+            {
+                this.level = value;
+                this.Changed?.Invoke(this);
+            }
         }
     }
 }
