@@ -2,6 +2,7 @@ using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.UnitFramework;
 using Pathfinding;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using CerealDevelopment.TimeManagement;
 namespace GameWorld.Characters
@@ -34,10 +35,13 @@ namespace GameWorld.Characters
 
 		private Islands.IslandPart nearest;
 
+		/// <summary>
+		/// Set by the code that moves the character, before it activates this ability.
+		/// </summary>
 		public MoveState State
 		{
 			get;
-			private set;
+			set;
 		}
 
 		public bool IsInWater
@@ -122,7 +126,8 @@ namespace GameWorld.Characters
 				}
 				verticalJumpAbility.deactivatedObstacle.enabled = true;
 				State = MoveState.Grounded;
-				// nearest must be set before a JumpToGround run, or this line throws.
+				// The character lands on the island part nearest to it.
+				nearest = FindObjectsOfType<Islands.IslandPart>().OrderBy(part => Vector3.Distance(part.transform.position, Owner.transform.position)).First();
 				nearest.idle?.Invoke();
 				// Raised only after a completed landing, after the idle callback.
 				this.Grounded?.Invoke(this);

@@ -62,6 +62,22 @@ namespace GameWorld.Characters
 		protected override void OnActivated()
 		{
 			base.OnActivated();
+			path.isStopped = false;
+		}
+
+		/// <summary>
+		/// A new target, or a live transform target, sends the AIPath there again.
+		/// </summary>
+		void IPassiveAbility.PassiveUpdate()
+		{
+			path.maxSpeed = maxSpeed;
+			if (needsRepath || hasTransformTarget)
+			{
+				path.destination = TargetPosition;
+				path.SearchPath();
+				needsRepath = false;
+			}
+			CurrentSpeed = path.velocity.magnitude;
 		}
 
 		/// <summary>
@@ -73,6 +89,8 @@ namespace GameWorld.Characters
 			deactivatedObstacle.CollidedWith.Clear();
 			target = null;
 			needsRepath = true;
+			path.isStopped = true;
+			CurrentSpeed = 0f;
 			base.OnDeactivated();
 		}
 
