@@ -81,16 +81,14 @@ namespace GameWorld.Islands
                 EnableBridge(neighbour);
         }
 
-        private void OnEnable()
-        {
-        }
-
         /// <summary>
         /// The neighbour hooks are attached to the list's events, so subscriptions follow every
         /// Add, Remove and Clear without touching them elsewhere.
         /// </summary>
         protected override void Initialize()
         {
+            this.UList(out neighbours);
+
             Group.Activated += OnSelfGroundActivated;
             Group.Deactivated += OnSelfGroundDeactivated;
 
