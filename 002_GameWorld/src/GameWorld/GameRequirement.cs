@@ -12,6 +12,7 @@ public abstract class GameRequirement : LifetimeMonoBehaviour
 
 	protected void InvokeChanged()
 	{
+		Changed?.Invoke(this);
 	}
 
 	/// <summary>

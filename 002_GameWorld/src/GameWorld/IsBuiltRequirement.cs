@@ -15,19 +15,39 @@ public class IsBuiltRequirement : GameRequirement
 
 	public override bool IsApproved()
 	{
-		return default(bool);
+		return isApproved;
 	}
 
 	protected override void Initialize()
 	{
+		builtValues = new bool[requirements.Count];
+		foreach (var requirement in requirements)
+		{
+			requirement.Changed += OnChanged;
+			OnChanged(requirement);
+		}
+
+		CheckStatus();
 	}
 
 	private void OnChanged(BuildPartAbility obj)
 	{
+		var index = requirements.IndexOf(obj);
+		if (builtValues[index] == obj.IsConstructed)
+			return;
+
+		builtValues[index] = obj.IsConstructed;
+		builtCount += obj.IsConstructed ? 1 : -1;
+		CheckStatus();
 	}
 
 	private void CheckStatus()
 	{
+		if (isApproved == (builtCount == requirements.Count))
+			return;
+
+		isApproved = !isApproved;
+		InvokeChanged();
 	}
 
 	public List<BuildPartAbility> requirements;

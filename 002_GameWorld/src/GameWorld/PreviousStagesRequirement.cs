@@ -9,7 +9,7 @@ public class PreviousStagesRequirement : GameRequirement
 {
 	public override bool IsApproved()
 	{
-		return default(bool);
+		return isApproved;
 	}
 
 	private void OnDrawGizmosSelected()
@@ -18,14 +18,22 @@ public class PreviousStagesRequirement : GameRequirement
 
 	protected override void Initialize()
 	{
+		requirement.Changed += OnChanged;
+		CheckStatus();
 	}
 
 	private void OnChanged(LevelStage obj)
 	{
+		CheckStatus();
 	}
 
 	private void CheckStatus()
 	{
+		if (isApproved == requirement.IsComplete)
+			return;
+
+		isApproved = requirement.IsComplete;
+		InvokeChanged();
 	}
 
 	/// <summary>

@@ -34,6 +34,7 @@ namespace GameWorld.Islands
 
         protected override void Construct()
         {
+            builds ??= new List<StageAbility>(GetComponentsInChildren<StageAbility>());
             // With no requirements set, one list is built from this object.
             requirements ??= new UnityList<GameRequirement>() { gameObject };
             // Flag arrays are sized once here, so they keep that length even if requirements or
@@ -74,6 +75,15 @@ namespace GameWorld.Islands
                         OnChanged(r);
                 }
             };
+
+            // The requirements listed at construction are followed as if just added.
+            foreach (var requirement in requirements)
+            {
+                requirement.Changed += OnChanged;
+                OnChanged(requirement);
+            }
+
+            CheckStatus();
         }
 
         protected override void Dispose()
