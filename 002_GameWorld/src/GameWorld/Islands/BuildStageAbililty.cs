@@ -12,5 +12,29 @@ namespace GameWorld.Islands
 		public BuildPartAbility build;
 		private BuildClickHandler handler;
 		public BuildStageAbililty() { }
+
+		/// <summary>
+		/// Gives the part to its click handler; complete once the part is built.
+		/// </summary>
+		protected override void Initialize()
+		{
+			handler = GetComponentInChildren<BuildClickHandler>();
+			handler.target = build;
+			build.Built += OnBuilt;
+			if (build.IsConstructed)
+				OnBuilt(build);
+		}
+
+		protected override void Dispose()
+		{
+			build.Built -= OnBuilt;
+		}
+
+		private void OnBuilt(BuildPartAbility part)
+		{
+			build.Built -= OnBuilt;
+			IsComplete = true;
+			InvokeChanged();
+		}
 	}
 }

@@ -14,9 +14,8 @@ namespace GameWorld.Islands
             base.OnActivated();
             var islands = Owner.ParentHost;
             var i = islands.GetIndex(Owner);
-            if (islands.Count > i + 1)
+            if (islands.Count > i + 1 && islands.TryGetContent<Island>((i + 1).ToString(), out var island))
             {
-                islands.TryGetContent<Island>((i + 1).ToString(), out var island);
                 var player = island.GetComponentInChildren<CharacterGroupPlayerControllerAbility>();
                 player.IsActive = true;
             }
