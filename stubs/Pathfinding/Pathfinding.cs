@@ -1,11 +1,13 @@
 // Stand-in for the A* Pathfinding Project (namespace Pathfinding and the global AstarPath): no
 // graphs exist, so AIPath moves in a straight line to its destination and a scan only reports
-// progress.
+// progress and its end.
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Pathfinding
 {
+    public delegate void OnScanDelegate(AstarPath script);
+
     public struct Progress
     {
         public readonly float progress;
@@ -74,6 +76,9 @@ namespace Pathfinding
 
     public class GraphUpdateScene : MonoBehaviour
     {
+        /// <summary>Whether the area's nodes are walkable once it is applied; the stand-in only keeps it.</summary>
+        public bool setWalkability;
+
         /// <summary>The stand-in has no shape to outline, so it marks its position with a zero-length line.</summary>
         public void DrawGizmos() => Gizmos.DrawLine(transform.position, transform.position);
     }
@@ -84,12 +89,16 @@ public class AstarPath : MonoBehaviour
 {
     public static AstarPath active;
 
+    /// <summary>Called after each scan.</summary>
+    public static Pathfinding.OnScanDelegate OnPostScan;
+
     /// <summary>Steps through a scan of the (empty) graphs, one progress report per step, ending at 1.</summary>
     public IEnumerable<Pathfinding.Progress> ScanAsync()
     {
         yield return new Pathfinding.Progress(0.25f, "Scanning graphs");
         yield return new Pathfinding.Progress(0.5f, "Scanning graphs");
         yield return new Pathfinding.Progress(0.75f, "Post processing graphs");
+        OnPostScan?.Invoke(this);
         yield return new Pathfinding.Progress(1f, "Done");
     }
 

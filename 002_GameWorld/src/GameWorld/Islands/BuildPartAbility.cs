@@ -63,12 +63,12 @@ namespace GameWorld.Islands
 			level++;
 			if (target != null)
 				target.SetLevel(level);
-			Changed?.Invoke(this);
 			if (!isBuilt)
 			{
 				isBuilt = true;
 				Built?.Invoke(this);
 			}
+			Changed?.Invoke(this);
 		}
 
 		public struct LevelCost

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CerealDevelopment.UnitFramework;
+using Pathfinding;
 using UnityEngine;
 
 namespace GameWorld.Islands
@@ -35,13 +36,18 @@ namespace GameWorld.Islands
 		public int GetLevel() => level;
 
 		/// <summary>
-		/// Shows the level's model alone and reports the change.
+		/// Shows the level's model alone and reports the change; with modifyWalkability, each
+		/// model's area is walkable as walkableIfActive says while shown, the other way while hidden.
 		/// </summary>
 		internal void SetLevel(int level)
 		{
 			this.level = level;
 			for (var i = 0; i < models.Count; i++)
+			{
 				models[i].SetActive(i == level);
+				if (modifyWalkability && models[i].GetComponent<GraphUpdateScene>() is GraphUpdateScene area)
+					area.setWalkability = (i == level) == walkableIfActive;
+			}
 			Changed?.Invoke(this);
 		}
 
