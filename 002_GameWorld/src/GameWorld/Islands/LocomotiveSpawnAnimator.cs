@@ -129,8 +129,7 @@ namespace GameWorld.Islands
 				if (currentLengthTimer >= currentLength)
 				{
 					currentLengthIndex++;
-					// The unit stops at the start of the final point's segment lerp, which has
-					// already reached the end, so leaving here skips nothing.
+					// Past the last segment the unit is put on the final point below.
 					if (currentLengthIndex >= lengths.Length)
 					{
 						break;
@@ -151,6 +150,8 @@ namespace GameWorld.Islands
 
 				yield return null;
 			}
+
+			arg2.transform.position = to1;
 		}
 	}
 }

@@ -36,6 +36,7 @@ namespace GameWorld.Islands
 		protected override void Initialize()
 		{
 			spawned = new List<Character>();
+			regenerateTimer = timeToRegenerate;
 		}
 
 		protected override void OnActivated()
