@@ -76,6 +76,7 @@ namespace GameWorld.Islands
                 // Each rejected item stays added to the parent host; only the accepted one is
                 // tracked.
                 item = Owner.ParentHost.Add(resourcePrefab);
+                item.transform.position = Owner.Ground.Hex.Position + Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f) * Vector3.forward * UnityEngine.Random.Range(randomGenerationRadius.x, randomGenerationRadius.y);
             } while (Vector3.Distance(Owner.Ground.Hex.Position, item.transform.position) > randomGenerationRadius.y || 
                      Vector3.Distance(Owner.Ground.Hex.Position, item.transform.position) <= randomGenerationRadius.x);
 
