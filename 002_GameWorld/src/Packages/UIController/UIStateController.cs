@@ -81,7 +81,7 @@ namespace Packages.UIController
         public UICanvasType canvasType;
         public Coroutine openCoroutine;
         public Coroutine closeCoroutine;
-        float delay;
+        [SerializeField] float delay;
         public List<State> states;
         [SerializeField] private bool autoLaunchFirstState;
         [NonSerialized] public Stack<State> statesStack = new Stack<State>();
@@ -110,12 +110,12 @@ namespace Packages.UIController
             }
         }
 
-        void OnEnable()
+        protected override void Enable()
         {
             base.Enable();
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
             base.Disable();
         }
@@ -230,9 +230,9 @@ namespace Packages.UIController
 
         void SetStateInternal(State targetState)
         {
-            // Once an instance exists, a non-global controller ignores the request.
+            // Once another controller is the instance, a non-global controller ignores the request.
             if (_instance == null) _instance = this;
-            else if (isGlobal == false) return;
+            else if (isGlobal == false && _instance != this) return;
             
             // A new request cancels a delayed switch that is still waiting.
             if (openCoroutine != null) StopCoroutine(openCoroutine);
