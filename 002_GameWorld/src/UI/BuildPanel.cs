@@ -82,7 +82,7 @@ namespace UI
                 foreach (var character in targetTeam.units)
                 {
                     if (character.values.buildSpeed.value <=  0) { continue; }
-                    var task = Instantiate(buildTaskPrefab, character.transform);
+                    task = Instantiate(buildTaskPrefab, character.transform);
                     task.buildPart = obj.buildPart;
                     // The character's inventory moves each shown token toward the slot's items
                     // before the task is assigned.

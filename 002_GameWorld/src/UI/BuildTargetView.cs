@@ -35,13 +35,13 @@ namespace UI
             customButtonColors = buildButton.gameObject.AddComponent<CustomButtonColors>();
         }
 
-        void OnEnable()
+        protected override void Enable()
         {
             // Registered only while enabled, so a hidden view does no per-frame work.
             Context.Updator.AddUpdatable(this);
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
             Context.Updator.RemoveUpdatable(this);
         }
