@@ -18,12 +18,14 @@ namespace UI
             camera = Camera.main;
         }
 
-        void OnEnable()
+        protected override void Enable()
         {
+            Context.Updator.AddUpdatable(this);
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
+            Context.Updator.RemoveUpdatable(this);
         }
 
         void IUpdatable.OnUpdate()
