@@ -54,14 +54,14 @@ namespace UI
                 setup.Upgrade();
         }
 
-        void OnEnable()
+        protected override void Enable()
         {
             // Paired with the removal in OnDisable so repeated enabling never adds the handler
             // twice.
             upgradeButton.onClick.AddListener(OnUpgradeClicked);
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
             upgradeButton.onClick.RemoveListener(OnUpgradeClicked);
         }
