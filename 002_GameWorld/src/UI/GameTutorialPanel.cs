@@ -22,14 +22,14 @@ namespace UI
             
         }
 
-        void OnEnable()
+        protected override void Enable()
         {
             // Added and removed with enable and disable, so the panel is updated only while it is
             // shown.
             Context.Updator.AddUpdatable(this);
         }
 
-        void OnDisable()
+        protected override void Disable()
         {
             Context.Updator.RemoveUpdatable(this);
         }
