@@ -22,8 +22,6 @@ namespace Game.Tests.UI;
 
 public abstract class UITest : SceneTest
 {
-    protected static void Click(Component target) => ExecuteEvents.Execute(target.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
-
     protected static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f);
 
     protected static T Prefab<T>(string name) where T : Component => EngineLoop.Prefab(name).AddComponent<T>();
