@@ -1,27 +1,103 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GameWorld.Characters;
+using GameWorld.Islands;
+using GameWorld.NPCs;
 using Packages.Tools;
+using Packages.UIController;
+using UI;
 using UnityEngine;
 
 /// <summary>
-/// The host's part: builds a small scene in code, as a scene file would, runs frames on the
-/// stand-in loop and prints what the game's code did.
+/// The host's part: builds a small scene in code, as a scene file would (objects are built
+/// inactive, their serialized fields set, then switched on), runs frames on the stand-in loop and
+/// prints what the game's code did.
 /// </summary>
 public static class Program
 {
     public static void Main()
     {
-        var cameraObject = new GameObject("Main Camera");
-        var camera = cameraObject.AddComponent<Camera>();
-        cameraObject.AddComponent<CanvasCamera>();
-        var canvas = new GameObject("Canvas").AddComponent<AdaptiveCanvas>();
-        var box = new GameObject("Box").AddComponent<ScaleModifiersController>();
+        var camera = Make<Camera>("Main Camera", null, _ => { });
+        camera.gameObject.AddComponent<CanvasCamera>();
+        var canvas = Make<AdaptiveCanvas>("Canvas", null, _ => { });
+        var box = Make<ScaleModifiersController>("Box", null, _ => { });
         box.SetModifier(canvas, 2f);
 
-        EngineLoop.Frame(0.02f);
-        Console.WriteLine($"Tools: camera renders into {camera.targetTexture.width}x{camera.targetTexture.height}, box scale {box.transform.localScale}");
-        EngineLoop.SetScreenSize(1280, 720);
-        box.RemoveModifier(canvas);
-        EngineLoop.Frame(0.02f);
-        Console.WriteLine($"Tools: after a resize the camera renders into {camera.targetTexture.width}x{camera.targetTexture.height}, the canvas is bound to {canvas.GetComponent<Canvas>().worldCamera.name}, box scale {box.transform.localScale}");
+        var systems = new GameObject("Systems");
+        systems.AddComponent<CharacterSystem>();
+        var areaDamage = systems.AddComponent<AreaDamageSystem>();
+        systems.AddComponent<BallisticSystem>();
+
+        var island = Make<Island>("Island 0", Make<Islands>("Islands", null, _ => { }).transform, _ => { });
+        var red = Make<IslandPart>("Red shore", island.transform, part => Set(part, "group", part.gameObject.AddComponent<CharactersGroup>())).Group;
+        var blue = Make<IslandPart>("Blue shore", island.transform, part => Set(part, "group", part.gameObject.AddComponent<CharactersGroup>())).Group;
+        Make<AgressiveSystem>("Aggression", systems.transform, system => Set(system, "defaultAgressableGroups", new List<CharactersGroup> { red, blue }));
+        var fighters = new[] { Fighter(red, blue, -2), Fighter(red, blue, -3), Fighter(blue, red, 2), Fighter(blue, red, 3) };
+        var stage = Make<LevelStage>("Stage 1", island.transform, s => s.gameObject.AddComponent<TimerStage>().duration = 2f);
+        var arrow = Make<Ballistic>("Arrow", null, a =>
+        {
+            (a.startPosition, a.targetPosition, a.animationDuration, a.maxBallisticUp) = (new Vector3(-2, 0, 0), new Vector3(3, 0, 0), 1f, 2f);
+            a.transform.position = a.startPosition;
+        });
+        new GameObject("Game Cycle").AddComponent<GameCycle>();
+        var panel = Make<UIPanel>("Battle panel", canvas.transform, p => p.animationTime = 0.2f);
+        var ui = Make<UIStateController>("UI", canvas.transform, c => Set(c, "states", new List<UIStateController.State> { new UIStateController.State { name = "Battle", uiPanels = new List<UIPanel> { panel } } }));
+
+        EngineLoop.Frame(0.1f);
+        Console.WriteLine($"Tools: the camera renders into {camera.targetTexture.width}x{camera.targetTexture.height}, box scale {box.transform.localScale}");
+        ui.SetState("Battle");
+        areaDamage.AddDamage(4f, 1.5f, new Vector3(2.5f, 0, 0), fighters[0], red);
+        for (int frame = 1; frame <= 30; frame++)
+        {
+            EngineLoop.Frame(0.1f);
+            if (frame % 10 != 0)
+                continue;
+            Console.WriteLine($"t={frame / 10}s: arrow {(arrow.IsDone ? "landed" : "at " + arrow.transform.position)}, stage complete {stage.IsComplete}, UI state {ui.CurrentState?.name} (panel shown {panel.gameObject.activeSelf})");
+            foreach (var fighter in fighters)
+                Console.WriteLine($"  {fighter.name} (slot {fighter.Index}) hp {Get(fighter.GetComponent<HealthAbility>(), "hp")}, targets {((IAgressiveAbility)fighter.GetComponent<MeleeAttackAbility>()).NavigationTarget?.name ?? "nobody"}");
+        }
+        EngineLoop.Reset();
     }
+
+    /// <summary>
+    /// A melee fighter of group that attacks enemies, with 10 hp, at x.
+    /// </summary>
+    private static Character Fighter(CharactersGroup group, CharactersGroup enemies, float x)
+    {
+        return Make<Character>($"{group.name} fighter at {x}", null, character =>
+        {
+            Set(character, "group", group);
+            character.transform.position = new Vector3(x, 0, 0);
+            Set(character.gameObject.AddComponent<HealthAbility>(), "hp", 10f);
+            Set(character.gameObject.AddComponent<MeleeAttackAbility>(), "agressableCharacters", new List<CharactersGroup> { enemies });
+        });
+    }
+
+    /// <summary>
+    /// An object holding a T under parent, its serialized data set by setup before it wakes.
+    /// </summary>
+    private static T Make<T>(string name, Transform parent, Action<T> setup) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        var component = go.AddComponent<T>();
+        setup(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    private static FieldInfo Field(object target, string name) => target.GetType().GetHierarchy().Select(t => t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)).First(f => f != null);
+
+    private static IEnumerable<Type> GetHierarchy(this Type type)
+    {
+        for (; type != null; type = type.BaseType)
+            yield return type;
+    }
+
+    private static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
+
+    private static object Get(object target, string name) => Field(target, name).GetValue(target);
 }

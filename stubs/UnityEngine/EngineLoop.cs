@@ -196,18 +196,27 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// As the engine does: the whole hierarchy is disabled first, then every component gets
+        /// OnDestroy.
+        /// </summary>
         private static void DestroyHierarchy(GameObject go)
         {
-            bool active = go.activeInHierarchy;
-            foreach (var c in go.components.Where(c => !(c is Transform)).ToArray())
-                DestroyComponent(c, active);
-            foreach (var child in go.transform.children.ToArray())
-                DestroyHierarchy(child.gameObject);
+            var all = go.Walk(true).ToArray();
+            if (go.activeInHierarchy)
+                foreach (var c in go.Walk(false).SelectMany(g => g.components).ToArray())
+                    if (c.awakened && c is Behaviour b && b.enabled)
+                        Messages.Send(c, "OnDisable");
+            foreach (var c in all.SelectMany(g => g.components).Where(c => !(c is Transform)).ToArray())
+                DestroyComponent(c, false);
             go.transform.Detach();
-            go.transform.destroyed = true;
-            go.destroyed = true;
-            gameObjects.Remove(go);
-            components.Remove(go.transform);
+            foreach (var g in all)
+            {
+                g.transform.destroyed = true;
+                g.destroyed = true;
+                gameObjects.Remove(g);
+                components.Remove(g.transform);
+            }
         }
 
         private static void DestroyComponent(Component c, bool active)

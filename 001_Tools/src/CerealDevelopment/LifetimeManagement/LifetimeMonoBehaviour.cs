@@ -44,14 +44,19 @@ namespace CerealDevelopment.LifetimeManagement
         {
         }
 
+        /// <summary>
+        /// Once disposed, the object's hooks no longer run.
+        /// </summary>
         protected virtual void OnEnable()
         {
-            Enable();
+            if (!IsDisposed)
+                Enable();
         }
 
         protected virtual void OnDisable()
         {
-            Disable();
+            if (!IsDisposed)
+                Disable();
         }
 
         public void AddLifetimeDependency(ILifetime other)
