@@ -31,11 +31,11 @@ public class TasksListAbility : Ability<Character>
     /// <summary>
     /// Puts a new task on the character, on its own child object; disposing the result ends it.
     /// </summary>
-    public IDisposable AddTask(out TaskAbility task)
+    public IDisposable AddTask<T>(out T task) where T : TaskAbility
     {
         var holder = new GameObject(nameof(TaskAbility));
         holder.transform.SetParent(transform, false);
-        task = holder.AddComponent<TaskAbility>();
+        task = holder.AddComponent<T>();
         return task;
     }
 }

@@ -36,7 +36,8 @@ namespace Gameplay.CoreLoop {
 
             var ai = ColonistsProvider.Get();
             // The task's lifetime is tied to the target's, so it ends when the target is disposed.
-            target.Lifetime.Add(ai.AddTask(out var task));
+            target.Lifetime.Add(ai.AddTask(out BuildIslandPartTask task));
+            task.buildPart = this.target;
             // Subscribe before setting Target so a completion is not missed.
             task.Complited += this.OnComplete;
             ai.Target = this.target.transform.position;
