@@ -41,15 +41,34 @@ namespace GameWorld.Characters
 
         protected override void OnActivated()
         {
+            if (target != null)
+                actCoroutine = StartCoroutine(ActCoroutine());
         }
 
         protected override void OnDeactivated()
         {
+            if (actCoroutine != null)
+                StopCoroutine(actCoroutine);
         }
 
+        /// <summary>
+        /// Progress grows by the owner's build speed each second; at 1 the target completes its
+        /// next level.
+        /// </summary>
         private IEnumerator ActCoroutine()
         {
-            return default(IEnumerator);
+            buildTime = 0f;
+            BuildProgress = 0f;
+            BuildStarted?.Invoke(this);
+            while (BuildProgress < 1f)
+            {
+                yield return null;
+                buildTime += Time.deltaTime;
+                BuildProgress = Mathf.Min(1f, buildTime * Owner.values.buildSpeed.value);
+            }
+            actCoroutine = null;
+            target.CompleteNextLevel();
+            BuildEnded?.Invoke(this);
         }
     }
 }
