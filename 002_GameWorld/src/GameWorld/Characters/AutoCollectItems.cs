@@ -17,10 +17,12 @@ namespace GameWorld.Characters
     {
         protected override void Initialize()
         {
+            taskList = GetAbility<TasksListAbility>();
         }
 
         protected override void Dispose()
         {
+            taskList = null;
         }
 
         /// <summary>

@@ -12,15 +12,30 @@ namespace GameWorld.Characters
     /// </summary>
     public class AutoCollectItemsSystem : LifetimeMonoBehaviour, ILateUpdatable, IUnityComponent
     {
-        private void OnEnable()
+        protected override void OnEnable()
         {
+            Context.Updator.AddUpdatable(this);
         }
 
-        private void OnDisable()
+        protected override void OnDisable()
         {
+            Context.Updator.RemoveUpdatable(this);
         }
 
+        /// <summary>
+        /// Each active collector without a task gets one, from its prefab, for the first resource
+        /// of the island that is neither collected nor targeted.
+        /// </summary>
         void ILateUpdatable.OnLateUpdate() {
+            foreach (var collector in FindObjectsOfType<AutoCollectItems>()) {
+                if (!collector.IsActive || collector.currentTask != null)
+                    continue;
+                var resource = System.Array.Find(defaultIsland.GetComponentsInChildren<ItemResourceAbility>(), r => !r.IsCollected && !r.MarkedAsTarget);
+                if (resource == null)
+                    return;
+                collector.currentTask = Instantiate(collector.taskPrefab, collector.taskList.transform);
+                collector.currentTask.resource = resource;
+            }
         }
 
         /// <summary>

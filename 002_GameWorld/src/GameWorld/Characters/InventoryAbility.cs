@@ -25,6 +25,12 @@ namespace GameWorld.Characters
 
         public int GetCount(ItemObject item) => items.FindAll(held => held == item).Count;
 
+        public void Add(ItemObject item)
+        {
+            items.Add(item);
+            listeners?.Invoke(this, item);
+        }
+
         /// <summary>
         /// Moves one held item to destination, unless the inventory holding destination does not
         /// take it; the listeners of both inventories hear the move.

@@ -26,15 +26,21 @@ namespace GameWorld.Characters
         }
 
         /// <summary>
-        /// Hands back the item without changing IsCollected or raising Collected.
+        /// Marks the resource collected, hands the item into the collector's inventory and raises
+        /// Collected; the item is handed back too.
         /// </summary>
         public ItemContainer Collect(Character collector)
         {
+            IsCollected = true;
+            for (int i = 0; i < this.item.count; i++)
+                collector.inventory.Add(this.item.item);
+            Collected?.Invoke(this);
             return this.item;
         }
 
         internal void MarkTargeted()
         {
+            MarkedAsTarget = true;
             // Stopping the previous pulse first keeps only one coroutine writing to these
             // renderers; calling this again restarts the animation from time zero.
             if(this.markTargetedCoroutine!=null)
@@ -44,6 +50,16 @@ namespace GameWorld.Characters
             // The coroutine runs on the shared updator, so it keeps running even if this ability's
             // own object is disabled.
             this.markTargetedCoroutine = Context.Updator.StartCoroutine(MarkTargetedCoroutine());
+        }
+
+        /// <summary>
+        /// Ends the pulse that MarkTargeted started.
+        /// </summary>
+        internal void UnmarkTargeted()
+        {
+            MarkedAsTarget = false;
+            if (this.markTargetedCoroutine != null)
+                Context.Updator.StopCoroutine(markTargetedCoroutine);
         }
 
         private IEnumerator MarkTargetedCoroutine()

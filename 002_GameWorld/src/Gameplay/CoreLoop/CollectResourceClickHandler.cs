@@ -17,22 +17,37 @@ public class CollectResourceClickHandler : LifetimeMonoBehaviour, ILifetimePerce
 {
 	protected override void Initialize()
 	{
+		receiver = GetComponent<PointerClickReceiver>();
+		receiver.Clicked += OnClicked;
 	}
 
 	protected override void Dispose()
 	{
+		receiver.Clicked -= OnClicked;
 	}
 
+	/// <summary>
+	/// Sends the first member of the team with a collect task to the resource.
+	/// </summary>
 	private void OnClicked(PointerClickReceiver obj)
 	{
+		foreach (var member in targetTeam.units)
+		{
+			Instantiate(collectTaskPrefab, member.transform).resource = target;
+			return;
+		}
 	}
 
 	void ILifetimePerceiver<CollectItemTask>.OnInitialized(CollectItemTask initialized)
 	{
+		if (initialized.resource == target)
+			target.MarkTargeted();
 	}
 
 	void ILifetimePerceiver<CollectItemTask>.OnDisposed(CollectItemTask disposed)
 	{
+		if (disposed.resource == target)
+			target.UnmarkTargeted();
 	}
 
 	/// <summary>

@@ -17,6 +17,9 @@ public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<glob
 {
 	void ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>.OnInitialized(global::GameWorld.Characters.ItemResourceAbility initialized)
 	{
+		var handler = Instantiate(toBuildMarker, initialized.transform);
+		handler.target = initialized;
+		pairs.Add(initialized, handler);
 	}
 
 	private void OnClicked(PointerClickReceiver obj)
@@ -25,6 +28,8 @@ public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<glob
 
 	void ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>.OnDisposed(global::GameWorld.Characters.ItemResourceAbility disposed)
 	{
+		if (pairs.Remove(disposed, out var handler))
+			Destroy(handler.gameObject);
 	}
 
 	/// <summary>
@@ -35,6 +40,6 @@ public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<glob
 	/// One handler per resource. A key must be removed when its resource is disposed, or a stale
 	/// entry stays behind.
 	/// </summary>
-	public Dictionary<global::GameWorld.Characters.ItemResourceAbility, CollectResourceClickHandler> pairs;
+	public Dictionary<global::GameWorld.Characters.ItemResourceAbility, CollectResourceClickHandler> pairs = new Dictionary<global::GameWorld.Characters.ItemResourceAbility, CollectResourceClickHandler>();
 }
 }

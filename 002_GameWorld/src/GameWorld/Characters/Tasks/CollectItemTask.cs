@@ -5,5 +5,17 @@ namespace GameWorld.Characters.Tasks
     /// </summary>
     public class CollectItemTask : TaskAbility
     {
+        public ItemResourceAbility resource { get; set; }
+
+        protected override void OnActivated()
+        {
+            GetAbility<TasksListAbility>().Target = resource.transform.position;
+        }
+
+        protected override void OnArrived()
+        {
+            resource.Collect(Owner);
+            Complete(Status.Done);
+        }
     }
 }
