@@ -31,31 +31,64 @@ public class ResourceTutorialAbility : Ability<GameCycle>, IPassiveAbility
 
 	protected override void Initialize()
 	{
+		showTimer = firstShowDelay;
+		this.UList(out resources);
+		resources.Added += OnInitialized;
+		resources.Removed += OnDisposed;
+		resources.MaintainWithDependents();
 	}
 
 	protected override void Dispose()
 	{
+		foreach (var resource in resources)
+			OnDisposed(resource);
 	}
 
 	private void OnInitialized(CollectResourceClickHandler initialized)
 	{
+		initialized.GetComponent<PointerClickReceiver>().Clicked += OnClicked;
 	}
 
 	private void OnDisposed(CollectResourceClickHandler disposed)
 	{
+		disposed.GetComponent<PointerClickReceiver>().Clicked -= OnClicked;
 	}
 
+	/// <summary>
+	/// A click on a resource ends the hint shown, and the next one waits showDelay.
+	/// </summary>
 	private void OnClicked(PointerClickReceiver obj)
 	{
+		if (tutorialCoroutine == null)
+			return;
+		StopCoroutine(tutorialCoroutine);
+		tutorialCoroutine = null;
+		gameTutorialPanel.gameObject.SetActive(false);
 	}
 
 	void IPassiveAbility.PassiveUpdate()
 	{
+		if (tutorialCoroutine != null || ShownCount >= maxShowCount || resources.Count == 0)
+			return;
+		showTimer -= Time.deltaTime;
+		if (showTimer > 0)
+			return;
+		showTimer = showDelay;
+		ShownCount++;
+		tutorialCoroutine = StartCoroutine(TutorialCoroutine(resources[0]));
 	}
 
+	/// <summary>
+	/// Shows the panel with its finger kept on the resource's screen point until the hint ends.
+	/// </summary>
 	private IEnumerator TutorialCoroutine(CollectResourceClickHandler target)
 	{
-		return null;
+		gameTutorialPanel.gameObject.SetActive(true);
+		while (true)
+		{
+			gameTutorialPanel.SetPosition(Camera.main.WorldToScreenPoint(target.transform.position));
+			yield return null;
+		}
 	}
 
 	public GameTutorialPanel gameTutorialPanel;
