@@ -27,6 +27,11 @@ public class PanZoomAbility : Ability<CameraUnit>, IPassiveAbility
     }
 
 
+    void IPassiveAbility.PassiveUpdate()
+    {
+        HandleScrollZoom();
+    }
+
     private void HandleScrollZoom()
     {
         // Only the sign of the wheel axis matters. Each call zooms by a fixed ±0.5, at most once,
@@ -42,7 +47,12 @@ public class PanZoomAbility : Ability<CameraUnit>, IPassiveAbility
         }
     }
 
+    /// <summary>
+    /// A positive step zooms in, narrowing the camera's view.
+    /// </summary>
     private void Zoom(float v)
     {
+        var camera = Owner.cameraComponent;
+        camera.fieldOfView = Mathf.Clamp(camera.fieldOfView - v * zoomSpeed, zoomOutMin, zoomOutMax);
     }
 }

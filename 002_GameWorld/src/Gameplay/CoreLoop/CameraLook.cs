@@ -15,40 +15,65 @@ namespace Gameplay.CoreLoop
 /// </summary>
 public class CameraLook : Ability<GameCycle>, IPassiveAbility, ILateUpdatable, ILifetimePerceiver<GroundAbility>
 {
+	/// <summary>
+	/// The orbit starts from the target group's turn in the scene.
+	/// </summary>
 	protected override void Initialize()
 	{
+		rotationX = targetGroup.transform.eulerAngles.x;
+		rotationY = targetGroup.transform.eulerAngles.y;
 	}
 
 	void ILifetimePerceiver<GroundAbility>.OnInitialized(GroundAbility initialized)
 	{
+		initialized.Activated += OnGroundActivated;
+		initialized.Deactivated += OnGroundDeactivated;
+		if (initialized.IsActive)
+			OnGroundActivated(initialized);
 	}
 
 	void ILifetimePerceiver<GroundAbility>.OnDisposed(GroundAbility disposed)
 	{
+		disposed.Activated -= OnGroundActivated;
+		disposed.Deactivated -= OnGroundDeactivated;
+		OnGroundDeactivated(disposed);
 	}
 
 	private void OnGroundActivated(IAbilityBase obj)
 	{
+		targetGroup.AddMember(((GroundAbility)obj).transform, 1f, groundRadius);
 	}
 
 	private void OnGroundDeactivated(IAbilityBase obj)
 	{
+		targetGroup.RemoveMember(((GroundAbility)obj).transform);
 	}
 
 	protected override void OnActivated()
 	{
+		virtualCamera.enabled = true;
 	}
 
 	protected override void OnDeactivated()
 	{
+		virtualCamera.enabled = false;
 	}
 
+	/// <summary>
+	/// The frame's swipe turns the orbit, a pixel a degree.
+	/// </summary>
 	void IPassiveAbility.PassiveUpdate()
 	{
+		rotationY += swipeControls.drag.x;
+		rotationX -= swipeControls.drag.y;
 	}
 
 	void ILateUpdatable.OnLateUpdate()
 	{
+		targetGroup.transform.rotation = Quaternion.Euler(rotationX, rotationY, 0f);
+		var offset = virtualCamera.transform.localPosition;
+		offset.z = Mathf.Clamp(offset.z, zOffsetRange.x, zOffsetRange.y);
+		virtualCamera.transform.localPosition = offset;
 	}
 
 	public Cinemachine.CinemachineVirtualCamera virtualCamera;
