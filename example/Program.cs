@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using GameWorld.Characters;
 using GameWorld.Islands;
 using GameWorld.NPCs;
@@ -43,6 +44,8 @@ public static class Program
         });
         new GameObject("Game Cycle").AddComponent<GameCycle>();
         var panel = Make<UIPanel>("Battle panel", canvas.transform, p => p.animationTime = 0.2f);
+        var timeServer = TimeServer.CloudTimeServer.Start();
+        var cloudTime = Make<CloudTimeManager>("Cloud time", null, m => m.cloudTimeFormats = new[] { new CloudTimeManager.CloudTime { name = timeServer.Url, url = timeServer.Url, timeFormat = "yyyy-MM-ddTHH:mm:ssZ" } });
         var ui = Make<UIStateController>("UI", canvas.transform, c => Set(c, "states", new List<UIStateController.State> { new UIStateController.State { name = "Battle", uiPanels = new List<UIPanel> { panel } } }));
 
         EngineLoop.Frame(0.1f);
@@ -58,6 +61,13 @@ public static class Program
             foreach (var fighter in fighters)
                 Console.WriteLine($"  {fighter.name} (slot {fighter.Index}) hp {Get(fighter.GetComponent<HealthAbility>(), "hp")}, targets {((IAgressiveAbility)fighter.GetComponent<MeleeAttackAbility>()).NavigationTarget?.name ?? "nobody"}");
         }
+        // The time server answers in real time, so frames wait for it.
+        for (int i = 0; i < 300 && !cloudTime.IsLoaded; i++)
+        {
+            Thread.Sleep(10);
+            EngineLoop.Frame(0.01f);
+        }
+        Console.WriteLine($"Cloud time from {timeServer.Url}: {CloudTimeManager.currentState}, {CloudTimeManager.cloudTimeDate:u}");
         EngineLoop.Reset();
     }
 

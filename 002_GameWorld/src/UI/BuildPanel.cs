@@ -45,11 +45,11 @@ namespace UI
             var view = Instantiate(buildViewPrefab, Owner.contents);
             views.Add(view);
             view.transform.localPosition = Vector3.zero;
-            view.titleText.text = building.islandPart.inputItem.title;
+            view.titleText.text = building.Owner.inputItem.title;
             var filterItems = new ItemContainer();
             // The filter holds exactly the part's required input. For example, an input count of 3
             // gives a filter of 3 of that item.
-            filterItems.Collect(building.islandPart.inputItem, building.islandPart.inputItemCount);
+            filterItems.Collect(building.Owner.inputItem, building.Owner.inputItemCount);
             view.tokenSlot.filter = filterItems;
             view.buildPart = building;
             view.Clicked += OnClick;

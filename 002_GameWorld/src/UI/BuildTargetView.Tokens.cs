@@ -21,7 +21,7 @@ namespace UI
         /// </summary>
         void IUpdatable.OnUpdate()
         {
-            buildButton.interactable = token.GetCount(buildPart.islandPart.inputItem) >= buildPart.currentLevel.price;
+            buildButton.interactable = token.GetCount(buildPart.Owner.inputItem) >= buildPart.currentLevel.price;
             customButtonColors.enabled = buildButton.interactable;
         }
     }

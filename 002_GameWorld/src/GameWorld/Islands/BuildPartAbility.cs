@@ -35,8 +35,6 @@ namespace GameWorld.Islands
 
 		public Island Island => GetComponentInParent<Island>();
 
-		public IslandPart islandPart => Owner;
-
 		public BuildableState Buildable => buildable ??= new BuildableState { part = this };
 
 		/// <summary>
