@@ -53,9 +53,6 @@ public abstract class CoreLoopTest : SceneTest
             Set(panel, rect, Add<RectTransform>(panel, rect));
         return panel;
     }
-
-    protected static void Click(Component target) =>
-        ExecuteEvents.Execute(target.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
 }
 
 public class TasksTests : CoreLoopTest

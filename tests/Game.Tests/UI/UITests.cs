@@ -94,7 +94,7 @@ public class BuildPanelTests : UITest
         (wood.title, wood.description) = ("Wood", "Logs");
         var island = Add<Island>();
         var build = Add<BuildPartAbility>(Add<IslandPart>(island));
-        (build.islandPart.inputItem, build.islandPart.inputItemCount) = (wood, 3);
+        (build.Owner.inputItem, build.Owner.inputItemCount) = (wood, 3);
         build.requiredItems.Add(new ItemContainer { item = wood, count = 2 });
         var team = Add<TeamInstanceAbility>(Add<GameCycle>(island));
         Character builder = Add<Character>(team), idle = Add<Character>(team);
