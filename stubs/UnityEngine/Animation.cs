@@ -6,21 +6,12 @@ namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        [SerializeField] private float m_Length;
-        [SerializeField] private float m_FrameRate = 60f;
-
         /// <summary>In seconds. The engine derives it from the clip's curves; the stand-in has none, so it is set.</summary>
-        public float length
-        {
-            get => m_Length;
-            set => m_Length = value;
-        }
+        [field: SerializeField]
+        public float length { get; set; }
 
-        public float frameRate
-        {
-            get => m_FrameRate;
-            set => m_FrameRate = value;
-        }
+        [field: SerializeField]
+        public float frameRate { get; set; } = 60f;
 
         /// <summary>The stand-in clip has no curves, so sampling leaves the object's pose as it is.</summary>
         public void SampleAnimation(GameObject go, float time)

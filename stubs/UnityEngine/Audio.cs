@@ -18,23 +18,12 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private float m_Pitch = 1f;
-        [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_PlayOnAwake = true;
         [SerializeField] private float m_SpatialBlend;
-        [SerializeField] private float m_MinDistance = 1f;
-        [SerializeField] private float m_MaxDistance = 500f;
-        [SerializeField] private AudioRolloffMode m_RolloffMode = AudioRolloffMode.Logarithmic;
-        [SerializeField] private AudioMixerGroup m_OutputAudioMixerGroup;
         private bool playing;
 
-        public AudioClip clip
-        {
-            get => m_Clip;
-            set => m_Clip = value;
-        }
+        [field: SerializeField]
+        public AudioClip clip { get; set; }
 
         /// <summary>Kept between 0 and 1, as the engine keeps it.</summary>
         public float volume
@@ -43,24 +32,15 @@ namespace UnityEngine
             set => m_Volume = System.Math.Clamp(value, 0f, 1f);
         }
 
-        public float pitch
-        {
-            get => m_Pitch;
-            set => m_Pitch = value;
-        }
+        [field: SerializeField]
+        public float pitch { get; set; } = 1f;
 
-        public bool loop
-        {
-            get => m_Loop;
-            set => m_Loop = value;
-        }
+        [field: SerializeField]
+        public bool loop { get; set; }
 
         /// <summary>Kept as a setting; the stand-in does not start playing on its own.</summary>
-        public bool playOnAwake
-        {
-            get => m_PlayOnAwake;
-            set => m_PlayOnAwake = value;
-        }
+        [field: SerializeField]
+        public bool playOnAwake { get; set; } = true;
 
         public float spatialBlend
         {
@@ -68,38 +48,26 @@ namespace UnityEngine
             set => m_SpatialBlend = System.Math.Clamp(value, 0f, 1f);
         }
 
-        public float minDistance
-        {
-            get => m_MinDistance;
-            set => m_MinDistance = value;
-        }
+        [field: SerializeField]
+        public float minDistance { get; set; } = 1f;
 
-        public float maxDistance
-        {
-            get => m_MaxDistance;
-            set => m_MaxDistance = value;
-        }
+        [field: SerializeField]
+        public float maxDistance { get; set; } = 500f;
 
-        public AudioRolloffMode rolloffMode
-        {
-            get => m_RolloffMode;
-            set => m_RolloffMode = value;
-        }
+        [field: SerializeField]
+        public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
 
-        public AudioMixerGroup outputAudioMixerGroup
-        {
-            get => m_OutputAudioMixerGroup;
-            set => m_OutputAudioMixerGroup = value;
-        }
+        [field: SerializeField]
+        public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         /// <summary>
         /// True from Play (with a clip set, on an active and enabled source) until Stop; clips have no
         /// length here, so playing does not end by itself.
         /// </summary>
-        public bool isPlaying => playing && m_Clip != null && isActiveAndEnabled;
+        public bool isPlaying => playing && clip != null && isActiveAndEnabled;
 
         /// <summary>Starts the clip from its beginning; without a clip nothing plays.</summary>
-        public void Play() => playing = m_Clip != null && isActiveAndEnabled;
+        public void Play() => playing = clip != null && isActiveAndEnabled;
 
         public void Stop() => playing = false;
     }

@@ -12,28 +12,15 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        [SerializeField] private float m_Alpha = 1f;
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
-
-        public float alpha
-        {
-            get => m_Alpha;
-            set => m_Alpha = value;
-        }
+        [field: SerializeField]
+        public float alpha { get; set; } = 1f;
 
         /// <summary>When false, Selectables under this group do not react (see UnityEngine.UI.Selectable.IsInteractable).</summary>
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
-        }
+        [field: SerializeField]
+        public bool interactable { get; set; } = true;
 
-        public bool blocksRaycasts
-        {
-            get => m_BlocksRaycasts;
-            set => m_BlocksRaycasts = value;
-        }
+        [field: SerializeField]
+        public bool blocksRaycasts { get; set; } = true;
     }
 
     public class Collider : Component
@@ -42,13 +29,8 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        [SerializeField] private Vector3 m_Size = Vector3.one;
-
-        public Vector3 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
+        [field: SerializeField]
+        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public class ParticleSystem : Component
@@ -94,13 +76,8 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        [SerializeField] private float m_Speed = 3.5f;
-
-        public float speed
-        {
-            get => m_Speed;
-            set => m_Speed = value;
-        }
+        [field: SerializeField]
+        public float speed { get; set; } = 3.5f;
     }
 }
 

@@ -166,15 +166,11 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
         [SerializeField] private Material[] m_Materials = Array.Empty<Material>();
         private readonly MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
 
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
+        [field: SerializeField]
+        public bool enabled { get; set; } = true;
 
         /// <summary>A copy of the renderer's materials; assigning stores a copy of the array.</summary>
         public Material[] materials
@@ -257,9 +253,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        [SerializeField] private float m_FieldOfView = 60f;
-        [SerializeField] private RenderTexture m_TargetTexture;
-
         /// <summary>The engine picks the first enabled camera tagged MainCamera; with no tags here, the first enabled camera in the scene.</summary>
         public static Camera main => Enabled().FirstOrDefault();
 
@@ -271,17 +264,11 @@ namespace UnityEngine
         private static IEnumerable<Camera> Enabled() => FindObjectsOfType<Camera>().Where(c => c.enabled);
 
         /// <summary>Vertical field of view in degrees.</summary>
-        public float fieldOfView
-        {
-            get => m_FieldOfView;
-            set => m_FieldOfView = value;
-        }
+        [field: SerializeField]
+        public float fieldOfView { get; set; } = 60f;
 
-        public RenderTexture targetTexture
-        {
-            get => m_TargetTexture;
-            set => m_TargetTexture = value;
-        }
+        [field: SerializeField]
+        public RenderTexture targetTexture { get; set; }
 
         public DepthTextureMode depthTextureMode { get; set; }
 
@@ -312,14 +299,10 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        [SerializeField] private LightType m_Type = LightType.Point;
         private readonly Dictionary<LightEvent, List<CommandBuffer>> commandBuffers = new Dictionary<LightEvent, List<CommandBuffer>>();
 
-        public LightType type
-        {
-            get => m_Type;
-            set => m_Type = value;
-        }
+        [field: SerializeField]
+        public LightType type { get; set; } = LightType.Point;
 
         public void AddCommandBuffer(LightEvent evt, CommandBuffer buffer)
         {
@@ -350,13 +333,8 @@ namespace UnityEngine
 
     public class Projector : Behaviour
     {
-        [SerializeField] private Material m_Material;
-
-        public Material material
-        {
-            get => m_Material;
-            set => m_Material = value;
-        }
+        [field: SerializeField]
+        public Material material { get; set; }
     }
 }
 
