@@ -52,14 +52,16 @@ public static class Program
         Console.WriteLine($"Tools: the camera renders into {camera.targetTexture.width}x{camera.targetTexture.height}, box scale {box.transform.localScale}");
         ui.SetState("Battle");
         areaDamage.AddDamage(4f, 1.5f, new Vector3(2.5f, 0, 0), fighters[0], red);
-        for (int frame = 1; frame <= 30; frame++)
+        // The battle runs until one side is down.
+        bool Down(CharactersGroup group) => fighters.All(f => f.Group != group || (float)Get(f.GetComponent<HealthAbility>(), "hp") <= 0f);
+        for (int frame = 1; frame <= 300 && !Down(red) && !Down(blue) || frame % 10 != 1; frame++)
         {
             EngineLoop.Frame(0.1f);
             if (frame % 10 != 0)
                 continue;
             Console.WriteLine($"t={frame / 10}s: arrow {(arrow.IsDone ? "landed" : "at " + arrow.transform.position)}, stage complete {stage.IsComplete}, UI state {ui.CurrentState?.name} (panel shown {panel.gameObject.activeSelf})");
             foreach (var fighter in fighters)
-                Console.WriteLine($"  {fighter.name} (slot {fighter.Index}) hp {Get(fighter.GetComponent<HealthAbility>(), "hp")}, targets {((IAgressiveAbility)fighter.GetComponent<MeleeAttackAbility>()).NavigationTarget?.name ?? "nobody"}");
+                Console.WriteLine($"  {fighter.name} (slot {fighter.Index}) at x {fighter.transform.position.x:0.0} hp {Get(fighter.GetComponent<HealthAbility>(), "hp")}, {fighter.GetComponent<MeleeAttackAbility>().state}, targets {((IAgressiveAbility)fighter.GetComponent<MeleeAttackAbility>()).NavigationTarget?.name ?? "nobody"}");
         }
         // The time server answers in real time, so frames wait for it.
         for (int i = 0; i < 300 && !cloudTime.IsLoaded; i++)
@@ -72,7 +74,8 @@ public static class Program
     }
 
     /// <summary>
-    /// A melee fighter of group that attacks enemies, with 10 hp, at x.
+    /// A melee fighter of group that attacks enemies, with 10 hp, at x: it walks to its target at 1
+    /// unit a second and hits it for 1 once a second.
     /// </summary>
     private static Character Fighter(CharactersGroup group, CharactersGroup enemies, float x)
     {
@@ -81,7 +84,12 @@ public static class Program
             Set(character, "group", group);
             character.transform.position = new Vector3(x, 0, 0);
             Set(character.gameObject.AddComponent<HealthAbility>(), "hp", 10f);
-            Set(character.gameObject.AddComponent<MeleeAttackAbility>(), "agressableCharacters", new List<CharactersGroup> { enemies });
+            character.gameObject.AddComponent<Pathfinding.AIPath>();
+            var move = character.gameObject.AddComponent<PathMoveAbility>();
+            (move.MaxSpeed, move.deactivatedObstacle) = (1f, character.gameObject.AddComponent<Pathfinding.DynamicGridObstacle>());
+            var melee = character.gameObject.AddComponent<MeleeAttackAbility>();
+            Set(melee, "agressableCharacters", new List<CharactersGroup> { enemies });
+            (melee.Damage, melee.AttackRate, melee.attackRange, melee.preAttackDelay, melee.postAttackDelay) = (1f, 1f, 1f, 0.3f, 0.3f);
         });
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Health of a character: each hit takes its value from hp and raises Damaged; the character is
 /// killed once, when hp reaches zero or Kill is called, which raises Killed and deactivates this
-/// ability.
+/// ability and the character's attacks.
 /// </summary>
 public class HealthAbility : Ability<Character>
 {
@@ -48,6 +48,7 @@ public class HealthAbility : Ability<Character>
         damage.source = source;
         Killed?.Invoke(this, damage);
         IsActive = false;
+        DeactivateRestricted<IAgressiveAbility>();
     }
 
     protected override void OnActivated()

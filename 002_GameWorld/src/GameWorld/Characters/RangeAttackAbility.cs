@@ -114,9 +114,18 @@ namespace GameWorld.Characters
 			return target.transform.position;
 		}
 
+		/// <summary>
+		/// The unit walks at its PathMoveAbility's speed, kept here while an attack holds it still.
+		/// </summary>
 		protected override void Construct()
 		{
 			base.Construct();
+			moveAbility = Owner.GetAbility<PathMoveAbility>();
+			animatorAbility = Owner.GetAbility<AnimatorAbility>();
+			if (moveAbility != null)
+			{
+				navigationSpeed = moveAbility.MaxSpeed;
+			}
 		}
 
 		protected override void Initialize()
@@ -140,11 +149,97 @@ namespace GameWorld.Characters
 			IAgressiveAbility.RaiseAdded(this);
 		}
 
+		/// <summary>
+		/// An inactive attack neither walks nor shoots.
+		/// </summary>
 		protected override void OnDeactivated()
 		{
-			state = AbilityState.None;
+			EndAttack();
+			if (moveAbility != null)
+			{
+				moveAbility.IsActive = false;
+			}
 			base.OnDeactivated();
 			IAgressiveAbility.RaiseRemoved(this);
+		}
+
+		/// <summary>
+		/// Walks to the target until it is within attackRange, then attacks: the wind-up, an arrow
+		/// launched at the target, the recovery, the next attack no sooner than attackRate (attacks
+		/// a second) allows. A target that is gone or released ends the attack.
+		/// </summary>
+		void IPassiveAbility.PassiveUpdate()
+		{
+			if (!NavigationHasValidTarget)
+			{
+				EndAttack();
+				return;
+			}
+			if (state != AbilityState.None)
+			{
+				if (Time.time < stateEndTime)
+				{
+					return;
+				}
+				if (state == AbilityState.PreAttack)
+				{
+					Launch();
+					state = AbilityState.PostAttack;
+					stateEndTime = Time.time + Mathf.Max(postAttackDelay, 1f / attackRate - preAttackDelay);
+					return;
+				}
+				EndAttack();
+			}
+			Vector3 destination = ((INavigationTargeter)this).CalculateNavigationTarget();
+			if (Vector3.Distance(Owner.transform.position, destination) > attackRange)
+			{
+				if (moveAbility != null)
+				{
+					moveAbility.IsActive = true;
+					moveAbility.SetTarget(destination);
+				}
+				return;
+			}
+			if (moveAbility != null)
+			{
+				moveAbility.MaxSpeed = 0f;
+			}
+			state = AbilityState.PreAttack;
+			stateEndTime = Time.time + preAttackDelay;
+			if (animatorAbility != null)
+			{
+				animatorAbility.SetAnimation(this, attackAnimation, 1f, preAttackDelay + postAttackDelay);
+			}
+			if (attackClip.sound != null && AudioManager.Instance != null)
+			{
+				attackClip.position = Owner.transform.position;
+				AudioManager.Instance.PlaySFX(attackClip);
+			}
+		}
+
+		/// <summary>
+		/// The arrow flies from the spawn point to where the target stands; BallisticSystem lands it.
+		/// </summary>
+		private void Launch()
+		{
+			Ballistic arrow = Instantiate(arrowPrefab, arrowSpawnPosition.position, arrowSpawnPosition.rotation);
+			arrow.startPosition = arrowSpawnPosition.position;
+			arrow.targetPosition = ((INavigationTargeter)this).CalculateNavigationTarget();
+			arrow.sourceCharacter = Owner;
+			arrow.targetCharacter = target;
+			if (effectPrefab != null)
+			{
+				Instantiate(effectPrefab, arrowSpawnPosition.position, arrowSpawnPosition.rotation);
+			}
+		}
+
+		private void EndAttack()
+		{
+			state = AbilityState.None;
+			if (moveAbility != null)
+			{
+				moveAbility.MaxSpeed = navigationSpeed;
+			}
 		}
 	}
 }

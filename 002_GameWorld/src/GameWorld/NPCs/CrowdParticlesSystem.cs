@@ -69,6 +69,11 @@ namespace GameWorld.NPCs
                     var attackIndex = attackIndexes[j];
                     if(!attackStates[j])
                     {
+                        // An attack that ended takes its share off its cell, as a move does.
+                        if(attackPositions[attackIndex] != -1)
+                        {
+                            changedCells.Enqueue(attackPositions[attackIndex]);
+                        }
                         attackPositions[attackIndex] = -1;
                     }
                     else if(existingCharacters[attackIndex])
@@ -210,6 +215,13 @@ namespace GameWorld.NPCs
                 var index = meleeAttacks.UnderlyingList.IndexOf(removeQueue.Dequeue());
                 if (index < 0)
                     continue;
+                // A removed attacker takes its share off its cell too.
+                var slot = attackIndexes[index];
+                if (slot >= 0 && slot < concentrationPositions.Length && concentrationPositions[slot] != -1)
+                {
+                    changedCells.Enqueue(concentrationPositions[slot]);
+                    concentrationPositions[slot] = -1;
+                }
                 meleeAttacks[index] = meleeAttacks[meleeAttacks.Count - 1];
                 meleeAttacks.RemoveAt(meleeAttacks.Count - 1);
                 attackIndexes.RemoveAtSwapBack(index);
