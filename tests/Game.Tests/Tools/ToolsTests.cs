@@ -144,6 +144,7 @@ namespace Game.Tests.Tools
             Assert.Same(camera.targetTexture, other.targetTexture);
             Assert.Same(camera.targetTexture, RenderTexture.active);
             Assert.Same(camera, canvas.GetComponent<Canvas>().worldCamera);
+            Assert.Same(camera, Add<AdaptiveCanvas>().GetComponent<Canvas>().worldCamera);
             EngineLoop.SetScreenSize(400, 300);
             Frames(1);
             Assert.Equal(200, other.targetTexture.width);

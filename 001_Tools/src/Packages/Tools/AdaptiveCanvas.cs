@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Packages.Tools {
     /// <summary>
     /// Canvas drawn through the CanvasCamera; it is listed in ApplicationCore.canvasObjects while
-    /// it exists.
+    /// it exists, and binds itself when it wakes, whether the CanvasCamera woke before or after it.
     /// </summary>
     [RequireComponent(typeof(Canvas))]
     public class AdaptiveCanvas : MonoBehaviour {
@@ -12,6 +12,7 @@ namespace Packages.Tools {
         private void Awake() {
             canvasObject = new ApplicationCore.CanvasObject { cachedAdaptiveCanvas = this };
             ApplicationCore.canvasObjects.Add(canvasObject);
+            ResetCamera();
         }
 
         private void OnDestroy() {
