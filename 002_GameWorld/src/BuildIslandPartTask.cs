@@ -4,11 +4,30 @@ using GameWorld.Islands;
 
 /// <summary>
 /// Sends the character to buildPart, which it builds there with its BuildAbility; Done when the
-/// build ends.
+/// build ends. A new buildPart retargets the running task: the character leaves the old part and
+/// goes to build the new one.
 /// </summary>
 public class BuildIslandPartTask : TaskAbility
 {
-    public BuildPartAbility buildPart { get; set; }
+    private BuildPartAbility part;
+
+    public BuildPartAbility buildPart
+    {
+        get => part;
+        set
+        {
+            part = value;
+            if (!IsActive)
+                return;
+            if (builder != null)
+            {
+                builder.BuildEnded -= OnBuildEnded;
+                builder.IsActive = false;
+                builder = null;
+            }
+            OnActivated();
+        }
+    }
 
     private BuildAbility builder;
 

@@ -7,7 +7,6 @@ using GameWorld.Characters.Tasks;
 using GameWorld.Islands;
 using GameWorld.Items;
 using Packages.UIController;
-using Pathfinding;
 using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,19 +17,6 @@ namespace Game.Tests.CoreLoop;
 
 public abstract class CoreLoopTest : SceneTest
 {
-    protected static Character Colonist(Component parent = null)
-    {
-        var colonist = Add<Character>(parent);
-        var go = colonist.gameObject;
-        go.AddComponent<AIPath>();
-        go.AddComponent<PathMoveAbility>().deactivatedObstacle = go.AddComponent<DynamicGridObstacle>();
-        go.AddComponent<TasksListAbility>();
-        go.AddComponent<InventoryAbility>();
-        go.AddComponent<BuildAbility>();
-        colonist.values.buildSpeed.value = 1f;
-        return colonist;
-    }
-
     protected static BuildPartAbility Part(Island island)
     {
         var part = Add<IslandPart>(island);

@@ -93,13 +93,17 @@ public class BuildPanelTests : UITest
         var wood = Prefab<ItemObject>("Plank");
         (wood.title, wood.description) = ("Wood", "Logs");
         var island = Add<Island>();
-        var build = Add<BuildPartAbility>(Add<IslandPart>(island));
-        (build.Owner.inputItem, build.Owner.inputItemCount) = (wood, 3);
-        build.requiredItems.Add(new ItemContainer { item = wood, count = 2 });
+        BuildPartAbility Build(float x)
+        {
+            var part = Add<BuildPartAbility>(Add<IslandPart>(island));
+            (part.Owner.inputItem, part.Owner.inputItemCount, part.transform.position) = (wood, 3, new Vector3(x, 0, 0));
+            part.requiredItems.Add(new ItemContainer { item = wood, count = 2 });
+            return part;
+        }
+        var build = Build(20);
         var team = Add<TeamInstanceAbility>(Add<GameCycle>(island));
-        Character builder = Add<Character>(team), idle = Add<Character>(team);
-        builder.values.buildSpeed.value = 1;
-        builder.gameObject.AddComponent<InventoryAbility>().items.AddRange(new[] { wood, wood });
+        Character builder = Colonist(team), idle = Add<Character>(team);
+        builder.inventory.items.AddRange(new[] { wood, wood });
         var view = Prefab<BuildTargetView>("View");
         (view.buildButton, view.icon, view.tokenSlot, view.token) = (Add<Button>(view), Add<Image>(view), Add<InventoryAbility>(view), Add<InventoryAbility>(view));
         (view.titleText, view.descriptionText, view.priceText) = (Add<Text>(view), Add<Text>(view), Add<Text>(view));
@@ -129,11 +133,16 @@ public class BuildPanelTests : UITest
         Assert.True(view == null && !panel.gameObject.activeSelf);
 
         panel.Show();
-        buildPanel.AddView(build);
+        var other = Build(-20);
+        buildPanel.AddView(other);
         builder.currentTask = null;
         Frames(1);
         Click(panel.GetComponentInChildren<BuildTargetView>().buildButton);
         Assert.Same(task, builder.currentTask);
+        Assert.Equal((other, other.transform.position), (task.buildPart, builder.GetAbility<PathMoveAbility>().TargetPosition));
+        builder.transform.position = other.transform.position;
+        Frames(15);
+        Assert.Equal((true, false), (other.IsConstructed, build.IsConstructed));
     }
 }
 
