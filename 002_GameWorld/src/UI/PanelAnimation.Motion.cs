@@ -8,17 +8,22 @@ namespace UI
     {
         Quaternion initialRotation;
 
-        public Vector3 ShowPosition => initialPosition;
+        /// <summary>
+        /// The rest pose: a disabled panel stands in it, a shown one keeps the pose it was revealed
+        /// from.
+        /// </summary>
+        public Vector3 ShowPosition => state == PanelState.Disabled ? ((RectTransform)transform).anchoredPosition : initialPosition;
 
-        public Quaternion ShowRotation => initialRotation;
+        public Quaternion ShowRotation => state == PanelState.Disabled ? transform.localRotation : initialRotation;
 
         /// <summary>
-        /// Places the panel at once, in its anchored position and local rotation.
+        /// Places the panel at once, in its anchored position and local rotation, whether or not it
+        /// has woken.
         /// </summary>
         public void Move(Vector3 position, Quaternion rotation)
         {
-            rectTransform.anchoredPosition = position;
-            rectTransform.localRotation = rotation;
+            ((RectTransform)transform).anchoredPosition = position;
+            transform.localRotation = rotation;
         }
 
         /// <summary>

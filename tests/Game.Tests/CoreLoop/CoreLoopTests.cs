@@ -216,8 +216,12 @@ public class TutorialTests : CoreLoopTest
         var colonist = Colonist(island);
         var tutorial = Add<BuildTutorialAbility>(Add<GameCycle>());
         tutorial.gameTutorialPanel = TutorialPanel();
+        var rest = (RectTransform)tutorial.gameTutorialPanel.transform;
+        (rest.anchoredPosition, rest.localEulerAngles) = (new Vector2(5, 6), new Vector3(0, 0, 30));
+        rest.gameObject.SetActive(false);
         tutorial.target = part;
         Frames(1);
+        Near(new Vector3(5, 6, 30), (Vector3)rest.anchoredPosition + rest.localEulerAngles);
         colonist.GetAbility<TasksListAbility>().AddTask(out BuildIslandPartTask task);
         task.buildPart = part;
         Frames(1);

@@ -22,8 +22,6 @@ namespace Game.Tests.UI;
 
 public abstract class UITest : SceneTest
 {
-    protected static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f);
-
     protected static T Prefab<T>(string name) where T : Component => EngineLoop.Prefab(name).AddComponent<T>();
 
     /// <summary>Raises an event whose source's own work is another area's.</summary>
