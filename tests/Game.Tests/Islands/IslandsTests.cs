@@ -105,9 +105,8 @@ namespace Game.Tests.Islands
             var player = Add<CharacterGroupPlayerControllerAbility>(islands[1]);
             new GameObject("resource").transform.SetParent(host.transform);
             var ends = islands.Select(island => Add<LevelEndStageAbility>(Add<LevelStage>(island))).ToArray();
-            ends[0].enabled = false;
+            (ends[0].enabled, player.enabled) = (false, false);
             Frames(1);
-            player.IsActive = false;
             ends[0].enabled = true;
             Frames(1);
             Assert.True(player.IsActive && group.IsActive);

@@ -24,12 +24,17 @@ namespace CerealDevelopment.UnitFramework
 
         public event Action<IAbilityBase> Deactivated;
 
+        /// <summary>
+        /// Setting it true also turns on a component the scene holds off.
+        /// </summary>
         public bool IsActive
         {
             get => active;
             set
             {
                 restricted = !value;
+                if (value)
+                    enabled = true;
                 Refresh();
             }
         }
