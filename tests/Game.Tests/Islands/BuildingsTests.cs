@@ -80,7 +80,7 @@ namespace Game.Tests.Islands
             spawner.spawnSources = new List<Transform> { new GameObject().transform };
             spawner.spawnSources[0].position = Vector3.right;
             for (var level = 1; level <= 2; level++)
-                spawner.levels[level] = new BuildingAbility.LevelValues { abilities = { ["HealthAbility"] = new Dictionary<string, float> { ["Hp"] = level * 5 } } };
+                spawner.levelValues.Add(new BuildingAbility.LevelValue { level = level, ability = "HealthAbility", valueName = "Hp", value = level * 5 });
             Frames(1);
             var units = Get<List<Character>>(spawner, "spawned");
             Assert.Equal(Vector3.right, units[0].transform.position);

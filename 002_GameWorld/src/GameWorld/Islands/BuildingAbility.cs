@@ -20,9 +20,33 @@ namespace GameWorld.Islands
 		public bool modifyWalkability;
 		public bool walkableIfActive;
 		/// <summary>
-		/// Values of each level, by level.
+		/// The values of the levels as the scene gives them, one a row.
 		/// </summary>
-		public Dictionary<int, LevelValues> levels = new Dictionary<int, LevelValues>();
+		public List<LevelValue> levelValues = new List<LevelValue>();
+		private Dictionary<int, LevelValues> levelsByLevel;
+
+		/// <summary>
+		/// Values of each level, by level, filled from levelValues when first read.
+		/// </summary>
+		public Dictionary<int, LevelValues> levels
+		{
+			get
+			{
+				if (levelsByLevel == null)
+				{
+					levelsByLevel = new Dictionary<int, LevelValues>();
+					foreach (var row in levelValues)
+					{
+						if (!levelsByLevel.TryGetValue(row.level, out var values))
+							levelsByLevel[row.level] = values = new LevelValues();
+						if (!values.abilities.TryGetValue(row.ability, out var named))
+							values.abilities[row.ability] = named = new Dictionary<string, float>();
+						named[row.valueName] = row.value;
+					}
+				}
+				return levelsByLevel;
+			}
+		}
 		/// <summary>
 		/// Named as the source when a unit of this building is killed.
 		/// </summary>
@@ -49,6 +73,18 @@ namespace GameWorld.Islands
 					area.setWalkability = (i == level) == walkableIfActive;
 			}
 			Changed?.Invoke(this);
+		}
+
+		/// <summary>
+		/// One value of a level: the value named valueName of the ability named ability.
+		/// </summary>
+		[Serializable]
+		public class LevelValue
+		{
+			public int level;
+			public string ability;
+			public string valueName;
+			public float value;
 		}
 
 		/// <summary>
