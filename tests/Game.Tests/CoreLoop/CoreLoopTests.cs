@@ -175,32 +175,35 @@ public class ResourcesTests : CoreLoopTest
         Frames(2);
         Assert.True(resource.MarkedAsTarget);
         var pulse = Pulse(resource);
+        Frames(1);
+        Assert.NotEqual(pulse, Pulse(resource));
         colonist.transform.position = resource.transform.position;
         Frames(2);
-        Assert.NotEqual(pulse, pulse = Pulse(resource));
         Assert.Equal((true, false, 1, 2), (resource.IsCollected, resource.MarkedAsTarget, collected, colonist.inventory.GetCount(resource.item.item)));
-        Frames(2);
-        Assert.Equal(pulse, Pulse(resource));
-        Object.Destroy(resource.Owner.gameObject);
-        Frames(1);
+        Assert.True(resource == null);
         Assert.Empty(cycle.pairs);
     }
 
     [Fact]
-    public void AnIdleAutoCollectorGetsACollectTask()
+    public void AnIdleAutoCollectorGetsACollectTaskForTheIslandsGeneratedResource()
     {
-        var island = Add<Island>();
+        var host = Add<GameWorld.Islands.Islands>();
+        var island = Add<Island>(host);
+        Add<GroundAbility>(Part(island)).transform.position = new Vector3(20, 0, 0);
+        var generator = Add<ItemsGeneratorAbility>(island);
+        Set(generator, "resourcePrefab", Resource());
+        Set(generator, "randomGenerationRadius", new Vector2(1, 2));
+        Set(generator, "maxGeneratedResources", 1);
         Add<AutoCollectItemsSystem>().defaultIsland = island;
-        var resource = Resource(island);
         var colonist = Colonist();
         var auto = colonist.gameObject.AddComponent<AutoCollectItems>();
         auto.taskPrefab = TaskPrefab();
         Frames(2);
-        Assert.Same(resource, auto.currentTask.resource);
-        Assert.Equal(0, auto.taskList.IndexOf(auto.currentTask));
+        var resource = auto.currentTask.resource;
+        Assert.Equal((host.transform, 0), (resource.transform.parent, auto.taskList.IndexOf(auto.currentTask)));
         colonist.transform.position = resource.transform.position;
         Frames(3);
-        Assert.Equal((true, true, 2), (resource.IsCollected, auto.currentTask == null, colonist.inventory.GetCount(resource.item.item)));
+        Assert.Equal((true, true, 2), (resource == null, auto.currentTask.resource != resource, colonist.inventory.GetCount(resource.item.item)));
     }
 }
 

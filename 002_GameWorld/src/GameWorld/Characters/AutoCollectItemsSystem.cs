@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime;
 using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.TimeManagement;
@@ -24,13 +25,16 @@ namespace GameWorld.Characters
 
         /// <summary>
         /// Each active collector without a task gets one, from its prefab, for the first resource
-        /// of the island that is neither collected nor targeted.
+        /// of the island, or made by the island's generators, that is neither collected nor
+        /// targeted.
         /// </summary>
         void ILateUpdatable.OnLateUpdate() {
             foreach (var collector in FindObjectsOfType<AutoCollectItems>()) {
                 if (!collector.IsActive || collector.currentTask != null)
                     continue;
-                var resource = System.Array.Find(defaultIsland.GetComponentsInChildren<ItemResourceAbility>(), r => !r.IsCollected && !r.MarkedAsTarget);
+                var resource = defaultIsland.GetComponentsInChildren<ItemResourceAbility>()
+                    .Concat(defaultIsland.GetAbilities<GameWorld.Islands.ItemsGeneratorAbility>().SelectMany(generator => generator.GeneratedResources))
+                    .FirstOrDefault(r => !r.IsCollected && !r.MarkedAsTarget);
                 if (resource == null)
                     return;
                 collector.currentTask = Instantiate(collector.taskPrefab, collector.taskList.transform);

@@ -20,14 +20,19 @@ namespace GameWorld.Characters
         public Color selectedColor;
         private Coroutine markTargetedCoroutine;
 
+        /// <summary>
+        /// A resource that leaves the world stops its pulse.
+        /// </summary>
         protected override void Dispose()
         {
             base.Dispose();
+            UnmarkTargeted();
         }
 
         /// <summary>
-        /// Marks the resource collected, hands the item into the collector's inventory and raises
-        /// Collected; the item is handed back too.
+        /// Marks the resource collected, hands the item into the collector's inventory, raises
+        /// Collected and removes the resource from the world, so it is collected once; the item is
+        /// handed back too.
         /// </summary>
         public ItemContainer Collect(Character collector)
         {
@@ -35,6 +40,7 @@ namespace GameWorld.Characters
             for (int i = 0; i < this.item.count; i++)
                 collector.inventory.Add(this.item.item);
             Collected?.Invoke(this);
+            Destroy(Owner.gameObject);
             return this.item;
         }
 

@@ -14,6 +14,11 @@ namespace GameWorld.Islands
         [SerializeField] private Vector2 randomGenerationDelay;
         [SerializeField] private int maxGeneratedResources;
         private List<ItemResourceAbility> generatedResources;
+
+        /// <summary>
+        /// The resources it made that are still in the world; they stand under the Islands host.
+        /// </summary>
+        public IReadOnlyList<ItemResourceAbility> GeneratedResources => generatedResources;
         private List<Vector3> targetPositions;
         private float generationTimer;
         private Camera camera;
