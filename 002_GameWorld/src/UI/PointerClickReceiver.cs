@@ -15,9 +15,10 @@ namespace UI
         public Collider checkCollider;
 
         /// <summary>
-        /// Any value a handler uses to tell receivers apart.
+        /// A name a handler uses to tell receivers apart, given in the scene.
         /// </summary>
-        public object Tag { get; set; }
+        [field: SerializeField]
+        public string Tag { get; set; }
 
         void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
         {

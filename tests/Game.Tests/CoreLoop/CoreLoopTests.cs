@@ -87,11 +87,12 @@ public class TasksTests : CoreLoopTest
         var inventory = island.gameObject.AddComponent<IslandInventoryAbility>();
         var part = Part(island);
         part.transform.position = new Vector3(20, 0, 0);
-        var handler = Add<BuildClickHandler>(part);
+        var prefab = EngineLoop.Prefab("Handler").AddComponent<BuildClickHandler>();
+        prefab.GetComponent<PointerClickReceiver>().Tag = PlayerIds.inventoryTag;
+        var handler = Object.Instantiate(prefab, part.transform);
         handler.target = part;
         var path = Colonist(island).GetAbility<PathMoveAbility>();
         var receiver = handler.GetComponent<PointerClickReceiver>();
-        receiver.Tag = PlayerIds.inventoryTag;
         inventory.GetDropOff().count = 3;
         Frames(1);
         Click(handler);
