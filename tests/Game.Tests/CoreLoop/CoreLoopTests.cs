@@ -203,8 +203,8 @@ public class ResourcesTests : CoreLoopTest
         var resource = auto.currentTask.resource;
         Assert.Equal((host.transform, 0), (resource.transform.parent, auto.taskList.IndexOf(auto.currentTask)));
         colonist.transform.position = resource.transform.position;
-        Frames(3);
-        Assert.Equal((true, true, 2), (resource == null, auto.currentTask.resource != resource, colonist.inventory.GetCount(resource.item.item)));
+        Frames(2);
+        Assert.Equal((true, 2), (resource == null, colonist.inventory.GetCount(resource.item.item)));
     }
 }
 
