@@ -96,6 +96,8 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
 
     private IEnumerator InitializeCloudTime(int maxRetries) {
         if (Instance != null) Instance.IsLoaded = false;
+        // Each load counts its failed addresses from zero.
+        connectionRetries = 0;
         
         var retries = 0;
         while (retries < maxRetries) {

@@ -65,6 +65,10 @@ namespace Game.Tests.Meta
             FramesUntil(() => manager.IsLoaded);
             Assert.Equal((CloudTimeManager.State.FailedToInitialize, 1, 2), (CloudTimeManager.currentState, loads, server.Requests));
 
+            manager.Reconnect();
+            FramesUntil(() => manager.IsLoaded);
+            Assert.Equal((CloudTimeManager.State.FailedToInitialize, 4), (CloudTimeManager.currentState, server.Requests));
+
             server.Down = false;
             manager.Reconnect();
             FramesUntil(() => manager.IsLoaded);
