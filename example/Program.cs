@@ -49,7 +49,7 @@ public static class Program
         var ui = Make<UIStateController>("UI", canvas.transform, c => Set(c, "states", new List<UIStateController.State> { new UIStateController.State { name = "Battle", uiPanels = new List<UIPanel> { panel } } }));
 
         EngineLoop.Frame(0.1f);
-        Console.WriteLine($"Tools: the camera renders into {camera.targetTexture.width}x{camera.targetTexture.height}, box scale {box.transform.localScale}");
+        Console.WriteLine($"Tools: the camera renders into {camera.targetTexture.width}x{camera.targetTexture.height}, box scale {box.transform.localScale}, the canvas is drawn by {canvas.GetComponent<Canvas>().worldCamera?.name ?? "no camera"}");
         ui.SetState("Battle");
         areaDamage.AddDamage(4f, 1.5f, new Vector3(2.5f, 0, 0), fighters[0], red);
         // The battle runs until one side is down.
