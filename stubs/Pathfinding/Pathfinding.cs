@@ -18,8 +18,6 @@ namespace Pathfinding
             this.progress = progress;
             this.description = description;
         }
-
-        public override string ToString() => $"{progress * 100f:0}% {description}";
     }
 
     public class AIPath : MonoBehaviour

@@ -10,16 +10,12 @@ namespace Unity.Collections
 {
     public enum Allocator
     {
-        Invalid,
-        None,
-        Temp,
         TempJob,
         Persistent,
     }
 
     public enum NativeArrayOptions
     {
-        UninitializedMemory,
         ClearMemory,
     }
 
@@ -54,15 +50,6 @@ namespace Unity.Collections
             buffer = new T[array.length];
             Array.Copy(array.buffer, buffer, array.length);
             length = array.length;
-        }
-
-        /// <summary>A new array holding a copy of the elements of array.</summary>
-        public NativeArray(T[] array, Allocator allocator)
-        {
-            if (array == null)
-                throw new ArgumentNullException(nameof(array));
-            buffer = (T[])array.Clone();
-            length = array.Length;
         }
 
         /// <summary>Views the first length elements of buffer without copying (NativeList.AsArray).</summary>
@@ -277,8 +264,6 @@ namespace Unity.Collections
         {
             store = new Store();
         }
-
-        public int Count => Data.items.Count;
 
         public bool IsCreated => store != null;
 

@@ -19,8 +19,6 @@ namespace Unity.Jobs
     /// <summary>The handle of a job that has already run.</summary>
     public struct JobHandle
     {
-        public bool IsCompleted => true;
-
         public void Complete()
         {
         }
@@ -34,11 +32,6 @@ namespace Unity.Jobs
             dependsOn.Complete();
             jobData.Execute();
             return default;
-        }
-
-        public static void Run<T>(this T jobData) where T : struct, IJob
-        {
-            jobData.Execute();
         }
     }
 
@@ -118,8 +111,6 @@ namespace UnityEngine.Jobs
         }
 
         public int length => Data.transforms.Count;
-
-        public bool isCreated => store != null;
 
         public Transform this[int index]
         {

@@ -162,8 +162,7 @@ namespace UnityEditor
     public enum TextureImporterType
     {
         Default,
-        NormalMap,
-        Sprite
+        NormalMap
     }
 
     public class TextureImporter : AssetImporter

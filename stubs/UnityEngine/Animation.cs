@@ -29,8 +29,6 @@ namespace UnityEngine
             playing = animation;
             return true;
         }
-
-        public bool IsPlaying(string name) => isActiveAndEnabled && playing != null && playing == name;
     }
 
     public class Animator : Behaviour
@@ -47,11 +45,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => bools[name] = value;
 
-        public bool GetBool(string name) => bools.TryGetValue(name, out var value) && value;
-
         public void SetInteger(string name, int value) => integers[name] = value;
-
-        public int GetInteger(string name) => integers.TryGetValue(name, out var value) ? value : 0;
 
         public void SetFloat(string name, float value) => floats[name] = value;
 

@@ -7,10 +7,7 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         LinuxPlayer,
-        WindowsPlayer,
-        OSXPlayer,
-        Android,
-        IPhonePlayer
+        Android
     }
 
     public static class Application

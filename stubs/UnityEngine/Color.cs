@@ -31,19 +31,13 @@ namespace UnityEngine
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
 
-        public static Color black => new Color(0f, 0f, 0f, 1f);
-
         public static Color red => new Color(1f, 0f, 0f, 1f);
 
         public static Color green => new Color(0f, 1f, 0f, 1f);
 
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
 
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
-
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -60,8 +54,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-
-        public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 
         /// <summary>Exact comparison of the four channels.</summary>
         public static bool operator ==(Color lhs, Color rhs) => lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a;
@@ -94,8 +86,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 
     public static class ColorUtility
@@ -145,13 +135,6 @@ namespace UnityEngine
                 case "grey": color = new Color32(128, 128, 128, 255); return true;
                 default: color = default; return false;
             }
-        }
-
-        /// <summary>Uppercase "RRGGBBAA", without '#'.</summary>
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return string.Format(CultureInfo.InvariantCulture, "{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
         }
     }
 }

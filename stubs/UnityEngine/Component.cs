@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
@@ -75,7 +73,5 @@ namespace UnityEngine
             if (routine != null)
                 routine.Stop();
         }
-
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
     }
 }

@@ -36,9 +36,6 @@ namespace UnityEngine.EventSystems
 
         /// <summary>Pointer movement since the last event, in pixels.</summary>
         public Vector2 delta { get; set; }
-
-        /// <summary>Pointer position in pixels from the bottom left of the screen.</summary>
-        public Vector2 position { get; set; }
     }
 
     public abstract class UIBehaviour : MonoBehaviour

@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
 
-        public const float Infinity = float.PositiveInfinity;
-
         public static readonly float Epsilon = float.Epsilon;
 
         /// <summary>True when the difference is below a millionth of the larger magnitude (or a few Epsilons).</summary>
@@ -23,22 +21,14 @@ namespace UnityEngine
 
         public static float Floor(float f) => (float)Math.Floor(f);
 
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-
         /// <summary>Rounds to the nearest integer; halves go to the even neighbour.</summary>
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
         public static float Log10(float f) => (float)Math.Log10(f);
 
@@ -55,14 +45,7 @@ namespace UnityEngine
 
         public static float Sin(float f) => (float)Math.Sin(f);
 
-        public static float Cos(float f) => (float)Math.Cos(f);
-
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-
-        /// <summary>1 for zero and positive values, -1 for negative ones.</summary>
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
     }
 
     /// <summary>One shared pseudo-random source; InitState makes its sequence repeatable.</summary>
@@ -154,8 +137,6 @@ namespace UnityEngine
             boxExtents = (high - low) * 0.5f;
             boxCenter = low + boxExtents;
         }
-
-        public override string ToString() => "Center: " + boxCenter + ", Extents: " + boxExtents;
     }
 
     [Serializable]
@@ -181,21 +162,6 @@ namespace UnityEngine
     [Serializable]
     public struct RectInt
     {
-        public RectInt(int x, int y, int width, int height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
-
-        public int x { get; set; }
-
-        public int y { get; set; }
-
-        public int width { get; set; }
-
-        public int height { get; set; }
     }
 
     /// <summary>A set of layers as a bit mask (bit n = layer n).</summary>
@@ -239,9 +205,6 @@ namespace UnityEngine
         /// <summary>The number of keys.</summary>
         public int length => m_Keys == null ? 0 : m_Keys.Length;
 
-        /// <summary>A copy of the keys, sorted by time.</summary>
-        public Keyframe[] keys => m_Keys == null ? new Keyframe[0] : (Keyframe[])m_Keys.Clone();
-
         public float Evaluate(float time)
         {
             int count = length;
@@ -277,7 +240,5 @@ namespace UnityEngine
         };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
-
-        public static string ToJson(object obj) => obj == null ? string.Empty : JsonSerializer.Serialize(obj, obj.GetType(), Options);
     }
 }

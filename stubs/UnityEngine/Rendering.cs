@@ -35,7 +35,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
         private readonly Dictionary<int, Vector4[]> vectorArrays = new Dictionary<int, Vector4[]>();
-        private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 
         /// <summary>For Instantiate's copy, which then takes the source's shader.</summary>
         private Material()
@@ -68,14 +67,6 @@ namespace UnityEngine
         public void SetVectorArray(string name, Vector4[] values) => vectorArrays[Shader.PropertyToID(name)] = (Vector4[])values.Clone();
 
         public Vector4[] GetVectorArray(string name) => vectorArrays.TryGetValue(Shader.PropertyToID(name), out var values) ? (Vector4[])values.Clone() : null;
-
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-
-        public void SetFloat(int nameID, float value) => floats[nameID] = value;
-
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
-
-        public float GetFloat(int nameID) => floats.TryGetValue(nameID, out var value) ? value : 0f;
     }
 
     public sealed class MaterialPropertyBlock
@@ -88,8 +79,6 @@ namespace UnityEngine
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
 
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out var value) ? value : 0f;
-
-        public Color GetColor(int nameID) => colors.TryGetValue(nameID, out var value) ? value : new Color(0f, 0f, 0f, 0f);
 
         internal void CopyFrom(MaterialPropertyBlock other)
         {
@@ -132,8 +121,6 @@ namespace UnityEngine
         /// <summary>The smallest box around the vertices, in the mesh's own space.</summary>
         public Bounds bounds => BoundsOf(meshVertices);
 
-        internal Vector3[] sharedVertices => meshVertices;
-
         internal static Bounds BoundsOf(IEnumerable<Vector3> points)
         {
             bool any = false;
@@ -169,26 +156,11 @@ namespace UnityEngine
         [SerializeField] private Material[] m_Materials = Array.Empty<Material>();
         private readonly MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
 
-        [field: SerializeField]
-        public bool enabled { get; set; } = true;
-
         /// <summary>A copy of the renderer's materials; assigning stores a copy of the array.</summary>
         public Material[] materials
         {
             get => (Material[])m_Materials.Clone();
             set => m_Materials = value == null ? Array.Empty<Material>() : (Material[])value.Clone();
-        }
-
-        /// <summary>The first material, null when there is none.</summary>
-        public Material material
-        {
-            get => m_Materials.Length > 0 ? m_Materials[0] : null;
-            set
-            {
-                if (m_Materials.Length == 0)
-                    m_Materials = new Material[1];
-                m_Materials[0] = value;
-            }
         }
 
         /// <summary>
@@ -246,9 +218,7 @@ namespace UnityEngine
     [Flags]
     public enum DepthTextureMode
     {
-        None = 0,
-        Depth = 1,
-        DepthNormals = 2
+        Depth = 1
     }
 
     public class Camera : Behaviour
@@ -292,7 +262,6 @@ namespace UnityEngine
 
     public enum LightType
     {
-        Spot,
         Directional,
         Point
     }
@@ -333,8 +302,6 @@ namespace UnityEngine
 
     public class Projector : Behaviour
     {
-        [field: SerializeField]
-        public Material material { get; set; }
     }
 }
 
@@ -342,15 +309,12 @@ namespace UnityEngine.Rendering
 {
     public enum BuiltinRenderTextureType
     {
-        CameraTarget = 2,
         CurrentActive = 1
     }
 
     public enum LightEvent
     {
-        BeforeShadowMap,
-        AfterShadowMap,
-        AfterScreenspaceMask
+        AfterShadowMap
     }
 
     public struct RenderTargetIdentifier
@@ -358,8 +322,6 @@ namespace UnityEngine.Rendering
         private readonly BuiltinRenderTextureType builtin;
 
         public RenderTargetIdentifier(BuiltinRenderTextureType type) => builtin = type;
-
-        public override string ToString() => builtin.ToString();
     }
 
     /// <summary>A list of rendering commands; the stand-in has no renderer to run them, so it only holds them until released.</summary>

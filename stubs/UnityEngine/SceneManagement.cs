@@ -7,8 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -18,8 +17,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) => sceneName = name;
 
         public string name => sceneName ?? "";
-
-        public override string ToString() => name;
     }
 
     public static class SceneManager

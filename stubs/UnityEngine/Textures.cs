@@ -108,14 +108,6 @@ namespace UnityEngine
 
         public Color[] GetPixels() => (Color[])pixels.Clone();
 
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length != pixels.Length)
-                throw new ArgumentException($"Array size must be width*height ({pixels.Length}), was {colors?.Length ?? 0}.");
-            for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = Store(colors[i]);
-        }
-
         /// <summary>Writes a block whose bottom-left pixel is (x, y); colours go row by row from the block's bottom row.</summary>
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -255,16 +247,10 @@ namespace UnityEngine
     {
         private readonly byte[] content;
 
-        public TextAsset(string text) => content = System.Text.Encoding.UTF8.GetBytes(text ?? "");
-
         public TextAsset(ReadOnlySpan<byte> bytes) => content = bytes.ToArray();
-
-        public string text => System.Text.Encoding.UTF8.GetString(content);
 
         /// <summary>A copy of the file's raw data.</summary>
         public byte[] bytes => (byte[])content.Clone();
-
-        public override string ToString() => text;
     }
 
     /// <summary>PNG writing: signature, IHDR, one IDAT compressed with zlib, IEND; each chunk with its CRC-32.</summary>

@@ -211,15 +211,6 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [SerializeField] private float m_Value;
-
-        /// <summary>Between 0 and 1 (the slider's range); values outside are clamped.</summary>
-        public virtual float value
-        {
-            get => m_Value;
-            set => m_Value = float.IsNaN(value) ? 0f : Math.Clamp(value, 0f, 1f);
-        }
-
         /// <summary>A press counts only while the slider is active, enabled and interactable.</summary>
         public override void OnPointerDown(PointerEventData eventData)
         {
