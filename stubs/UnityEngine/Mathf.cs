@@ -34,11 +34,7 @@ namespace UnityEngine
 
         public static float Min(float a, float b) => a < b ? a : b;
 
-        public static int Min(int a, int b) => a < b ? a : b;
-
         public static float Max(float a, float b) => a > b ? a : b;
-
-        public static int Max(int a, int b) => a > b ? a : b;
 
         /// <summary>Wraps t into [0, length].</summary>
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
