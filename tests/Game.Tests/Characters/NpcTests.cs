@@ -116,8 +116,11 @@ namespace Game.Tests.Characters
             fighter.transform.position = new Vector3(15, 0, 5);
             Frames(4);
             Assert.Equal((0f, 0f, 0.5f), (Rate(0, 0), Rate(0, 1), Rate(1, 0)));
+            fighter.transform.position = new Vector3(15, 0, 15);
+            Frames(4);
+            Assert.Equal((0f, 0.5f), (Rate(1, 0), Rate(1, 1)));
             Frames(10);
-            Assert.Equal((MeleeAttackAbility.AbilityState.None, 0f), (melee.state, Rate(1, 0)));
+            Assert.Equal((MeleeAttackAbility.AbilityState.None, 0f), (melee.state, Rate(1, 1)));
         }
     }
 }

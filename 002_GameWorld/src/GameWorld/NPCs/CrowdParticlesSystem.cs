@@ -92,7 +92,7 @@ namespace GameWorld.NPCs
 
                         // Positions outside the grid are logged and skipped, and that attack's
                         // previous cell is left unchanged.
-                        if (index >= attackPositions.Length || index < 0)
+                        if (index >= emissionRate.Length || index < 0)
                         {
                             Debug.LogError(
                                 $"Position: {position}, xIndex: {xIndex}, yIndex: {yIndex}, gridX: {gridStartX}, gridY: {gridStartZ}, gridWidth: {gridWidth}, gridHeight: {gridHeight}, index: {index}, length:{attackPositions.Length}");
