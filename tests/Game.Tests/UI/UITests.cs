@@ -277,6 +277,11 @@ public class PanelAnimationTests : UITest
         Frames(4);
         panel.Close();
         Frames(2);
+        panel.Show();
+        Frames(1);
+        Near(new Vector3(10, 0), rect.anchoredPosition);
+        panel.Close();
+        Frames(2);
         Near(new Vector3(10, -20), rect.anchoredPosition);
         Frames(4);
         Assert.False(panel.gameObject.activeSelf);
