@@ -7,17 +7,19 @@ public static class UIExtensions
 {
 	public static void SetActive(this CanvasGroup canvasGroup, bool active)
 	{
-		// blocksRaycasts is not changed, so a hidden group can still catch clicks.
+		// A hidden group also stops blocking raycasts, so clicks reach the controls beneath it.
 		canvasGroup.alpha = active ? 1 : 0;
 		canvasGroup.interactable = active;
+		canvasGroup.blocksRaycasts = active;
 	}
 	
 	public static RenderTexture SetupRenderTexture(this RawImage rawImage, Camera camera)
 	{
 		if (camera.targetTexture != null)
 		{
-			// The previous target is released before it is replaced.
+			// The previous target is released and destroyed before it is replaced.
 			camera.targetTexture.Release();
+			Object.Destroy(camera.targetTexture);
 		}
 
 		// sizeDelta is truncated to whole pixels and matches the drawn size only for non-stretched

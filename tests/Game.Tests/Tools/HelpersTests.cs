@@ -76,9 +76,9 @@ namespace Game.Tests.Tools
         {
             var group = Add<CanvasGroup>();
             group.SetActive(false);
-            Assert.Equal((0f, false, true), (group.alpha, group.interactable, group.blocksRaycasts));
+            Assert.Equal((0f, false, false), (group.alpha, group.interactable, group.blocksRaycasts));
             group.SetActive(true);
-            Assert.Equal((1f, true), (group.alpha, group.interactable));
+            Assert.Equal((1f, true, true), (group.alpha, group.interactable, group.blocksRaycasts));
 
             var image = Add<RawImage>();
             image.rectTransform.sizeDelta = new Vector2(64.7f, 32);
