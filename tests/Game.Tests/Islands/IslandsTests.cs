@@ -60,6 +60,13 @@ namespace Game.Tests.Islands
             Frames(1);
             part.CompleteNextLevel();
             Assert.Equal((true, false, false), (first.IsApproved, first.IsComplete, second.IsApproved));
+            var reqs = Get<UnityList<GameRequirement>>(second, "requirements");
+            var (previous, built) = (reqs[0], first.GetComponent<IsBuiltRequirement>());
+            reqs.Add(built);
+            reqs.Remove(previous);
+            Assert.True(second.IsApproved);
+            reqs.Add(previous);
+            reqs.Remove(built);
             Frames(10);
             Assert.Equal((true, true, true, 2), (first.IsComplete, second.IsApproved, second.IsComplete, changes));
         }

@@ -21,10 +21,12 @@ namespace GameWorld.Islands
         [NonSerialized] public Island island;
         public Islands ParentHost => GetComponentInParent<Islands>();
         private UnityList<GameRequirement> requirements;
-        private bool[] approvedRequirements;
+        private readonly HashSet<GameRequirement> approvedRequirements = new HashSet<GameRequirement>();
         private int approvedCount;
         private bool[] completeBuilds;
         private int completeBuildsCount;
+        private Action<GameRequirement> onAdded, onRemoved;
+        private Action<List<GameRequirement>> onCleared;
 
         private void OnValidate()
         {
@@ -37,9 +39,8 @@ namespace GameWorld.Islands
             builds ??= new List<StageAbility>(GetComponentsInChildren<StageAbility>());
             // With no requirements set, one list is built from this object.
             requirements ??= new UnityList<GameRequirement>() { gameObject };
-            // Flag arrays are sized once here, so they keep that length even if requirements or
-            // builds change count later.
-            approvedRequirements ??= new bool[requirements.Count];
+            // The build flags are sized once here; approvals are kept by requirement, so requirements
+            // may come and go.
             completeBuilds ??= new bool[builds.Count];
 
             foreach (var build in builds)
@@ -50,23 +51,25 @@ namespace GameWorld.Islands
         {
             // A requirement that is already met counts right away, without waiting for its Changed
             // event.
-            requirements.Added += (added) =>
+            requirements.Added += onAdded = (added) =>
             {
                 added.Changed += OnChanged;
                 if (added.IsApproved())
                     OnChanged(added);
+                CheckStatus();
             };
 
-            // Calls OnChanged on a requirement just removed; IndexOf then gives -1 and the call
-            // returns without touching the count.
-            requirements.Removed += (removed) =>
+            // Calls OnChanged on a requirement just removed; no longer listed, it counts as not
+            // approved, so its approval is taken back.
+            requirements.Removed += onRemoved = (removed) =>
             {
                 removed.Changed -= OnChanged;
                 if (removed.IsApproved())
                     OnChanged(removed);
+                CheckStatus();
             };
 
-            requirements.Cleared += (removed) =>
+            requirements.Cleared += onCleared = (removed) =>
             {
                 foreach (var r in removed)
                 {
@@ -74,6 +77,7 @@ namespace GameWorld.Islands
                     if (r.IsApproved())
                         OnChanged(r);
                 }
+                CheckStatus();
             };
 
             // The requirements listed at construction are followed as if just added.
@@ -88,51 +92,38 @@ namespace GameWorld.Islands
 
         protected override void Dispose()
         {
-            requirements.Added -= (added) =>
-            {
-                added.Changed -= OnChanged;
-                if (added.IsApproved())
-                    OnChanged(added);
-            };
+            requirements.Added -= onAdded;
+            requirements.Removed -= onRemoved;
+            requirements.Cleared -= onCleared;
 
-            requirements.Removed -= (removed) =>
-            {
-                removed.Changed -= OnChanged;
-                if (removed.IsApproved())
-                    OnChanged(removed);
-            };
+            foreach (var requirement in requirements)
+                requirement.Changed -= OnChanged;
 
-            requirements.Cleared -= (removed) =>
-            {
-                foreach (var r in removed)
-                {
-                    r.Changed -= OnChanged;
-                    if (r.IsApproved())
-                        OnChanged(r);
-                }
-            };
+            foreach (var build in builds)
+                build.Changed -= OnChanged;
         }
 
         /// <summary>
-        /// Keeps approvedCount in step with the flags: an unchanged state returns before the count
-        /// moves, so it counts each requirement once.
+        /// Keeps approvedCount in step with the approved set: an unchanged state returns before the
+        /// count moves, so it counts each requirement once.
         /// </summary>
         private void OnChanged(GameRequirement obj)
         {
-            var index = requirements.IndexOf(obj);
+            var approved = requirements.Contains(obj) && obj.IsApproved();
 
-            if (index == -1)
+            if (approvedRequirements.Contains(obj) == approved)
                 return;
 
-            if (approvedRequirements[index] == obj.IsApproved())
-                return;
-
-            approvedRequirements[index] = obj.IsApproved();
-
-            if (obj.IsApproved())
+            if (approved)
+            {
+                approvedRequirements.Add(obj);
                 approvedCount++;
+            }
             else
+            {
+                approvedRequirements.Remove(obj);
                 approvedCount--;
+            }
 
             CheckStatus();
         }
