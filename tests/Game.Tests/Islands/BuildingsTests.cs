@@ -96,8 +96,8 @@ namespace Game.Tests.Islands
         [Fact]
         public void AnyDamageKillsAndTheUnitComesBackAfterTheRegenerationTime()
         {
-            var (_, spawner) = Spawner(100f);
-            spawner.canRegenerate = true;
+            var (build, spawner) = Spawner(100f);
+            spawner.canRegenerate = spawner.spawnNewUnitsPerLevel = true;
             spawner.timeToRegenerate = 1f;
             Frames(1);
             var units = Get<List<Character>>(spawner, "spawned");
@@ -107,6 +107,10 @@ namespace Game.Tests.Islands
             Assert.Empty(units);
             Frames(2, 0.25f);
             Assert.NotSame(first, Assert.Single(units));
+            units[0].TakeDamage(1f);
+            build.CompleteNextLevel();
+            Frames(6, 0.25f);
+            Assert.Equal(2, units.Count);
         }
 
         [Fact]

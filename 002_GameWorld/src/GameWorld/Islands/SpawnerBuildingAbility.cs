@@ -32,6 +32,7 @@ namespace GameWorld.Islands
 
 		private int charactersToRegenerate;
 		private float regenerateTimer;
+		private Action<IInitializedAbility> onInitialized;
 
 		protected override void Initialize()
 		{
@@ -45,7 +46,7 @@ namespace GameWorld.Islands
 			{
 				// Units are created only once the island part reports itself initialized, so
 				// Spawned listeners see a placed unit.
-				ability.Initialized += (initialized) =>
+				ability.Initialized += onInitialized = (initialized) =>
 				{
 					OnChanged(null);
 
@@ -79,6 +80,11 @@ namespace GameWorld.Islands
 			spawned.Clear();
 
 			Changed -= OnChanged;
+
+			if (Owner.TryGetAbility<IInitializedAbility>(out var ability) == true)
+			{
+				ability.Initialized -= onInitialized;
+			}
 		}
 
 		void IPassiveAbility.PassiveUpdate()
@@ -137,6 +143,9 @@ namespace GameWorld.Islands
 				{
 					Spawn();
 				}
+
+				// Killed units waiting to regenerate are replaced already
+				charactersToRegenerate = this.GetLevel() - spawned.Count;
 			}
 
 			if (upgradeUnits == true)
