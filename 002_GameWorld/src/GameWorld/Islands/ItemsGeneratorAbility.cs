@@ -74,12 +74,14 @@ namespace GameWorld.Islands
         /// </summary>
         private void Generate()
         {
-            ItemResourceAbility item;
+            ItemResourceAbility item = null;
 
             do
             {
-                // Each rejected item stays added to the parent host; only the accepted one is
-                // tracked.
+                // Each rejected item leaves the parent host again; only the accepted one stays and
+                // is tracked.
+                if (item != null)
+                    Destroy(item.gameObject);
                 item = Owner.ParentHost.Add(resourcePrefab);
                 item.transform.position = Owner.Ground.Hex.Position + Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f) * Vector3.forward * UnityEngine.Random.Range(randomGenerationRadius.x, randomGenerationRadius.y);
             } while (Vector3.Distance(Owner.Ground.Hex.Position, item.transform.position) > randomGenerationRadius.y || 
