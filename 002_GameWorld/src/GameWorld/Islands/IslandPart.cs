@@ -45,6 +45,8 @@ namespace GameWorld.Islands
         [SerializeField] private List<GraphUpdateScene> bridges;
         [SerializeField] private CharactersGroup group;
         private UnityList<IslandPart> neighbours;
+        private Action<IslandPart> onNeighbourAdded, onNeighbourRemoved;
+        private Action<List<IslandPart>> onNeighboursCleared;
 
         public CharactersGroup Group
         {
@@ -92,17 +94,17 @@ namespace GameWorld.Islands
             Group.Activated += OnSelfGroundActivated;
             Group.Deactivated += OnSelfGroundDeactivated;
 
-            neighbours.Added += (neighbour) =>
+            neighbours.Added += onNeighbourAdded = (neighbour) =>
             {
                 neighbour.Group.Activated += OnNeighbourGroundActivated;
                 neighbour.Group.Deactivated += OnNeighbourGroundDeactivated;
             };
-            neighbours.Removed += (neighbour) =>
+            neighbours.Removed += onNeighbourRemoved = (neighbour) =>
             {
                 neighbour.Group.Activated -= OnNeighbourGroundActivated;
                 neighbour.Group.Deactivated -= OnNeighbourGroundDeactivated;
             };
-            neighbours.Cleared += (neighbours) =>
+            neighbours.Cleared += onNeighboursCleared = (neighbours) =>
             {
                 foreach (var neighbour in neighbours)
                 {
@@ -117,24 +119,9 @@ namespace GameWorld.Islands
             Group.Activated -= OnSelfGroundActivated;
             Group.Deactivated -= OnSelfGroundDeactivated;
 
-            neighbours.Added -= (ground) =>
-            {
-                ground.Group.Activated += OnNeighbourGroundActivated;
-                ground.Group.Deactivated += OnNeighbourGroundDeactivated;
-            };
-            neighbours.Removed -= (ground) =>
-            {
-                ground.Group.Activated -= OnNeighbourGroundActivated;
-                ground.Group.Deactivated -= OnNeighbourGroundDeactivated;
-            };
-            neighbours.Cleared -= (neighbours) =>
-            {
-                foreach (var neighbour in neighbours)
-                {
-                    neighbour.Group.Activated -= OnNeighbourGroundActivated;
-                    neighbour.Group.Deactivated -= OnNeighbourGroundDeactivated;
-                }
-            };
+            neighbours.Added -= onNeighbourAdded;
+            neighbours.Removed -= onNeighbourRemoved;
+            neighbours.Cleared -= onNeighboursCleared;
         }
 
         /// <summary>
