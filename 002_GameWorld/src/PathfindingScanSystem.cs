@@ -35,6 +35,16 @@ public class PathfindingScanSystem : LifetimeMonoBehaviour
     }
 
     /// <summary>
+    /// Deactivating the object stops the scan coroutine, so its handle is cleared for the next
+    /// request to start one; a component merely disabled keeps its coroutine running.
+    /// </summary>
+    protected override void Disable()
+    {
+        if (!gameObject.activeInHierarchy)
+            this.scanCoroutine = null;
+    }
+
+    /// <summary>
     /// Throws if no instance has been constructed yet, since Instance is then null.
     /// </summary>
     public static void RequireRescan()
