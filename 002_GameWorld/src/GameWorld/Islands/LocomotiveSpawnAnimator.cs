@@ -129,7 +129,7 @@ namespace GameWorld.Islands
 				if (currentLengthTimer >= currentLength)
 				{
 					currentLengthIndex++;
-					// Past the last segment the unit is put on the final point below.
+					// Past the last segment the unit is put on the final point, at its final scale, below.
 					if (currentLengthIndex >= lengths.Length)
 					{
 						break;
@@ -149,9 +149,16 @@ namespace GameWorld.Islands
 				timer += Time.deltaTime;
 
 				yield return null;
+
+				// A unit its spawner destroyed meanwhile is left alone.
+				if (arg2 == null)
+				{
+					yield break;
+				}
 			}
 
 			arg2.transform.position = to1;
+			arg2.transform.localScale = scaleCurve.Evaluate(1f) * Vector3.one;
 		}
 	}
 }
