@@ -18,7 +18,6 @@ namespace GameWorld.Characters
 
 		private NativeList<AreaDamage> areaDamages;
 		private NativeQueue<AreaDamage> damagesQueue;
-		private NativeQueue<int> characterIndexesQueue;
 		private JobHandle jobHandle;
 		DamageJob damageJob;
 
@@ -27,7 +26,6 @@ namespace GameWorld.Characters
 			Instance = this;
 			areaDamages = new(CharacterSystem.Instance.characters.Count, Allocator.Persistent);
 			damagesQueue = new(Allocator.Persistent);
-			characterIndexesQueue = new(Allocator.Persistent);
 		}
 
 		protected override void Destroy()
@@ -35,7 +33,6 @@ namespace GameWorld.Characters
 			jobHandle.Complete();
 			areaDamages.Dispose();
 			damagesQueue.Dispose();
-			characterIndexesQueue.Dispose();
 		}
 
 		void CharacterSystem.ICollectionDependency.CompleteJobs()
@@ -70,12 +67,11 @@ namespace GameWorld.Characters
 		{
 			jobHandle.Complete();
 
-			// Both queues are filled in pairs by the job, so each dequeued index matches the
-			// damage dequeued with it; the job has completed above, so nothing writes while
-			// draining.
-			while(characterIndexesQueue.TryDequeue(out int index) && damagesQueue.TryDequeue(out AreaDamage areaDamage))
+			// Each queued damage carries the unit it hit in targetIndex; the job has completed
+			// above, so nothing writes while draining.
+			while(damagesQueue.TryDequeue(out AreaDamage areaDamage))
 			{
-				CharacterSystem.Instance.characters[index].TakeDamage(areaDamage.damage);
+				CharacterSystem.Instance.characters[areaDamage.targetIndex].TakeDamage(areaDamage.damage);
 			}
 
 			damageJob = new DamageJob()
@@ -84,8 +80,7 @@ namespace GameWorld.Characters
 				characterPositions = CharacterSystem.Instance.Positions,
 				characterGroups = CharacterSystem.Instance.Groups,
 				areaDamages = areaDamages.ToArray(Allocator.TempJob),
-				appliedDamages = damagesQueue.AsParallelWriter(),
-				appliedCharacters = characterIndexesQueue.AsParallelWriter()
+				appliedDamages = damagesQueue.AsParallelWriter()
 			};
 			// Requests are copied into a job-owned array before clearing, so damage added after
 			// this point is evaluated next frame.
@@ -103,7 +98,6 @@ namespace GameWorld.Characters
 			[ReadOnly] public NativeArray<int> characterGroups;
 			[ReadOnly] public NativeArray<AreaDamage> areaDamages;
 			[WriteOnly] public NativeQueue<AreaDamage>.ParallelWriter appliedDamages;
-			[WriteOnly] public NativeQueue<int>.ParallelWriter appliedCharacters;
 
 			public void Execute(int index)
 			{
@@ -130,8 +124,8 @@ namespace GameWorld.Characters
 					// squared units away, boundary included.
 					if(dif.sqrMagnitude <= areaDamage.radius * areaDamage.radius)
 					{
+						areaDamage.targetIndex = characterIndex;
 						appliedDamages.Enqueue(areaDamage);
-						appliedCharacters.Enqueue(characterIndex);
 					}
 				}
 			}
@@ -139,7 +133,7 @@ namespace GameWorld.Characters
 
 		/// <summary>
 		/// One radius damage request; sourceIndex and attackGroupIndex are slot indexes from the
-		/// unit and group registries.
+		/// unit and group registries, and the job sets targetIndex to the unit each hit lands on.
 		/// </summary>
 		public struct AreaDamage
 		{
@@ -148,6 +142,7 @@ namespace GameWorld.Characters
 			public float damage;
 			public int attackGroupIndex;
 			public Vector3 position;
+			public int targetIndex;
 		}
 	}
 }
