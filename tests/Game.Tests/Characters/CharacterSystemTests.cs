@@ -20,12 +20,14 @@ namespace Game.Tests.Characters
             var blue = Add<CharactersGroup>();
             var a = AddCharacter(red, new Vector3(1, 0, 0));
             var b = AddCharacter(blue, new Vector3(0, 0, 2));
+            b.SquadID = 3;
             Frames(2);
             Assert.Equal((0, 1), (a.Index, b.Index));
             Assert.Equal(new[] { true, true }, system.ExistingCharacters.ToArray());
             Assert.Equal(new[] { a.transform.position, b.transform.position }, system.Positions.ToArray());
             Assert.Equal(new[] { red.Index, blue.Index }, system.Groups.ToArray());
-            Assert.Equal((2, 2), (system.Squads.Length, system.Rotations.Length));
+            Assert.Equal(new[] { 0, 3 }, system.Squads.ToArray());
+            Assert.Equal(2, system.Rotations.Length);
 
             Object.Destroy(a.gameObject);
             Frames(2);

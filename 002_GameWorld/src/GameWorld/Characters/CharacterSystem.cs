@@ -240,6 +240,7 @@ namespace GameWorld.Characters
 				}
 				allGroups[groupIndex] = character.Group;
 				groups[character.Index] = groupIndex;
+				squads[character.Index] = character.SquadID;
 			}
 		}
 
