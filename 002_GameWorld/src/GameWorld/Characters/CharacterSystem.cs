@@ -118,7 +118,10 @@ namespace GameWorld.Characters
 
 		protected override void Disable()
 		{
-			_instance = null;
+			if(_instance == this)
+			{
+				_instance = null;
+			}
 		}
 
 		public void Register(Character character)
