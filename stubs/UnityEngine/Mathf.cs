@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public static float Abs(float f) => Math.Abs(f);
 
+        public static float Asin(float f) => (float)Math.Asin(f);
+
         public static float Ceil(float f) => (float)Math.Ceiling(f);
 
         public static float Floor(float f) => (float)Math.Floor(f);

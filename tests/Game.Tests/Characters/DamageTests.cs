@@ -67,13 +67,15 @@ namespace Game.Tests.Characters
             int hits = 0;
             ballistic.OnHit += b => hits++;
             float peak = 0f;
-            for (int i = 0; i < 20 && !ballistic.IsDone; i++)
+            int i = 0;
+            for (; i < 20 && !ballistic.IsDone; i++)
             {
                 Frames(1);
                 peak = Mathf.Max(peak, ballistic.transform.position.y);
             }
             Frames(2);
             Assert.InRange(peak, 1.5f, 2f);
+            Assert.Equal(10, i);
             Assert.Equal((1, 20f, 30f), (hits, Hp(nearest), Hp(other)));
             Assert.Equal(0, Get<UnityInterfacedList<Ballistic>>(system, "ballisticList").Count);
         }

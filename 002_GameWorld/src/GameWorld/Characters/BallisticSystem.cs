@@ -167,9 +167,10 @@ namespace GameWorld.Characters
 				BallisticData data = datas[index];
 
 				// Progress is recovered from the current position projected onto the start-target
-				// line, then advanced by deltaTime / animationDuration; at 0.4 with a 0.1 step
-				// over a 1 second duration it becomes 0.5, capped at 1.
-				float ballisticDelta = Mathf.Min(InverseLerp(data.startPosition, data.targetPosition, transform.position) + deltaTime / data.animationDuration, 1f);
+				// line, which gives the eased value, so the sine ease is undone (asin) before it is
+				// advanced by deltaTime / animationDuration; at 0.4 with a 0.1 step over a 1 second
+				// duration it becomes 0.5, capped at 1.
+				float ballisticDelta = Mathf.Min(Mathf.Asin(InverseLerp(data.startPosition, data.targetPosition, transform.position)) / (Mathf.PI * 0.5f) + deltaTime / data.animationDuration, 1f);
 				transform.position = MathTween.EvaluateBallistic(data.startPosition, data.targetPosition, data.maxBallisticUp, MathTween.EvaluateSinChange(ballisticDelta));
 
 				if(ballisticDelta >= 1f)
