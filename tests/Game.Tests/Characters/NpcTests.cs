@@ -101,7 +101,7 @@ namespace Game.Tests.Characters
             crowd.particlePrefab = EngineLoop.Prefab("Crowd").AddComponent<ParticleSystem>();
             crowd.cellSize = 10;
             crowd.cellOverpack = 2;
-            crowd.gridEndX = crowd.gridEndZ = 20;
+            crowd.gridEndX = crowd.gridEndZ = 3;
             var group = Add<CharactersGroup>();
             var fighter = AddCharacter(group, new Vector3(5, 0, 6));
             var melee = Add<MeleeAttackAbility>(fighter);

@@ -118,10 +118,10 @@ namespace GameWorld.NPCs
 
         protected override void Initialize()
         {
-            // Rounds the extent up to whole cells; for example start 0, end 25 and cellSize 10
-            // gives (25 + 9) / 10 = 3.4, so 4 cells.
-            gridWidth = (int) Mathf.Ceil((gridEndX - gridStartX + cellSize - 1) / (float)cellSize);
-            gridHeight = (int) Mathf.Ceil((gridEndZ - gridStartZ + cellSize - 1) / (float)cellSize);
+            // Grid bounds are in cells, as the job and the particle positions below use them, so
+            // the extent is the cell count; for example start 1 and end 4 gives 3 cells.
+            gridWidth = gridEndX - gridStartX;
+            gridHeight = gridEndZ - gridStartZ;
             meleeAttacks = new UnityInterfacedList<MeleeAttackAbility>();
             attackIndexes = new NativeList<int>(32, Allocator.Persistent);
             attackStates = new NativeList<bool>(32, Allocator.Persistent);
