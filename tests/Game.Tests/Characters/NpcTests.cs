@@ -105,7 +105,7 @@ namespace Game.Tests.Characters
             var group = Add<CharactersGroup>();
             var fighter = AddCharacter(group, new Vector3(5, 0, 6));
             var melee = Add<MeleeAttackAbility>(fighter);
-            (melee.AttackRate, melee.attackRange) = (1f, 2f);
+            (melee.AttackRate, melee.attackRange) = (0.5f, 2f);
             Add<MeleeAttackAbility>(AddCharacter(group, new Vector3(5, 0, 15)));
             var enemy = AddCharacter(group, new Vector3(5, 0, 5), 10f);
             float Rate(int x, int z) => crowd.particles[x * 3 + z].emission.rateOverTime.constant;
@@ -119,6 +119,9 @@ namespace Game.Tests.Characters
             fighter.transform.position = new Vector3(15, 0, 15);
             Frames(4);
             Assert.Equal((0f, 0.5f), (Rate(1, 0), Rate(1, 1)));
+            fighter.transform.position = new Vector3(35, 0, 5);
+            Frames(4);
+            Assert.Equal((0f, 0.5f), (Rate(0, 1), Rate(1, 1)));
             Frames(10);
             Assert.Equal((MeleeAttackAbility.AbilityState.None, 0f), (melee.state, Rate(1, 1)));
         }

@@ -80,11 +80,11 @@ namespace GameWorld.NPCs
                     {
                         var position = characterPositions[attackIndex];
 
-                        // Cell coordinates are in cell units, while gridStartX and gridStartZ are
-                        // also in cells; for example x 25 with cellSize 10 and gridStartX 1 gives
-                        // xIndex 1.
-                        var xIndex = (int)(position.x / cellSize) - gridStartX;
-                        var yIndex = (int)(position.z / cellSize) - gridStartZ;
+                        // Cell coordinates are in cell units, rounded down, while gridStartX and
+                        // gridStartZ are also in cells; for example x 25 with cellSize 10 and
+                        // gridStartX 1 gives xIndex 1, and x -5 gives cell -1.
+                        var xIndex = (int)Mathf.Floor(position.x / cellSize) - gridStartX;
+                        var yIndex = (int)Mathf.Floor(position.z / cellSize) - gridStartZ;
 
                         // Row-major with width gridWidth, unlike the particles array, which is
                         // laid out column by column with height gridHeight.
@@ -92,7 +92,7 @@ namespace GameWorld.NPCs
 
                         // Positions outside the grid are logged and skipped, and that attack's
                         // previous cell is left unchanged.
-                        if (index >= emissionRate.Length || index < 0)
+                        if (xIndex < 0 || xIndex >= gridWidth || index >= emissionRate.Length || index < 0)
                         {
                             Debug.LogError(
                                 $"Position: {position}, xIndex: {xIndex}, yIndex: {yIndex}, gridX: {gridStartX}, gridY: {gridStartZ}, gridWidth: {gridWidth}, gridHeight: {gridHeight}, index: {index}, length:{attackPositions.Length}");
