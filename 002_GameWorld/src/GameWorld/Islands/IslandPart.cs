@@ -122,6 +122,12 @@ namespace GameWorld.Islands
             neighbours.Added -= onNeighbourAdded;
             neighbours.Removed -= onNeighbourRemoved;
             neighbours.Cleared -= onNeighboursCleared;
+
+            foreach (var neighbour in neighbours)
+            {
+                neighbour.Group.Activated -= OnNeighbourGroundActivated;
+                neighbour.Group.Deactivated -= OnNeighbourGroundDeactivated;
+            }
         }
 
         /// <summary>
