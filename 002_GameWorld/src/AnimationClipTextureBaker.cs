@@ -68,7 +68,7 @@ public class AnimationClipTextureBaker : MonoBehaviour
 		}
 
 		Vector4[] vectorArray = new Vector4[64];
-		var vertexCount = bakedMesh.vertexCount;
+		var vertexCount = meshes.Sum(m => m.sharedMesh.vertexCount);
 		// An axis of zero size gives an infinite factor here.
 		Vector3 inverseSize = new Vector3(1f / bounds.size.x, 1f / bounds.size.y, 1f / bounds.size.z);
 		GetComponent<BoxCollider>().size = bounds.size;
@@ -98,8 +98,8 @@ public class AnimationClipTextureBaker : MonoBehaviour
 			for (var j = 0; j < frames; j++)
 				localTimes[j] = clip.length * (percentPerFrame * j);
 
-			Color[] normalsArray = new Color[frames * bakedMesh.vertexCount];
-			Color[] positionsArray = new Color[frames * bakedMesh.vertexCount];
+			Color[] normalsArray = new Color[frames * vertexCount];
+			Color[] positionsArray = new Color[frames * vertexCount];
 
 
 			for (var f = 0; f < localTimes.Length; f++)
@@ -113,6 +113,7 @@ public class AnimationClipTextureBaker : MonoBehaviour
 				clip.SampleAnimation(gameObject, localTime);
 				var materials = this.GetComponent<Renderer>().materials;
 
+				var offset = 0;
 				foreach (var m in meshes)
 				{
 					transform.localScale = Vector3.one;
@@ -121,12 +122,13 @@ public class AnimationClipTextureBaker : MonoBehaviour
 
 					for (int v = 0; v < bakedMesh.vertexCount; v++)
 					{
-						// Every renderer writes the same slots, so the last renderer in name order
-						// is what remains. For bounds centred at the origin with size 2, x = -1
-						// maps to 0 and x = 1 maps to 1. Normals use the same mapping.
-						normalsArray[vertexCount * f + v] = (Vector4) Vector3.Scale(bakedMesh.normals[v] + bounds.extents, inverseSize);
-						positionsArray[vertexCount * f + v] = (Vector4) Vector3.Scale((bakedMesh.vertices[v]) + bounds.extents, inverseSize);
+						// Each renderer writes its own slots, after the vertices of the renderers
+						// before it in name order. For bounds centred at the origin with size 2,
+						// x = -1 maps to 0 and x = 1 maps to 1. Normals use the same mapping.
+						normalsArray[vertexCount * f + offset + v] = (Vector4) Vector3.Scale(bakedMesh.normals[v] + bounds.extents, inverseSize);
+						positionsArray[vertexCount * f + offset + v] = (Vector4) Vector3.Scale((bakedMesh.vertices[v]) + bounds.extents, inverseSize);
 					}
+					offset += bakedMesh.vertexCount;
 				}
 
 				// The centre is normalized the same way and copied into all 64 entries.
@@ -147,10 +149,10 @@ public class AnimationClipTextureBaker : MonoBehaviour
 			}
 
 
-			// SetPixels expects exactly 64*64 = 4096 colours per block, so frames * vertexCount
-			// must match that.
-			positionTexture.SetPixels(0, 64 * i, 64, 64, positionsArray);
-			normalTexture.SetPixels(0, 64 * i, 64, 64, normalsArray);
+			// Each frame is one row of vertexCount pixels from the block's bottom row up, so a
+			// block holds up to 64 vertices and 64 frames.
+			positionTexture.SetPixels(0, 64 * i, vertexCount, frames, positionsArray);
+			normalTexture.SetPixels(0, 64 * i, vertexCount, frames, normalsArray);
 			positionTexture.Apply(false, true);
 			normalTexture.Apply(false, true);
 			AssetDatabase.SaveAssets();

@@ -23,17 +23,18 @@ namespace Game.Tests.Tools
         [Fact]
         public void BakingAtlasFillsA64By64BlockPerClipNormalisedIntoTheBounds()
         {
-            // 64 vertices from (-1, -1, -0.5) to (1, 1, 0.5), baked for 64 frames per clip.
+            // 64 vertices from (-1, -1, -0.5) to (1, 1, 0.5), 48 on the body, 16 on a child; 64 and 32 frames.
             var vertices = Enumerable.Range(0, 64).Select(v => new Vector3(v % 8 / 3.5f - 1, v / 8 / 3.5f - 1, v % 2 - 0.5f)).ToArray();
-            var mesh = new Mesh { vertices = vertices, normals = vertices.Select(_ => Vector3.up).ToArray() };
             var skin = Add<SkinnedMeshRenderer>(null, "Hero");
-            skin.sharedMesh = mesh;
+            var tail = Add<SkinnedMeshRenderer>(skin, "Tail");
+            Mesh Part(Vector3[] part) => new Mesh { vertices = part, normals = part.Select(_ => Vector3.up).ToArray() };
+            (skin.sharedMesh, tail.sharedMesh) = (Part(vertices[..48]), Part(vertices[48..]));
             skin.materials = new[] { new Material(Shader.Find("Unlit/VATAniamtion")) };
             skin.gameObject.AddComponent<BoxCollider>();
             var baker = skin.gameObject.AddComponent<AnimationClipTextureBaker>();
             baker.assetsPath = "Assets";
-            baker.clips = new[] { new AnimationClip { length = 1, frameRate = 64 }, new AnimationClip { length = 2, frameRate = 32 } };
-            baker.bakedMesh = new Mesh { vertices = vertices };
+            baker.clips = new[] { new AnimationClip { length = 1, frameRate = 64 }, new AnimationClip { length = 1, frameRate = 32 } };
+            baker.bakedMesh = new Mesh();
 
             var menu = typeof(AnimationClipTextureBaker).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
                 .Single(m => m.IsDefined(typeof(ContextMenu)));
