@@ -35,9 +35,9 @@ public class AnimationClipTextureBaker : MonoBehaviour
 		}
 		// Ordinal name order keeps the renderer order the same on every bake.
 		meshes.Sort((skin, skin2) => String.Compare(skin.name, skin2.name, StringComparison.Ordinal));
-		foreach (var m in GetComponentsInChildren<MeshFilter>().OrderBy(meshF => meshF.name))
+		foreach (var m in GetComponentsInChildren<MeshRenderer>().OrderBy(meshF => meshF.name))
 		{
-			bounds.Encapsulate(m.mesh.bounds);
+			bounds.Encapsulate(m.bounds);
 		}
 
 		// The height grows with the clip count. For example, 3 clips give a 64x192 texture. Half
@@ -64,7 +64,9 @@ public class AnimationClipTextureBaker : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			//The folder already exists.
+			// Without its folder or assets the bake has nowhere to go.
+			Debug.LogException(e);
+			return;
 		}
 
 		Vector4[] vectorArray = new Vector4[64];
@@ -90,10 +92,10 @@ public class AnimationClipTextureBaker : MonoBehaviour
 				animationSavePath = "";
 			}
 
-			// The frame count is truncated. For example, 1 s at 30 fps gives 30 frames, a step of
-			// 1/29, and times 0 to clip.length inclusive.
-			var frames = (int) (clip.length * clip.frameRate);
-			var percentPerFrame = 1f / (frames - 1);
+			// The frame count is truncated, but at least one. For example, 1 s at 30 fps gives 30
+			// frames, a step of 1/29, and times 0 to clip.length inclusive; one frame is time 0.
+			var frames = Math.Max(1, (int) (clip.length * clip.frameRate));
+			var percentPerFrame = frames > 1 ? 1f / (frames - 1) : 0f;
 			var localTimes = new float[frames];
 			for (var j = 0; j < frames; j++)
 				localTimes[j] = clip.length * (percentPerFrame * j);
@@ -111,7 +113,7 @@ public class AnimationClipTextureBaker : MonoBehaviour
 				transform.localScale = Vector3.one;
 				transform.rotation = Quaternion.identity;
 				clip.SampleAnimation(gameObject, localTime);
-				var materials = this.GetComponent<Renderer>().materials;
+				var materials = this.GetComponent<Renderer>().sharedMaterials;
 
 				var offset = 0;
 				foreach (var m in meshes)

@@ -163,6 +163,9 @@ namespace UnityEngine
             set => m_Materials = value == null ? Array.Empty<Material>() : (Material[])value.Clone();
         }
 
+        /// <summary>The renderer's own materials (not copies), in a new array.</summary>
+        public Material[] sharedMaterials => (Material[])m_Materials.Clone();
+
         /// <summary>
         /// The world-space box around the mesh drawn (MeshFilter's mesh, or a SkinnedMeshRenderer's
         /// sharedMesh) through the transform; a zero-size box at the position when there is no mesh.
