@@ -43,7 +43,7 @@ public class ScreenshotFromCamera : MonoBehaviour {
         tex.Apply();
 
         var bytes = tex.EncodeToPNG();
-        Object.Destroy(tex);
+        Object.DestroyImmediate(tex);
 
         System.IO.File.WriteAllBytes(pngOutPath, bytes);
         RenderTexture.active = oldRT;

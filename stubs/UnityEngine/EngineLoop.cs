@@ -185,15 +185,20 @@ namespace UnityEngine
             {
                 var obj = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
-                if (!Object.IsAlive(obj))
-                    continue;
-                if (obj is GameObject go)
-                    DestroyHierarchy(go);
-                else if (obj is Component c && c.owner != null)
-                    DestroyComponent(c, c.gameObject.activeInHierarchy);
-                else
-                    obj.destroyed = true;
+                if (Object.IsAlive(obj))
+                    DestroyNow(obj);
             }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            destroyQueue.Remove(obj);
+            if (obj is GameObject go)
+                DestroyHierarchy(go);
+            else if (obj is Component c && c.owner != null)
+                DestroyComponent(c, c.gameObject.activeInHierarchy);
+            else
+                obj.destroyed = true;
         }
 
         /// <summary>

@@ -48,6 +48,13 @@ namespace UnityEngine
                 EngineLoop.ScheduleDestroy(obj);
         }
 
+        /// <summary>Takes effect at once, in edit mode as well.</summary>
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsAlive(obj))
+                EngineLoop.DestroyNow(obj);
+        }
+
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>(false).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
