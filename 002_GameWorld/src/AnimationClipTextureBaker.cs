@@ -35,9 +35,9 @@ public class AnimationClipTextureBaker : MonoBehaviour
 		}
 		// Ordinal name order keeps the renderer order the same on every bake.
 		meshes.Sort((skin, skin2) => String.Compare(skin.name, skin2.name, StringComparison.Ordinal));
-		foreach (var m in GetComponentsInChildren<MeshFilter>().OrderBy(meshF => meshF.name))
+		foreach (var m in GetComponentsInChildren<MeshRenderer>().OrderBy(meshF => meshF.name))
 		{
-			bounds.Encapsulate(m.mesh.bounds);
+			bounds.Encapsulate(m.bounds);
 		}
 
 		// The height grows with the clip count. For example, 3 clips give a 64x192 texture. Half
@@ -64,11 +64,13 @@ public class AnimationClipTextureBaker : MonoBehaviour
 		}
 		catch (Exception e)
 		{
-			//The folder already exists.
+			// Without its folder or assets the bake has nowhere to go.
+			Debug.LogException(e);
+			return;
 		}
 
 		Vector4[] vectorArray = new Vector4[64];
-		var vertexCount = bakedMesh.vertexCount;
+		var vertexCount = meshes.Sum(m => m.sharedMesh.vertexCount);
 		// An axis of zero size gives an infinite factor here.
 		Vector3 inverseSize = new Vector3(1f / bounds.size.x, 1f / bounds.size.y, 1f / bounds.size.z);
 		GetComponent<BoxCollider>().size = bounds.size;
@@ -90,16 +92,16 @@ public class AnimationClipTextureBaker : MonoBehaviour
 				animationSavePath = "";
 			}
 
-			// The frame count is truncated. For example, 1 s at 30 fps gives 30 frames, a step of
-			// 1/29, and times 0 to clip.length inclusive.
-			var frames = (int) (clip.length * clip.frameRate);
-			var percentPerFrame = 1f / (frames - 1);
+			// The frame count is truncated, but at least one. For example, 1 s at 30 fps gives 30
+			// frames, a step of 1/29, and times 0 to clip.length inclusive; one frame is time 0.
+			var frames = Math.Max(1, (int) (clip.length * clip.frameRate));
+			var percentPerFrame = frames > 1 ? 1f / (frames - 1) : 0f;
 			var localTimes = new float[frames];
 			for (var j = 0; j < frames; j++)
 				localTimes[j] = clip.length * (percentPerFrame * j);
 
-			Color[] normalsArray = new Color[frames * bakedMesh.vertexCount];
-			Color[] positionsArray = new Color[frames * bakedMesh.vertexCount];
+			Color[] normalsArray = new Color[frames * vertexCount];
+			Color[] positionsArray = new Color[frames * vertexCount];
 
 
 			for (var f = 0; f < localTimes.Length; f++)
@@ -111,8 +113,9 @@ public class AnimationClipTextureBaker : MonoBehaviour
 				transform.localScale = Vector3.one;
 				transform.rotation = Quaternion.identity;
 				clip.SampleAnimation(gameObject, localTime);
-				var materials = this.GetComponent<Renderer>().materials;
+				var materials = this.GetComponent<Renderer>().sharedMaterials;
 
+				var offset = 0;
 				foreach (var m in meshes)
 				{
 					transform.localScale = Vector3.one;
@@ -121,12 +124,13 @@ public class AnimationClipTextureBaker : MonoBehaviour
 
 					for (int v = 0; v < bakedMesh.vertexCount; v++)
 					{
-						// Every renderer writes the same slots, so the last renderer in name order
-						// is what remains. For bounds centred at the origin with size 2, x = -1
-						// maps to 0 and x = 1 maps to 1. Normals use the same mapping.
-						normalsArray[vertexCount * f + v] = (Vector4) Vector3.Scale(bakedMesh.normals[v] + bounds.extents, inverseSize);
-						positionsArray[vertexCount * f + v] = (Vector4) Vector3.Scale((bakedMesh.vertices[v]) + bounds.extents, inverseSize);
+						// Each renderer writes its own slots, after the vertices of the renderers
+						// before it in name order. For bounds centred at the origin with size 2,
+						// x = -1 maps to 0 and x = 1 maps to 1. Normals use the same mapping.
+						normalsArray[vertexCount * f + offset + v] = (Vector4) Vector3.Scale(bakedMesh.normals[v] + bounds.extents, inverseSize);
+						positionsArray[vertexCount * f + offset + v] = (Vector4) Vector3.Scale((bakedMesh.vertices[v]) + bounds.extents, inverseSize);
 					}
+					offset += bakedMesh.vertexCount;
 				}
 
 				// The centre is normalized the same way and copied into all 64 entries.
@@ -147,10 +151,10 @@ public class AnimationClipTextureBaker : MonoBehaviour
 			}
 
 
-			// SetPixels expects exactly 64*64 = 4096 colours per block, so frames * vertexCount
-			// must match that.
-			positionTexture.SetPixels(0, 64 * i, 64, 64, positionsArray);
-			normalTexture.SetPixels(0, 64 * i, 64, 64, normalsArray);
+			// Each frame is one row of vertexCount pixels from the block's bottom row up, so a
+			// block holds up to 64 vertices and 64 frames.
+			positionTexture.SetPixels(0, 64 * i, vertexCount, frames, positionsArray);
+			normalTexture.SetPixels(0, 64 * i, vertexCount, frames, normalsArray);
 			positionTexture.Apply(false, true);
 			normalTexture.Apply(false, true);
 			AssetDatabase.SaveAssets();
