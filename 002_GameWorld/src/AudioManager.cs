@@ -54,14 +54,19 @@ public class AudioManager : MonoBehaviour
     ///
     /// MUSIK MUSIK MUSIK
     ///
+    // The music fade running now; a new one stops it, else the two pull the volume against each other.
+    Coroutine musicFade;
+
     public void PlayMusic(AudioClip clip)
     {
-        StartCoroutine(FadePlayMusic(clip));
+        if (musicFade != null) StopCoroutine(musicFade);
+        musicFade = StartCoroutine(FadePlayMusic(clip));
     }
 
     public void StopMusic()
     {
-        StartCoroutine(FadeStopMusic());
+        if (musicFade != null) StopCoroutine(musicFade);
+        musicFade = StartCoroutine(FadeStopMusic());
     }
 
     IEnumerator FadeStopMusic()

@@ -44,6 +44,11 @@ namespace Game.Tests.Audio
             audio.StopMusic();
             Frames(40, 0.02f);
             Assert.False(music.isPlaying || music.volume > 0.01f);
+            audio.PlayMusic(group.sound);
+            Frames(13, 0.02f);
+            audio.StopMusic();
+            Frames(40, 0.02f);
+            Assert.False(music.isPlaying || music.volume > 0.01f);
         }
 
         [Fact]
