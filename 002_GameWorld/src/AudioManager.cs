@@ -137,7 +137,8 @@ public class AudioManager : MonoBehaviour
     IEnumerator DelayPlaySFX(AudioClip clip, float delay)
     {
         yield return new WaitForSeconds(delay);
-        CreateSFX(clip, 1, 1);
+        // A one-shot source is destroyed once its clip has played.
+        Destroy(CreateSFX(clip, 1, 1).gameObject, clip.length);
     }
 
     IEnumerator DelayPlaySFX(AudioClipsGroup group, float delay)
@@ -151,6 +152,7 @@ public class AudioManager : MonoBehaviour
         source.minDistance = 10;
         source.maxDistance = 50;
         source.rolloffMode = AudioRolloffMode.Linear;
+        Destroy(source.gameObject, group.sound.length / source.pitch);
     }
 
     /// <summary>

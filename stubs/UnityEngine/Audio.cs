@@ -14,6 +14,7 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
+        public float length { get; set; }
     }
 
     public class AudioSource : Behaviour
@@ -61,8 +62,8 @@ namespace UnityEngine
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         /// <summary>
-        /// True from Play (with a clip set, on an active and enabled source) until Stop; clips have no
-        /// length here, so playing does not end by itself.
+        /// True from Play (with a clip set, on an active and enabled source) until Stop; playing does
+        /// not end by itself here.
         /// </summary>
         public bool isPlaying => playing && clip != null && isActiveAndEnabled;
 

@@ -48,6 +48,19 @@ namespace UnityEngine
                 EngineLoop.ScheduleDestroy(obj);
         }
 
+        /// <summary>Destroys the object once t seconds of game time have passed.</summary>
+        public static void Destroy(Object obj, float t)
+        {
+            var at = Time.time + t;
+            EngineLoop.AddTicker(() =>
+            {
+                if (Time.time < at)
+                    return true;
+                Destroy(obj);
+                return false;
+            });
+        }
+
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>(false).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);

@@ -55,7 +55,7 @@ namespace Game.Tests.Audio
         public void PlaySFXPlaysOnANewChildAfterItsDelayAndAGroupIn3DInItsRanges()
         {
             var audio = Manager();
-            audio.PlaySFX(new AudioClip { name = "hit" }, 0.5f);
+            audio.PlaySFX(new AudioClip { name = "hit", length = 1 }, 0.5f);
             Frames(3);
             Assert.Equal(2, audio.transform.childCount);
             Frames(3);
@@ -63,13 +63,15 @@ namespace Game.Tests.Audio
             Assert.Equal(("hit", true), (hit.name, hit.isPlaying));
             Assert.Same(audio.sfxSource.outputAudioMixerGroup, hit.outputAudioMixerGroup);
 
-            var group = new AudioClipsGroup { sound = new AudioClip(), minPitch = 0.5f, maxPitch = 0.8f, minVolume = 0.2f, maxVolume = 0.4f, position = new Vector3(3, 0, 4) };
+            var group = new AudioClipsGroup { sound = new AudioClip { length = 0.4f }, minPitch = 0.5f, maxPitch = 0.8f, minVolume = 0.2f, maxVolume = 0.4f, position = new Vector3(3, 0, 4) };
             audio.PlaySFX(group);
             Frames(1);
             var boom = audio.transform.GetChild(3).GetComponent<AudioSource>();
             Assert.True(boom.pitch >= 0.5f && boom.pitch <= 0.8f && boom.volume >= 0.2f && boom.volume <= 0.4f);
             Assert.Equal(group.position, boom.transform.position);
             Assert.Equal((1f, AudioRolloffMode.Linear, true), (boom.spatialBlend, boom.rolloffMode, boom.isPlaying));
+            Frames(10);
+            Assert.Equal(2, audio.transform.childCount);
         }
 
         [Fact]
