@@ -46,9 +46,10 @@ public class AudioManager : MonoBehaviour
     public void RefreshVolumies()
     {
         settingsSave.WasSaveFound();
-        // Turns a linear 0..1 slider into decibels, e.g. 1 gives 0 dB and 0.5 gives about -6 dB.
-        mainMixer.SetFloat("MusicVol", Mathf.Log10(settingsSave.musicVol) * 20);
-        mainMixer.SetFloat("MusicFXVol", Mathf.Log10(settingsSave.sfxVol) * 20);
+        // Turns a linear 0..1 slider into decibels, e.g. 1 gives 0 dB and 0.5 gives about -6 dB; 0 is
+        // held at 0.0001, the mixer's floor of -80 dB, as the log of 0 is minus infinity.
+        mainMixer.SetFloat("MusicVol", Mathf.Log10(Mathf.Max(settingsSave.musicVol, 0.0001f)) * 20);
+        mainMixer.SetFloat("MusicFXVol", Mathf.Log10(Mathf.Max(settingsSave.sfxVol, 0.0001f)) * 20);
     }
 
     ///

@@ -100,7 +100,7 @@ namespace Game.Tests.Audio
 
             File.WriteAllText(folder + "/settings", "{\"music\":false,\"sfx\":true}");
             audio.RefreshVolumies();
-            Assert.Equal((float.NegativeInfinity, 0f), Decibels(audio));
+            Assert.Equal((-80f, 0f), Decibels(audio));
             Assert.True(audio.settingsSave.WasSaveFound());
             Directory.Delete(folder, true);
         }
