@@ -115,14 +115,18 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
                 Lifetime.Decommissioned += () => www.Dispose();
                 
                 if (string.IsNullOrEmpty(www.error)) {
-                    connectionRetries = 0;
-                    
-                    var theTime = JsonUtility.FromJson<CloudTimeResult>(www.text).datetime;
-                    var index   = theTime.IndexOf('.');
+                    string theTime = null;
+                    // A reply that is not JSON, has no datetime or not in the address's format counts as the address failing.
+                    try { theTime = JsonUtility.FromJson<CloudTimeResult>(www.text)?.datetime; } catch (Exception) { }
+                    var index   = theTime?.IndexOf('.') ?? -1;
 
                     if (index > 0) theTime = theTime.Substring(0, index);
 
-                    DateTime.TryParseExact(theTime, cloudTimeFormat.timeFormat, null, System.Globalization.DateTimeStyles.None, out var realTime);
+                    if (!DateTime.TryParseExact(theTime, cloudTimeFormat.timeFormat, null, System.Globalization.DateTimeStyles.None, out var realTime)) {
+                        CheckConnection();
+                        continue;
+                    }
+                    connectionRetries = 0;
 
                     cloudTimeDate = realTime.ToLocalTime();
 
@@ -145,9 +149,9 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
                 if (www.error.Contains(cloudTimeFormat.name.Substring("https://".Length, episodeAt)) &&
                     www.error.Contains("=")) {
                     errorMessage = www.error.Substring(0, www.error.IndexOf("=", StringComparison.Ordinal));
-                    
-                    if (Instance != null) CheckConnection();
                 }
+                
+                if (Instance != null) CheckConnection();
             }
 
             yield return new WaitForSeconds(1);

@@ -32,6 +32,9 @@ namespace TimeServer
         /// <summary>While set, it answers as a service gone away: an error naming its address.</summary>
         public bool Down { get; set; }
 
+        /// <summary>While set, it answers with this body instead of the time.</summary>
+        public string Body { get; set; }
+
         public static void Main(string[] args)
         {
             var server = Start(args.Length > 0 ? int.Parse(args[0]) : 0);
@@ -50,7 +53,7 @@ namespace TimeServer
                     {
                     }
                     Interlocked.Increment(ref requests);
-                    var body = "{\"datetime\":\"" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) + "\"}";
+                    var body = Body ?? "{\"datetime\":\"" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) + "\"}";
                     var status = Down ? "503 Unavailable, see " + Url + "?status=down" : "200 OK";
                     var answer = Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Type: application/json\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n{body}");
                     stream.Write(answer, 0, answer.Length);

@@ -69,7 +69,15 @@ namespace Game.Tests.Meta
             FramesUntil(() => manager.IsLoaded);
             Assert.Equal((CloudTimeManager.State.FailedToInitialize, 4), (CloudTimeManager.currentState, server.Requests));
 
-            server.Down = false;
+            manager.cloudTimeFormats[1].url = "http://127.0.0.1:1/";
+            foreach (var body in new[] { null, "{}", "time", "{\"datetime\":\"2026-01-01 10:00:00\"}" })
+            {
+                (server.Down, server.Body) = (body == null, body);
+                manager.Reconnect();
+                FramesUntil(() => manager.IsLoaded);
+                Assert.Equal(CloudTimeManager.State.FailedToInitialize, CloudTimeManager.currentState);
+            }
+            (server.Down, server.Body) = (false, null);
             manager.Reconnect();
             FramesUntil(() => manager.IsLoaded);
             Assert.Equal(CloudTimeManager.State.Initialized, CloudTimeManager.currentState);
