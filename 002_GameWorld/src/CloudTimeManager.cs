@@ -194,7 +194,7 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
 
     private void SafeInvokeOnTick() {
         if (onTickCallbacks != null)
-            foreach (var onTickCallback in onTickCallbacks)
+            foreach (var onTickCallback in onTickCallbacks.ToArray())
                 onTickCallback?.Invoke();
     }
 
