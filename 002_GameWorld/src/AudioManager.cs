@@ -46,22 +46,28 @@ public class AudioManager : MonoBehaviour
     public void RefreshVolumies()
     {
         settingsSave.WasSaveFound();
-        // Turns a linear 0..1 slider into decibels, e.g. 1 gives 0 dB and 0.5 gives about -6 dB.
-        mainMixer.SetFloat("MusicVol", Mathf.Log10(settingsSave.musicVol) * 20);
-        mainMixer.SetFloat("MusicFXVol", Mathf.Log10(settingsSave.sfxVol) * 20);
+        // Turns a linear 0..1 slider into decibels, e.g. 1 gives 0 dB and 0.5 gives about -6 dB; 0 is
+        // held at 0.0001, the mixer's floor of -80 dB, as the log of 0 is minus infinity.
+        mainMixer.SetFloat("MusicVol", Mathf.Log10(Mathf.Max(settingsSave.musicVol, 0.0001f)) * 20);
+        mainMixer.SetFloat("MusicFXVol", Mathf.Log10(Mathf.Max(settingsSave.sfxVol, 0.0001f)) * 20);
     }
 
     ///
     /// MUSIK MUSIK MUSIK
     ///
+    // The music fade running now; a new one stops it, else the two pull the volume against each other.
+    Coroutine musicFade;
+
     public void PlayMusic(AudioClip clip)
     {
-        StartCoroutine(FadePlayMusic(clip));
+        if (musicFade != null) StopCoroutine(musicFade);
+        musicFade = StartCoroutine(FadePlayMusic(clip));
     }
 
     public void StopMusic()
     {
-        StartCoroutine(FadeStopMusic());
+        if (musicFade != null) StopCoroutine(musicFade);
+        musicFade = StartCoroutine(FadeStopMusic());
     }
 
     IEnumerator FadeStopMusic()
@@ -132,7 +138,8 @@ public class AudioManager : MonoBehaviour
     IEnumerator DelayPlaySFX(AudioClip clip, float delay)
     {
         yield return new WaitForSeconds(delay);
-        CreateSFX(clip, 1, 1);
+        // A one-shot source is destroyed once its clip has played.
+        Destroy(CreateSFX(clip, 1, 1).gameObject, clip.length);
     }
 
     IEnumerator DelayPlaySFX(AudioClipsGroup group, float delay)
@@ -146,6 +153,7 @@ public class AudioManager : MonoBehaviour
         source.minDistance = 10;
         source.maxDistance = 50;
         source.rolloffMode = AudioRolloffMode.Linear;
+        Destroy(source.gameObject, group.sound.length / source.pitch);
     }
 
     /// <summary>

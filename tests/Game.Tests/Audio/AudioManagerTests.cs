@@ -44,13 +44,18 @@ namespace Game.Tests.Audio
             audio.StopMusic();
             Frames(40, 0.02f);
             Assert.False(music.isPlaying || music.volume > 0.01f);
+            audio.PlayMusic(group.sound);
+            Frames(13, 0.02f);
+            audio.StopMusic();
+            Frames(40, 0.02f);
+            Assert.False(music.isPlaying || music.volume > 0.01f);
         }
 
         [Fact]
         public void PlaySFXPlaysOnANewChildAfterItsDelayAndAGroupIn3DInItsRanges()
         {
             var audio = Manager();
-            audio.PlaySFX(new AudioClip { name = "hit" }, 0.5f);
+            audio.PlaySFX(new AudioClip { name = "hit", length = 1 }, 0.5f);
             Frames(3);
             Assert.Equal(2, audio.transform.childCount);
             Frames(3);
@@ -58,13 +63,15 @@ namespace Game.Tests.Audio
             Assert.Equal(("hit", true), (hit.name, hit.isPlaying));
             Assert.Same(audio.sfxSource.outputAudioMixerGroup, hit.outputAudioMixerGroup);
 
-            var group = new AudioClipsGroup { sound = new AudioClip(), minPitch = 0.5f, maxPitch = 0.8f, minVolume = 0.2f, maxVolume = 0.4f, position = new Vector3(3, 0, 4) };
+            var group = new AudioClipsGroup { sound = new AudioClip { length = 0.4f }, minPitch = 0.5f, maxPitch = 0.8f, minVolume = 0.2f, maxVolume = 0.4f, position = new Vector3(3, 0, 4) };
             audio.PlaySFX(group);
             Frames(1);
             var boom = audio.transform.GetChild(3).GetComponent<AudioSource>();
             Assert.True(boom.pitch >= 0.5f && boom.pitch <= 0.8f && boom.volume >= 0.2f && boom.volume <= 0.4f);
             Assert.Equal(group.position, boom.transform.position);
             Assert.Equal((1f, AudioRolloffMode.Linear, true), (boom.spatialBlend, boom.rolloffMode, boom.isPlaying));
+            Frames(10);
+            Assert.Equal(2, audio.transform.childCount);
         }
 
         [Fact]
@@ -93,7 +100,7 @@ namespace Game.Tests.Audio
 
             File.WriteAllText(folder + "/settings", "{\"music\":false,\"sfx\":true}");
             audio.RefreshVolumies();
-            Assert.Equal((float.NegativeInfinity, 0f), Decibels(audio));
+            Assert.Equal((-80f, 0f), Decibels(audio));
             Assert.True(audio.settingsSave.WasSaveFound());
             Directory.Delete(folder, true);
         }
