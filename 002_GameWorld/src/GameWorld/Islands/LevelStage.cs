@@ -22,7 +22,6 @@ namespace GameWorld.Islands
         public Islands ParentHost => GetComponentInParent<Islands>();
         private UnityList<GameRequirement> requirements;
         private readonly HashSet<GameRequirement> approvedRequirements = new HashSet<GameRequirement>();
-        private int approvedCount;
         private bool[] completeBuilds;
         private int completeBuildsCount;
         private Action<GameRequirement> onAdded, onRemoved;
@@ -104,8 +103,8 @@ namespace GameWorld.Islands
         }
 
         /// <summary>
-        /// Keeps approvedCount in step with the approved set: an unchanged state returns before the
-        /// count moves, so it counts each requirement once.
+        /// Keeps the approved set in step with the requirements: an unchanged state returns before
+        /// the set changes, so it holds each requirement once.
         /// </summary>
         private void OnChanged(GameRequirement obj)
         {
@@ -115,15 +114,9 @@ namespace GameWorld.Islands
                 return;
 
             if (approved)
-            {
                 approvedRequirements.Add(obj);
-                approvedCount++;
-            }
             else
-            {
                 approvedRequirements.Remove(obj);
-                approvedCount--;
-            }
 
             CheckStatus();
         }
@@ -154,12 +147,12 @@ namespace GameWorld.Islands
         /// </summary>
         private void CheckStatus()
         {
-            if (approvedCount == requirements.Count && !IsApproved)
+            if (approvedRequirements.Count == requirements.Count && !IsApproved)
             {
                 IsApproved = true;
                 Changed?.Invoke(this);
             }
-            else if (approvedCount != requirements.Count && IsApproved)
+            else if (approvedRequirements.Count != requirements.Count && IsApproved)
             {
                 IsApproved = false;
                 Changed?.Invoke(this);
