@@ -100,8 +100,10 @@ public class AnimationClipTextureBaker : MonoBehaviour
 			for (var j = 0; j < frames; j++)
 				localTimes[j] = clip.length * (percentPerFrame * j);
 
-			Color[] normalsArray = new Color[frames * vertexCount];
-			Color[] positionsArray = new Color[frames * vertexCount];
+			// Whole 64-pixel rows: the last row of a clip's pixels is padded.
+			var rows = (frames * vertexCount + 63) / 64;
+			Color[] normalsArray = new Color[64 * rows];
+			Color[] positionsArray = new Color[64 * rows];
 
 
 			for (var f = 0; f < localTimes.Length; f++)
@@ -151,10 +153,11 @@ public class AnimationClipTextureBaker : MonoBehaviour
 			}
 
 
-			// Each frame is one row of vertexCount pixels from the block's bottom row up, so a
-			// block holds up to 64 vertices and 64 frames.
-			positionTexture.SetPixels(0, 64 * i, vertexCount, frames, positionsArray);
-			normalTexture.SetPixels(0, 64 * i, vertexCount, frames, normalsArray);
+			// The pixels run row by row across the 64-wide block from its bottom row up, vertexCount
+			// to a frame. A clip of 4096 pixels fills the block, a smaller one only the rows it needs,
+			// and pixels past 4096 are not written.
+			positionTexture.SetPixels(0, 64 * i, 64, Math.Min(64, rows), positionsArray);
+			normalTexture.SetPixels(0, 64 * i, 64, Math.Min(64, rows), normalsArray);
 			positionTexture.Apply(false, true);
 			normalTexture.Apply(false, true);
 			AssetDatabase.SaveAssets();
