@@ -1,61 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CerealDevelopment.LifetimeManagement;
 using CerealDevelopment.TimeManagement;
 using CerealDevelopment.UnitFramework;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
-
-namespace KillerAssassin.Analytics
-{
-	public class FacebookWrapper : MonoBehaviour
-	{
-	}
-}
-
-namespace I2.Loc
-{
-	public static class I2LocalizationExtensions
-	{
-	}
-}
 
 namespace Packages.UIController
 {
-	/// <summary>
-	/// Animator state whose timeScale is exposed through ITimeScaleModifier; the property only
-	/// reads the serialized field, so edits in the inspector take effect without other changes.
-	/// </summary>
-	public class TimeScaleNode : StateMachineBehaviour, ITimeScaleModifier
-	{
-		public float timeScale;
-
-		public float TimeScale
-		{
-			get
-			{
-				return timeScale;
-			}
-		}
-	}
-
-	[CreateAssetMenu]
-	public class UICanvasType : ScriptableObject
-	{
-	}
-
-	/// <summary>
-	/// Animator state tied to a panel by panelName, a string that must match exactly.
-	/// </summary>
-	public class UINode : StateMachineBehaviour
-	{
-		public string panelName;
-
-		public List<string> dontResetTriggersList;
-	}
-
 	/// <summary>
 	/// State starts as Undefined, so it differs from both IsOpen and IsClosed until the panel is
 	/// first opened or closed.
@@ -179,28 +131,5 @@ namespace Packages.UIController
 		{
 			transform.SetSiblingIndex(int.Parse(order));
 		}
-	}
-
-	/// <summary>
-	/// The RequireComponent attribute makes Unity add a Button alongside this component, so the
-	/// button field has a component to refer to.
-	/// </summary>
-	[RequireComponent(typeof(Button))]
-	public class UIPanelButton : MonoBehaviour
-	{
-		[HideInInspector]
-		public string openPanelName;
-
-		[HideInInspector]
-		public Button button;
-
-		[HideInInspector]
-		public UIStateController uiStateController;
-
-		private bool isActive;
-
-		public bool lockAutoActivate;
-
-		public AudioClip onClickSFX;
 	}
 }

@@ -1,0 +1,6 @@
+namespace I2.Loc
+{
+	public static class I2LocalizationExtensions
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace KillerAssassin.Analytics
+{
+	public class FacebookWrapper : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Packages.UIController
+{
+	[CreateAssetMenu]
+	public class UICanvasType : ScriptableObject
+	{
+	}
+}
