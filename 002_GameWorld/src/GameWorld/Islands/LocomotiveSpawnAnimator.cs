@@ -29,13 +29,13 @@ namespace GameWorld.Islands
 
 		protected override void Construct()
 		{
-			if (Owner.TryGetAbility<IInitializedAbility>(out var initializedAbilityResult))
+			if (Owner.TryGetAbility<IInitializedAbility>(out var initializedAbility))
 			{
-				if (initializedAbilityResult.IsInitialized == true)
+				if (initializedAbility.IsInitialized == true)
 				{
-					if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuildingAbilityResult) == true)
+					if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuilding) == true)
 					{
-						spawner = spawnerBuildingAbilityResult;
+						spawner = spawnerBuilding;
 					}
 				}
 			}
@@ -43,26 +43,26 @@ namespace GameWorld.Islands
 
 		protected override void OnActivated()
 		{
-			if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuildingAbilityResult1))
+			if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuilding))
 			{
-				spawnerBuildingAbilityResult1.Spawned += OnSpawned;
+				spawnerBuilding.Spawned += OnSpawned;
 			}
 		}
 
 		protected override void OnDeactivated()
 		{
-			if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuildingAbilityResult1))
+			if (Owner.TryGetAbility<SpawnerBuildingAbility>(out var spawnerBuilding))
 			{
-				spawnerBuildingAbilityResult1.Spawned -= OnSpawned;
+				spawnerBuilding.Spawned -= OnSpawned;
 			}
 		}
 
-		private void OnSpawned(SpawnerBuildingAbility arg1, Character arg2)
+		private void OnSpawned(SpawnerBuildingAbility spawnerBuilding, Character unit)
 		{
-			Owner.StartCoroutine(MoveCoroutine(arg2));
+			Owner.StartCoroutine(MoveCoroutine(unit));
 		}
 
-		private IEnumerator MoveCoroutine(Character arg2)
+		private IEnumerator MoveCoroutine(Character unit)
 		{
 			var positions = new Vector3[this.positions.Count];
 			for (int i = 0; i < this.positions.Count; i++)
@@ -103,13 +103,13 @@ namespace GameWorld.Islands
 			var currentLengthIndex = 0;
 			var currentLengthTimer = 0f;
 
-			var from1 = positions[currentLengthIndex + 0];
-			var to1 = positions[currentLengthIndex + 1];
+			var segmentStart = positions[currentLengthIndex + 0];
+			var segmentEnd = positions[currentLengthIndex + 1];
 
 			if (xzOnly == true)
 			{
-				from1.y = 0;
-				to1.y = 0;
+				segmentStart.y = 0;
+				segmentEnd.y = 0;
 			}
 
 			while (timer < duration)
@@ -120,8 +120,8 @@ namespace GameWorld.Islands
 				// Seconds allotted to the current segment, not a distance.
 				var currentLength = lengths[currentLengthIndex] * duration;
 
-				arg2.transform.position = Vector3.Lerp(from1, to1, currentLengthTimer / currentLength);
-				arg2.transform.localScale = scale * Vector3.one;
+				unit.transform.position = Vector3.Lerp(segmentStart, segmentEnd, currentLengthTimer / currentLength);
+				unit.transform.localScale = scale * Vector3.one;
 
 				currentLengthTimer += Time.deltaTime;
 				// Time overshooting the segment carries into the next one so the total stays near
@@ -136,13 +136,13 @@ namespace GameWorld.Islands
 					}
 					currentLengthTimer -= currentLength;
 
-					from1 = positions[currentLengthIndex + 0];
-					to1 = positions[currentLengthIndex + 1];
+					segmentStart = positions[currentLengthIndex + 0];
+					segmentEnd = positions[currentLengthIndex + 1];
 
 					if (xzOnly == true)
 					{
-						from1.y = 0;
-						to1.y = 0;
+						segmentStart.y = 0;
+						segmentEnd.y = 0;
 					}
 				}
 
@@ -151,14 +151,14 @@ namespace GameWorld.Islands
 				yield return null;
 
 				// A unit its spawner destroyed meanwhile is left alone.
-				if (arg2 == null)
+				if (unit == null)
 				{
 					yield break;
 				}
 			}
 
-			arg2.transform.position = to1;
-			arg2.transform.localScale = scaleCurve.Evaluate(1f) * Vector3.one;
+			unit.transform.position = segmentEnd;
+			unit.transform.localScale = scaleCurve.Evaluate(1f) * Vector3.one;
 		}
 	}
 }

@@ -172,14 +172,14 @@ namespace GameWorld.Islands
 				// one.
 				if (this.levels.TryGetValue(this.GetLevel(), out var value) == true)
 				{
-					var values2 = value.GetAbilityValues("HealthAbility");
-					if (values2 != null)
+					var healthValues = value.GetAbilityValues("HealthAbility");
+					if (healthValues != null)
 					{
-						if (values2.TryGetValue("Hp", out var targetHp) == true)
+						if (healthValues.TryGetValue("Hp", out var targetHp) == true)
 						{
-							if (spawn.TryGetAbility<HealthAbility>(out var ability1) == true)
+							if (spawn.TryGetAbility<HealthAbility>(out var health) == true)
 							{
-								ability1.SetHp(targetHp);
+								health.SetHp(targetHp);
 							}
 						}
 					}
@@ -197,20 +197,19 @@ namespace GameWorld.Islands
 					ability.Killed += OnKilled;
 				}
 
-				var ability2 = Owner.GetOrCreateAbility<IInitializedAbility>();
-				if (ability2.IsInitialized == true)
+				var initializedAbility = Owner.GetOrCreateAbility<IInitializedAbility>();
+				if (initializedAbility.IsInitialized == true)
 				{
-					var arguments = (this, spawn);
-					Spawned?.Invoke(arguments.Item1, arguments.Item2);
+					Spawned?.Invoke(this, spawn);
 				}
 			}
 		}
 
-		private void OnKilled(HealthAbility arg1, Damage arg2)
+		private void OnKilled(HealthAbility health, Damage damage)
 		{
 			// A killed unit is removed from the list so a level change spawns a replacement for
 			// it.
-			spawned.Remove(arg1.Owner);
+			spawned.Remove(health.Owner);
 
 			var ability = Owner.GetOrCreateAbility<IInitializedAbility>();
 			if (ability.IsInitialized == true)
