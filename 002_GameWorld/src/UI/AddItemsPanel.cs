@@ -34,9 +34,9 @@ namespace UI
         /// Every collection spawns exactly one flying icon, starting at the container's source
         /// point.
         /// </summary>
-        void OnCollected(ICollectAbility arg1, ItemContainer arg2)
+        void OnCollected(ICollectAbility source, ItemContainer income)
         {
-            StartCoroutine(SpawnIconCoroutine(arg2.sourcePoint, 7, iconPrefab));
+            StartCoroutine(SpawnIconCoroutine(income.sourcePoint, 7, iconPrefab));
         }
 
         System.Collections.IEnumerator SpawnIconCoroutine(Transform point, int count, CanvasGroup prefab)
@@ -51,9 +51,8 @@ namespace UI
             
             // Time advances by 2 per second, so a flight lasts about half a second. The icon sits
             // at start on the first frame and is destroyed once t reaches 1.
-            float time = 1;
             var currenttime = 0f;
-            while (currenttime < time)
+            while (currenttime < 1)
             {
                 // At t = 0 this gives start, and at t = 1 it gives end.
                 icon.transform.position = (1f - currenttime) * ((1 - currenttime) * start + currenttime * (start + amp)) 

@@ -29,12 +29,12 @@ namespace UI
             inventory.RemoveListener(OnItemRemoved);
         }
 
-        void OnItemAdded(InventoryAbility arg1, ItemObject arg2)
+        void OnItemAdded(InventoryAbility changedInventory, ItemObject changedItem)
         {
             UpdateView();
         }
 
-        void OnItemRemoved(InventoryAbility arg1, ItemObject arg2)
+        void OnItemRemoved(InventoryAbility changedInventory, ItemObject changedItem)
         {
             UpdateView();
         }
