@@ -144,9 +144,9 @@ public class CloudTimeManager : LifetimeMonoBehaviour {
                     yield break;
                 }
 
-                var episodeAt = cloudTimeFormat.name.Length - "https://".Length;
+                var hostLength = cloudTimeFormat.name.Length - "https://".Length;
 
-                if (www.error.Contains(cloudTimeFormat.name.Substring("https://".Length, episodeAt)) &&
+                if (www.error.Contains(cloudTimeFormat.name.Substring("https://".Length, hostLength)) &&
                     www.error.Contains("=")) {
                     errorMessage = www.error.Substring(0, www.error.IndexOf("=", StringComparison.Ordinal));
                 }
