@@ -16,7 +16,7 @@ public class FloatAnimation : LifetimeMonoBehaviour
 	/// <summary>
 	/// Per-axis phase offsets and amplitudes of the bob.
 	/// </summary>
-	public global::UnityEngine.Vector3 offsets;
-	public global::UnityEngine.Vector3 amplitude;
+	public Vector3 offsets;
+	public Vector3 amplitude;
 }
 }

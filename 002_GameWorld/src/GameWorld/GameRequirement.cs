@@ -8,7 +8,7 @@ namespace GameWorld
 /// </summary>
 public abstract class GameRequirement : LifetimeMonoBehaviour
 {
-	public event global::System.Action<global::GameWorld.GameRequirement> Changed;
+	public event Action<GameRequirement> Changed;
 
 	protected void InvokeChanged()
 	{

@@ -12,10 +12,10 @@ namespace GameWorld.Items
 	public class ItemObject : Unit<ItemObject>
 	{
 		public List<UnityEngine.Object> Lockers;
-		private GameWorld.Characters.Character _owner;
-		private GameWorld.Characters.InventoryAbility _inventory;
+		private Character _owner;
+		private InventoryAbility _inventory;
 		public UnityEngine.Sprite icon;
-		public event System.Action OnUsed;
+		public event Action OnUsed;
 		public string title;
 		public string description;
 

@@ -76,10 +76,10 @@ public class CameraLook : Ability<GameCycle>, IPassiveAbility, ILateUpdatable, I
 		virtualCamera.transform.localPosition = offset;
 	}
 
-	public Cinemachine.CinemachineVirtualCamera virtualCamera;
+	public CinemachineVirtualCamera virtualCamera;
 	public CinemachineTargetGroup targetGroup;
 	public SwipeControls swipeControls;
-	public global::GameWorld.Islands.Island playerIsland;
+	public Island playerIsland;
 	/// <summary>
 	/// Radius of the ground area, in world units.
 	/// </summary>
@@ -87,7 +87,7 @@ public class CameraLook : Ability<GameCycle>, IPassiveAbility, ILateUpdatable, I
 	/// <summary>
 	/// Range for the camera's Z offset, as min in x and max in y.
 	/// </summary>
-	public UnityEngine.Vector2 zOffsetRange;
+	public Vector2 zOffsetRange;
 	/// <summary>
 	/// Orbit angles around the Y and X axes, kept between frames.
 	/// </summary>

@@ -53,7 +53,7 @@ public class CollectResourceClickHandler : LifetimeMonoBehaviour, ILifetimePerce
 	/// <summary>
 	/// Resource this handler collects. It is not serialized, so it is set at runtime.
 	/// </summary>
-	[NonSerialized] public global::GameWorld.Characters.ItemResourceAbility target;
+	[NonSerialized] public ItemResourceAbility target;
 	/// <summary>
 	/// Prefab for the collect task sent to a team member.
 	/// </summary>

@@ -13,9 +13,9 @@ namespace Gameplay.CoreLoop
 /// Watches item resources as they are created and disposed, and pairs each one with a click
 /// handler.
 /// </summary>
-public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>
+public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<ItemResourceAbility>
 {
-	void ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>.OnInitialized(global::GameWorld.Characters.ItemResourceAbility initialized)
+	void ILifetimePerceiver<ItemResourceAbility>.OnInitialized(ItemResourceAbility initialized)
 	{
 		var handler = Instantiate(toBuildMarker, initialized.transform);
 		handler.target = initialized;
@@ -26,7 +26,7 @@ public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<glob
 	{
 	}
 
-	void ILifetimePerceiver<global::GameWorld.Characters.ItemResourceAbility>.OnDisposed(global::GameWorld.Characters.ItemResourceAbility disposed)
+	void ILifetimePerceiver<ItemResourceAbility>.OnDisposed(ItemResourceAbility disposed)
 	{
 		if (pairs.Remove(disposed, out var handler))
 			Destroy(handler.gameObject);
@@ -40,6 +40,6 @@ public class CollectResourcesCycle : Ability<GameCycle>, ILifetimePerceiver<glob
 	/// One handler per resource. A key must be removed when its resource is disposed, or a stale
 	/// entry stays behind.
 	/// </summary>
-	public Dictionary<global::GameWorld.Characters.ItemResourceAbility, CollectResourceClickHandler> pairs = new Dictionary<global::GameWorld.Characters.ItemResourceAbility, CollectResourceClickHandler>();
+	public Dictionary<ItemResourceAbility, CollectResourceClickHandler> pairs = new Dictionary<ItemResourceAbility, CollectResourceClickHandler>();
 }
 }
