@@ -16,7 +16,7 @@ namespace GameWorld.Characters
     /// <summary>
     /// Builds the target BuildPartAbility, raising BuildStarted and BuildEnded around the work.
     /// </summary>
-    public class BuildAbility : Ability<Character>, IActiveAbility, ILifetime
+    public class BuildAbility : Ability<Character>, IActiveAbility
     {
         public event Action<BuildAbility> BuildStarted;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 using CerealDevelopment.TimeManagement;
 namespace GameWorld.Characters
 {
-	public class MoveOnWaterAbility : Ability<Character>, IPassiveAbility, IAbility<Character>, IAbilityBase, ILifetime
+	public class MoveOnWaterAbility : Ability<Character>, IPassiveAbility
 	{
 		public enum MoveState
 		{

@@ -4,7 +4,7 @@ using Pathfinding;
 using UnityEngine;
 namespace GameWorld.Characters
 {
-	public class PathMoveAbility : Ability<Character>, IPassiveAbility, IAbility<Character>, IAbilityBase, ILifetime
+	public class PathMoveAbility : Ability<Character>, IPassiveAbility
 	{
 		private Transform target;
 

@@ -6,7 +6,7 @@ namespace GameWorld.Characters
 	/// <summary>
 	/// Holds only the rotor transform for the plane.
 	/// </summary>
-	public class PlaneAnimationAbility : Ability<Character>, IPassiveAbility, IAbility<Character>, IAbilityBase, ILifetime
+	public class PlaneAnimationAbility : Ability<Character>, IPassiveAbility
 	{
 		public Transform rotor;
 	}

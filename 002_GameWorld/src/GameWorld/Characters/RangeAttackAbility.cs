@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 namespace GameWorld.Characters
 {
-	public class RangeAttackAbility : Ability<Character>, IAgressiveAbility, IAbility<Character>, IAbilityBase, ILifetime, IPassiveAbility, INavigationTargeter, IUnityObject, IAttackAbility
+	public class RangeAttackAbility : Ability<Character>, IAgressiveAbility, IPassiveAbility, IUnityObject, IAttackAbility
 	{
 		public enum AbilityState
 		{

@@ -8,7 +8,7 @@ namespace GameWorld.Characters
     /// Passive ability on a Character; stunTime is the stun length and startTime the moment it
     /// began.
     /// </summary>
-    public class StunEffectAbility : Ability<Character>, IPassiveAbility, IAbilityBase, ILifetime
+    public class StunEffectAbility : Ability<Character>, IPassiveAbility
     {
         public float stunTime;
         public Object source;

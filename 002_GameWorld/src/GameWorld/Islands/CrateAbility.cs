@@ -10,7 +10,7 @@ namespace GameWorld.Islands
 	/// <summary>
 	/// Crate on an island part that gives its reward once, when it is collected.
 	/// </summary>
-	public class CrateAbility : Ability<IslandPart>, IActiveAbility, IAbilityBase, ILifetime, IPassiveAbility
+	public class CrateAbility : Ability<IslandPart>, IActiveAbility, IPassiveAbility
 	{
 		public event Action<CrateAbility> Collected;
 		/// <summary>
