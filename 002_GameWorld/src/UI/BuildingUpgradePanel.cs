@@ -41,9 +41,8 @@ namespace UI
             nameText.text = setup.name;
 
             // Both buttons read the same CanUpgrade value, so exactly one of them is shown.
-            var enabled = setup.CanUpgrade;
             activeButton.SetActive(setup.CanUpgrade);
-            unactiveButton.SetActive(!enabled);
+            unactiveButton.SetActive(!setup.CanUpgrade);
         }
 
         void OnUpgradeClicked()

@@ -62,9 +62,7 @@ namespace GameWorld.NPCs
             public void Execute()
             {
                 ref var attackPositions = ref concentrationPositions;
-                var next = 0;
-                var end = attackIndexes.Length;
-                for (var j = next; j < end; j++)
+                for (var j = 0; j < attackIndexes.Length; j++)
                 {
                     var attackIndex = attackIndexes[j];
                     if(!attackStates[j])

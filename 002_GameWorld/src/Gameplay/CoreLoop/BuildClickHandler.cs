@@ -24,7 +24,7 @@ namespace Gameplay.CoreLoop {
         private void OnClicked(PointerClickReceiver obj) {
             // A click on the inventory-tagged receiver only empties stocked drop-offs and sends no
             // colonist.
-            if((string)this.receiver.Tag == PlayerIds.inventoryTag) {
+            if(this.receiver.Tag == PlayerIds.inventoryTag) {
                 foreach(var item in this.target.Island.GetAbilities<IslandInventoryAbility>()) {
                     if(item.State == IslandInventoryAbility.FullStatus.InInventory) {
                         item.GetDropOff().Outflow();
