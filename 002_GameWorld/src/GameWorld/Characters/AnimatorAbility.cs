@@ -24,7 +24,7 @@ namespace GameWorld.Characters
             UnityAnimation
         }
 
-        public AnimatorAbility.AnimationData CurrentAnimation
+        public AnimationData CurrentAnimation
         {
             get { return this.currentAnimation; }
         }
@@ -46,7 +46,7 @@ namespace GameWorld.Characters
 
         protected override void Construct()
         {
-            this.animationDatas = new List<AnimatorAbility.AnimationData>();
+            this.animationDatas = new List<AnimationData>();
         }
 
         protected override void Initialize()
@@ -91,7 +91,7 @@ namespace GameWorld.Characters
                 return;
             }
             this.animationDatas.RemoveAll(data => data.setterID == setter.GetInstanceID() && data.animationID == animation.GetInstanceID());
-            this.animationDatas.Add(new AnimatorAbility.AnimationData
+            this.animationDatas.Add(new AnimationData
             {
                 setter = setter,
                 setterID = setter.GetInstanceID(),
@@ -117,8 +117,8 @@ namespace GameWorld.Characters
         /// </summary>
         private void UpdateCurrentAnimation()
         {
-            AnimatorAbility.AnimationData highest = null;
-            foreach (AnimatorAbility.AnimationData data in this.animationDatas)
+            AnimationData highest = null;
+            foreach (AnimationData data in this.animationDatas)
             {
                 if (highest == null || data.priority >= highest.priority)
                 {
@@ -131,7 +131,7 @@ namespace GameWorld.Characters
             }
         }
 
-        private void SetAnimation(AnimatorAbility.AnimationData animation, bool checkIsActive = true)
+        private void SetAnimation(AnimationData animation, bool checkIsActive = true)
         {
             this.currentAnimation = animation;
             if (animation == null || checkIsActive && !this.IsActive)
@@ -149,7 +149,7 @@ namespace GameWorld.Characters
             }
         }
 
-        private void SetUnityAnimation(AnimatorAbility.AnimationData animation)
+        private void SetUnityAnimation(AnimationData animation)
         {
             if (this.animationComponent != null)
             {
@@ -164,7 +164,7 @@ namespace GameWorld.Characters
         /// <summary>
         /// The shader plays the slice's atlas frames over its duration; blend is 1 for a looping slice.
         /// </summary>
-        private void SetTextureSlice(AnimatorAbility.AnimationData animation)
+        private void SetTextureSlice(AnimationData animation)
         {
             CharacterAnimation.AnimationTextureSlice slice = animation.animation.slice;
             MaterialPropertyBlock block = new MaterialPropertyBlock();
@@ -213,9 +213,9 @@ namespace GameWorld.Characters
     
         public List<CharacterAnimation> animations;
 
-        private List<AnimatorAbility.AnimationData> animationDatas;
+        private List<AnimationData> animationDatas;
 
-        private AnimatorAbility.AnimationData currentAnimation;
+        private AnimationData currentAnimation;
 
         /// <summary>
         /// Cached shader property IDs for the texture-slice material properties.
