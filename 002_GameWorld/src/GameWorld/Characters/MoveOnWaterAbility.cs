@@ -78,13 +78,12 @@ namespace GameWorld.Characters
 		private IEnumerator ActCoroutine()
 		{
 			Animator animator = Owner.GetComponentInChildren<Animator>();
-			PathMoveAbility verticalJumpAbility = move;
 			IsInWater = false;
 			if (State == MoveState.JumpToWater)
 			{
 				// The obstacle is off during the vertical move and back on only after the target
 				// height is reached.
-				verticalJumpAbility.deactivatedObstacle.enabled = false;
+				move.deactivatedObstacle.enabled = false;
 				animator.Play("Jump");
 				float waterSpeed = 8f;
 				// Mathf.Approximately ends the loop once MoveTowards lands on waterY; MoveTowards
@@ -95,7 +94,7 @@ namespace GameWorld.Characters
 					Owner.transform.position = Vector3.MoveTowards(Owner.transform.position, new Vector3(Owner.transform.position.x, waterY, Owner.transform.position.z), waterSpeed * Time.deltaTime);
 					yield return new WaitForEndOfFrame();
 				}
-				verticalJumpAbility.deactivatedObstacle.enabled = true;
+				move.deactivatedObstacle.enabled = true;
 				State = MoveState.InWater;
 				Owner.ActivateRestricted<MovementImpact>();
 				Owner.GetComponentInChildren<ParticleAbility>().PlayParticles("SplashEffect", playOnce: true);
@@ -116,7 +115,7 @@ namespace GameWorld.Characters
 				{
 					yield break;
 				}
-				verticalJumpAbility.deactivatedObstacle.enabled = false;
+				move.deactivatedObstacle.enabled = false;
 				animator.Play("Jump");
 				float groundSpeed = 8f;
 				while (!Mathf.Approximately(Owner.transform.position.y, groundY))
@@ -124,7 +123,7 @@ namespace GameWorld.Characters
 					Owner.transform.position = Vector3.MoveTowards(Owner.transform.position, new Vector3(Owner.transform.position.x, groundY, Owner.transform.position.z), groundSpeed * Time.deltaTime);
 					yield return new WaitForEndOfFrame();
 				}
-				verticalJumpAbility.deactivatedObstacle.enabled = true;
+				move.deactivatedObstacle.enabled = true;
 				State = MoveState.Grounded;
 				// The character lands on the island part nearest to it.
 				nearest = FindObjectsOfType<Islands.IslandPart>().OrderBy(part => Vector3.Distance(part.transform.position, Owner.transform.position)).First();
