@@ -24,7 +24,7 @@ public class TaskAbility : Ability<Character>, IPassiveAbility, IDisposable
 
     public Status status { get; private set; }
 
-    public event Action<TaskAbility> Complited;
+    public event Action<TaskAbility> Completed;
 
     protected override void Initialize()
     {
@@ -36,7 +36,7 @@ public class TaskAbility : Ability<Character>, IPassiveAbility, IDisposable
         if (this.status != Status.Running)
             return;
         this.status = status;
-        Complited?.Invoke(this);
+        Completed?.Invoke(this);
         Destroy(gameObject);
     }
 

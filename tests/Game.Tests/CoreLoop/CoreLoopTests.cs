@@ -64,8 +64,8 @@ public class TasksTests : CoreLoopTest
         tasks.AddTask(out TaskAbility first);
         var ender = tasks.AddTask(out TaskAbility second);
         var ended = new List<Status>();
-        first.Complited += t => ended.Add(t.status);
-        second.Complited += t => ended.Add(t.status);
+        first.Completed += t => ended.Add(t.status);
+        second.Completed += t => ended.Add(t.status);
         var far = new Vector3(20, 0, 0);
         tasks.Target = far;
         Frames(1);

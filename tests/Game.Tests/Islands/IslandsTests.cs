@@ -87,7 +87,7 @@ namespace Game.Tests.Islands
             upgrade.buildPart = part;
             upgrade.maxLevel = 2;
             Add<UnlockUpgradeStageAbility>(stage).buildPart = part;
-            var build = Add<BuildStageAbililty>(stage);
+            var build = Add<BuildStageAbility>(stage);
             build.build = part;
             var handler = Add<BuildClickHandler>(build);
             var upgrades = 0;

@@ -45,7 +45,7 @@ namespace Game.Tests.Tools
             var end = new Vector3(2, 0, 0);
             var point = new Vector3(3, 1, 0);
             Assert.Equal(end, Vector3Tools.FindNearestPointOnLine(start, end, point));
-            Assert.Equal(new Vector3(3, 0, 0), Vector3Tools.FindNearestPointOnLineUnclumped(start, end, point));
+            Assert.Equal(new Vector3(3, 0, 0), Vector3Tools.FindNearestPointOnLineUnclamped(start, end, point));
             Assert.Equal(new Vector3(1, 0, 0), Vector3Tools.FindNearestPointOnLine(start, end, new Vector3(1, 5, 0)));
             Assert.Equal(Mathf.Sqrt(2f), Vector3Tools.FindDistanceToLine(start, end, point), 4);
             Assert.Equal(1f, Vector3Tools.FindDistanceToLineUnclamped(start, end, point), 4);

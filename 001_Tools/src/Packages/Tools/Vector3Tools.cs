@@ -28,7 +28,7 @@ namespace Packages.Tools {
         /// <summary>
         /// Finds the point on a line unclamped representing drop point. Gets the position where if you were to drop something down, where would it land on line
         /// </summary>
-        public static Vector3 FindNearestPointOnLineUnclumped(Vector3 lineStart, Vector3 lineEnd, Vector3 point) {
+        public static Vector3 FindNearestPointOnLineUnclamped(Vector3 lineStart, Vector3 lineEnd, Vector3 point) {
             // The direction runs from end to start, so t has the opposite sign to the clamped
             // version, but the point is the same.
             Vector3 u = lineStart - lineEnd;
@@ -67,7 +67,7 @@ namespace Packages.Tools {
         /// same as normal one, but unclamped
         /// </summary>
         public static float FindDistanceToLineUnclamped(Vector3 lineStart, Vector3 lineEnd, Vector3 point) {
-            Vector3 point2 = FindNearestPointOnLineUnclumped(lineStart, lineEnd, point);
+            Vector3 point2 = FindNearestPointOnLineUnclamped(lineStart, lineEnd, point);
 
             return Vector3.Distance(point, point2);
         }

@@ -245,13 +245,13 @@ namespace GameWorld.Islands
 
             for (int i = 0; i < neighbours.Count; i++)
             {
-                var neighbout = neighbours[i];
+                var neighbour = neighbours[i];
 
-                DrawHex(neighbout.transform.position);
+                DrawHex(neighbour.transform.position);
 
                 Gizmos.color = Color.cyan;
 
-                Gizmos.DrawLine(transform.position, neighbout.transform.position);
+                Gizmos.DrawLine(transform.position, neighbour.transform.position);
             }
 
             Gizmos.color = Color.red;

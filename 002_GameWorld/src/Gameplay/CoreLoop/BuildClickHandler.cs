@@ -39,7 +39,7 @@ namespace Gameplay.CoreLoop {
             target.Lifetime.Add(ai.AddTask(out BuildIslandPartTask task));
             task.buildPart = this.target;
             // Subscribe before setting Target so a completion is not missed.
-            task.Complited += this.OnComplete;
+            task.Completed += this.OnComplete;
             ai.Target = this.target.transform.position;
         }
 

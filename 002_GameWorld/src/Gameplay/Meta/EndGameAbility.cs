@@ -37,8 +37,8 @@ namespace Gameplay.Meta {
 
         private IEnumerator LoadNextLevelCoroutine() {
             // Single mode replaces every loaded scene, including this one.
-            var opearation = SceneManager.LoadSceneAsync("Game", LoadSceneMode.Single);
-            while(!opearation.isDone) {
+            var operation = SceneManager.LoadSceneAsync("Game", LoadSceneMode.Single);
+            while(!operation.isDone) {
                 yield return new WaitForFixedUpdate();
             }
         }

@@ -7,11 +7,10 @@ namespace GameWorld.Islands
 	/// <summary>
 	/// Build stage of the core loop that is linked to one BuildPartAbility.
 	/// </summary>
-	public class BuildStageAbililty : StageAbility
+	public class BuildStageAbility : StageAbility
 	{
 		public BuildPartAbility build;
 		private BuildClickHandler handler;
-		public BuildStageAbililty() { }
 
 		/// <summary>
 		/// Gives the part to its click handler; complete once the part is built.
